@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -21,6 +22,7 @@ namespace UnityEngine
 		}
 		public static Object Instantiate(Object original) { return PlayerLoop.Instantiate(original); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)PlayerLoop.Instantiate(original); }
+		public static Object Instantiate(Object original, Transform parent) { return PlayerLoop.Instantiate(original, parent); }
 		public static T FindObjectOfType<T>() where T : Object
 		{
 			foreach (T t in FindObjectsOfType<T>()) return t;
@@ -86,6 +88,8 @@ namespace UnityEngine
 				return PlayerLoop.AddComponent(this, type, true);
 			return null;
 		}
+		/// <summary>The components of that type the object holds (none is added).</summary>
+		public T[] GetComponents<T>() where T : class { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
 		public T GetComponentInChildren<T>() where T : class
 		{
 			foreach (Component c in components)

@@ -475,16 +475,21 @@ namespace UnityEngine
 			return go;
 		}
 
-		internal static Object Instantiate(Object original)
+		internal static Object Instantiate(Object original, Transform parent = null)
 		{
 			GameObject template = original as GameObject;
 			if (template != null && template.description != null)
 			{
-				GameObject go = Build(template.name + "(Clone)", template.description, null);
+				GameObject go = Build(template.name + "(Clone)", template.description, parent);
 				go.description = template.description;
 				return go;
 			}
-			if (template != null) return Clone(template, null);
+			if (template != null)
+			{
+				GameObject go = Clone(template, null);
+				if (parent != null) go.transform.SetParent(parent, false);
+				return go;
+			}
 			if (original is Component)
 				return ((GameObject)Instantiate(((Component)original).gameObject)).GetComponent(original.GetType());
 			return original.ShallowCopy();
