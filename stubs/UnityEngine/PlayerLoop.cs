@@ -417,8 +417,9 @@ namespace UnityEngine
 			{
 				if (sceneContent == null)
 				{
-					string path = Path.Combine(Resources.Folder, "SceneContent.txt");
-					sceneContent = File.Exists(path) ? Description.Parse(File.ReadAllLines(path)).settings : new Dictionary<string, string>();
+					string folder = Path.Combine(Resources.Folder, "SceneContent");
+					string[] files = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.txt").OrderBy(f => f).ToArray() : new string[0];
+					sceneContent = Description.Parse(files.SelectMany(File.ReadAllLines)).settings;
 				}
 				return sceneContent;
 			}
