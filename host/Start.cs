@@ -21,6 +21,15 @@ public static class Start
 	public static readonly Dictionary<string, string[][]> Scenes = new Dictionary<string, string[][]>
 	{
 		{ "SceneLogo", new[] { new[] { "LanguageController", "csLanguageController" } } },
+		{ "SceneIntro", new[] { new[] { "IntroTableController", "csIntroTableController" }, new[] { "LoginController", "csLoginController" } } },
+		{ "SceneLoading", new[] { new[] { "LoadingController", "csLoadingController" } } },
+		{ "ScenePlay", new[] { new[] { "PlayGameController", "csPlayGameController", "csJunkController", "csRobotController", "csDeviceController",
+			"csTurretController", "csEffectCreateController", "csRobotSkillController", "csNewIconController", "csInappItemController",
+			"csMailController", "csUnityAdsController", "csUpdateController" } } },
+		{ "SceneStorymode", new[] { new[] { "StorySceneController", "csStorySceneController", "csDialogueMode", "csMonologueMode",
+			"csMiniTextMode", "csStoryItemPopupMode" } } },
+		// The main-menu scene: nothing in the code loads it, and its name never appears there.
+		{ "SceneMain", new[] { new[] { "MainController", "csMainGameController" } } },
 	};
 
 	/// <summary>Server hosts the code names as fixed addresses; the stand-in server answers them all.</summary>

@@ -631,7 +631,7 @@ namespace UnityEngine
 				{
 					Component existing = owner.GetComponentInParent(type) ?? FindAll<Component>(false).FirstOrDefault(c => type.IsInstanceOfType(c));
 					if (existing != null) return existing;
-					if (type.IsAbstract || type.Assembly.GetTypes().Any(t => t != type && type.IsAssignableFrom(t))) return null;
+					if (type.IsAbstract || HasSubclass(type)) return null;
 				}
 				if (type.IsAbstract || depth > 6) return null;
 				return Child(owner, name, type, nested, depth);
@@ -643,6 +643,14 @@ namespace UnityEngine
 				return o;
 			}
 			return type.IsValueType ? Activator.CreateInstance(type) : null;
+		}
+
+		static readonly Dictionary<Type, bool> subclassed = new Dictionary<Type, bool>();
+		static bool HasSubclass(Type type)
+		{
+			bool has;
+			if (!subclassed.TryGetValue(type, out has)) subclassed[type] = has = type.Assembly.GetTypes().Any(t => t != type && type.IsAssignableFrom(t));
+			return has;
 		}
 
 		static Component Child(Component owner, string name, Type type, Dictionary<string, string> nested, int depth)
