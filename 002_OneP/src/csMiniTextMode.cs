@@ -179,7 +179,7 @@ public class csMiniTextMode : csEventListener
             {
                 GameObject strObject = mStoryController.mRobotContainer["S_Hui"];
                 // This move has no listener. Only S_Huez's move reports MoveEnd for this step.
-                strObject.GetComponent<csStoryCharacterController>().MoveTargetSetting(new Vector3(1, -1, 0), true);
+                strObject.GetComponent<csStoryCharacterController>().MoveTargetSetting(new Vector3(1, -1, 0), true, null);
 
                 strObject = mStoryController.mRobotContainer["S_Huez"];
                 strObject.GetComponent<csStoryCharacterController>().MoveTargetSetting(new Vector3(0, -1, 0), true, this);

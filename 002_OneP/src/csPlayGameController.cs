@@ -8,6 +8,7 @@ using System.Collections.Generic;
 /// </summary>
 public class csPlayGameController : csEventListener
 {
+	public enum EnergyType { EnergyType_Enable = 0 }
 
 	public GameObject mTestGold;
 	public GameObject mTestSoline;
