@@ -49,7 +49,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool active = true;
-		internal bool dontDestroy;
+		internal bool dontDestroy, destroying;
 		internal PlayerLoop.Description description;
 		readonly Transform ownTransform;
 

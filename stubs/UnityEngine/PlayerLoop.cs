@@ -189,10 +189,11 @@ namespace UnityEngine
 
 		static void DestroyNow(GameObject go)
 		{
-			if (go.destroyed) return;
+			if (go.destroying) return;
+			go.destroying = true;
 			foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
-			foreach (Component c in go.components.ToList()) DestroyComponent(c);
-			go.destroyed = true;
+			foreach (Component c in go.components.Where(c => !(c is Transform)).ToList()) DestroyComponent(c);
+			go.destroyed = go.transform.destroyed = true;
 			if (go.transform.parentTransform != null) go.transform.parentTransform.children.Remove(go.transform);
 			objects.Remove(go);
 		}
@@ -200,7 +201,7 @@ namespace UnityEngine
 		static void DestroyComponent(Component c)
 		{
 			if (c.destroyed) return;
-			if (c is Transform && !c.owner.destroyed) { DestroyNow(c.owner); return; }
+			if (c is Transform) { DestroyNow(c.owner); return; }
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b != null)
 			{
