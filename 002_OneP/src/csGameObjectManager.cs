@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Builds objects from the prefabs in a Resources folder.
+/// </summary>
+public class csGameObjectManager
+{
+    static csGameObjectManager _instance = null;
+
+    public static csGameObjectManager GetInstance()
+    {
+        if (_instance == null)
+        {
+            _instance = new csGameObjectManager();
+        }
+        return _instance;
+    }
+
+    /// <summary>
+    /// A new instance of Resources/<folder>/<prefabName>, or a blank object of that name when the
+    /// prefab is missing.
+    /// </summary>
+    public GameObject GetGameObjectFromPrefabString(string _prefabName, string _folder)
+    {
+        GameObject tPrefab = Resources.Load<GameObject>(_folder + "/" + _prefabName);
+        if (tPrefab == null)
+        {
+            return new GameObject(_prefabName);
+        }
+        return (GameObject)Object.Instantiate(tPrefab);
+    }
+}
