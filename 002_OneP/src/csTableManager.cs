@@ -30,7 +30,7 @@ public class csTableManager
 		TableKey_DicType_Upgrade
 	}
 
-	private static csTableManager _instance;
+	public static csTableManager _instance;
 	private Dictionary<TableKey_DicType, Dictionary<string, Dictionary<string, string>>> mTables = new Dictionary<TableKey_DicType, Dictionary<string, Dictionary<string, string>>>();
 
 	public static csTableManager GetInstance()
