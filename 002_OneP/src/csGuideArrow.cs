@@ -18,7 +18,7 @@ public class csGuideArrow : MonoBehaviour
 		if (mDragState)
 		{
 			mTransfrom.anchoredPosition = Vector2.MoveTowards(mTransfrom.anchoredPosition, mTargetPos, 600f * Time.unscaledDeltaTime);
-			if (mTransfrom.anchoredPosition == mTargetPos)
+			if (Vector2.Distance(mTransfrom.anchoredPosition, mTargetPos) < 0.1f)
 			{
 				mTransfrom.anchoredPosition = mStartPos;
 			}

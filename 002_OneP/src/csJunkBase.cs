@@ -59,10 +59,10 @@ public class csJunkBase : MonoBehaviour
 			return;
 		}
 
-		// Rail and basket move with the rail, so both stop while it is stopped.
+		// Rail and basket carry the junk left at the rail's speed, so both stop while it is stopped.
 		float tStep = csPlayGameController.GetPlayGameController().mRailController.mSpeed * Time.deltaTime;
 		Vector3 tPos = transform.localPosition;
-		tPos.x = Mathf.MoveTowards(tPos.x, mRailMove ? mRailEndX : mBasketX, tStep);
+		tPos.x = Mathf.Max(tPos.x - tStep, mRailMove ? mRailEndX : mBasketX);
 		transform.localPosition = tPos;
 
 		if (mRailMove && tPos.x <= mRailEndX)
@@ -133,7 +133,7 @@ public class csJunkBase : MonoBehaviour
 
 	public Vector3 JunkHeightPos()
 	{
-		return mAttPivot.transform.position + Vector3.up;
+		return mAttPivot.transform.position + new Vector3(0f, 1f, 0f);
 	}
 
 	public void MoveBasketSetting(float _x)
