@@ -21,6 +21,7 @@ public static class Start
 	public static readonly Dictionary<string, string[][]> Scenes = new Dictionary<string, string[][]>
 	{
 		{ "SceneLogo", new[] { new[] { "LanguageController", "csLanguageController" } } },
+		{ "SceneTest", new[] { new[] { "TestController", "csTestAdmob", "csTestHttpConnection", "csTestLabelSize", "csTestNguiAnimation", "csTestNumberDigit", "csTestSocial" } } },
 	};
 
 	/// <summary>Server hosts the code names as fixed addresses; the stand-in server answers them all.</summary>

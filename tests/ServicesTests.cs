@@ -1,0 +1,146 @@
+using System.Collections.Generic;
+using SA.Common.Pattern;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Ads, purchases, offerwall, Twitter, sound and the test-scene scripts (jobs A-1..A-5, H-5, X-1..X-6).</summary>
+public class ServicesTests : GameTest
+{
+	class AdListener : csEventListener
+	{
+		public readonly List<string> tags = new List<string>();
+		public override void Listener(string _tag, Dictionary<string, string> _info = null) { tags.Add(_tag); }
+	}
+
+	[Fact]
+	public void A1_FinishedRewardedVideoCallsTheListener()
+	{
+		csMovieAdController ads = csMovieAdController.GetInstance();
+		Run("wait 0.1");
+		AdListener listener = new GameObject("Listener").AddComponent<AdListener>();
+
+		Assert.True(ads.IsReady());
+		ads.ShowAD("UnityAdsEnd", listener);
+
+		Assert.Equal(new[] { "UnityAdsEnd" }, listener.tags);
+	}
+
+	[Fact(Skip = "blocked: csBecomeInappVerifyDelegater and csInappItemController need csPlayGameController, csPopupController, csCashItemInfoManager, csMailController, csShopController")]
+	public void A2_VerifiedPurchaseGrantsTheProduct()
+	{
+		Run("scene ScenePlay", "wait 1", "press csInappItemController.InappItemReward quaretra_inapp_3000_bonus");
+
+		Assert.Equal("Y", PlayerPrefs.GetString("Soline_Bonus_State_4"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact(Skip = "blocked: csBecomeInappVerifyDelegater needs csSolrofenInAppManager → csInappItemController (see A2)")]
+	public void A3_RefusedVerificationConsumesAndGrantsNothing()
+	{
+		PlayerLoop.Create("InappVerify", "csBecomeInappVerifyDelegater");
+		Run("press csBecomeInappVerifyDelegater.VerifyBecomeAndroid {} quaretra_inapp_3000_bonus",
+			"press csBecomeInappVerifyDelegater.VerifyBecomeIOS receipt quaretra_inapp_3000_bonus");
+
+		Assert.Contains(PlayerLoop.Log, l => l.StartsWith("resultAND:") && l.Contains("20001"));
+		Assert.DoesNotContain(PlayerLoop.Log, l => l.StartsWith("_itemKey:"));
+		Assert.Equal("", PlayerPrefs.GetString("Soline_Bonus_State_4"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void A4_OfferwallStartsAndStoresTheCpiState()
+	{
+		csSolrofenOfferwallManager offerwall = csSolrofenOfferwallManager.GetInstance();
+		offerwall.CheckCPIState("com.solrofen.irobo", "1");
+		offerwall.CheckPurchaseAdBrix("quaretra_inapp_3000");
+		Run("wait 3.5");
+
+		Assert.Equal("N", csPlayerSecure.GetInstance().GetString("CURRENT_CPI_SHOW_STATE"));
+		Assert.Contains("CheckPurchaseAdBrix ANDROID:quaretra_inapp_3000", PlayerLoop.Log);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void A5_TwitterConnectSignsInThenOut()
+	{
+		Run("scene SceneTest", "wait 0.1", "press csTestSocial.ButtonActionTwitterConnect");
+		Assert.True(Singleton<AndroidTwitterManager>.Instance.IsAuthed);
+		Assert.True(csSolrofenSocialManager.GetInstance().IsUserInfoLoaded);
+
+		Run("press csTestSocial.ButtonActionTwitterConnect");
+		Assert.False(Singleton<AndroidTwitterManager>.Instance.IsAuthed);
+		Assert.False(csSolrofenSocialManager.GetInstance().IsUserInfoLoaded);
+	}
+
+	[Fact]
+	public void H5_NewBgmReplacesThePlayingOneAndStops()
+	{
+		csSoundDelegater.PlayBGM("Intro&End");
+		csSoundDelegater.PlayBGM("Main");
+		Assert.False(AudioController.IsPlaying("Intro&End"));
+		Assert.True(AudioController.IsPlaying("Main"));
+
+		csSoundDelegater.StopBGM("Main");
+		Assert.False(AudioController.IsPlaying("Main"));
+		Assert.Equal(string.Empty, csSoundDelegater.mCurrentBGM);
+	}
+
+	[Fact]
+	public void X1_TestAdmobSignsInToGameCenterAndShowsAnAd()
+	{
+		Run("scene SceneTest", "wait 0.1", "press csTestAdmob.ButtonActionShow");
+
+		Assert.Equal("local-test-user", GameCenterManager.Player.Id);
+		Assert.True(csMovieAdController.GetInstance().IsReady());
+		Assert.Contains("ButtonActionShow", PlayerLoop.Log);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void X2_TestHttpConnectionPrintsLetterUnits()
+	{
+		Run("scene SceneTest", "press csTestHttpConnection.PrintData 1234567");
+
+		Assert.Contains("result:1.23b", PlayerLoop.Log);
+	}
+
+	[Fact]
+	public void X3_TestLabelSizeCyclesItsSixStrings()
+	{
+		Run("scene SceneTest", "wait 8");
+
+		csTestLabelSize labels = (csTestLabelSize)Start.Find("csTestLabelSize");
+		Assert.Equal(6, labels.mItemContainer.Count);
+		Assert.True(labels.IsInvoking("TestRepeating"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void X4_TestNguiAnimationAlternatesWorkAndIdle()
+	{
+		Run("scene SceneTest", "wait 5.5");
+
+		csTestNguiAnimation anim = (csTestNguiAnimation)Start.Find("csTestNguiAnimation");
+		Assert.Equal(new[] { "work", "idle", "work" }, anim.mAnimator.triggers);
+	}
+
+	[Fact]
+	public void X5_TestNumberDigitLogsParsedNumberAndEnergyRate()
+	{
+		Run("scene SceneTest", "wait 0.1");
+
+		Assert.Contains("1", PlayerLoop.Log);
+		Assert.Contains(PlayerLoop.Log, l => l.StartsWith("0.82") && (l.EndsWith("  82") || l.EndsWith("  81")));
+	}
+
+	[Fact]
+	public void X6_TestSocialCreatesTheManagerAndSendPostsNothing()
+	{
+		Run("scene SceneTest", "wait 0.1", "press csTestSocial.ButtonActionTwitterSend");
+
+		Assert.NotNull(Start.Find("csSolrofenSocialManager"));
+		Assert.False(Singleton<AndroidTwitterManager>.Instance.IsAuthed);
+		Assert.DoesNotContain("OnPostingCompleteAction", PlayerLoop.Log);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+}
