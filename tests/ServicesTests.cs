@@ -130,7 +130,7 @@ public class ServicesTests : GameTest
 		Run("scene SceneTest", "wait 0.1");
 
 		Assert.Contains("1", PlayerLoop.Log);
-		Assert.Contains(PlayerLoop.Log, l => l.StartsWith("0.82") && (l.EndsWith("  82") || l.EndsWith("  81")));
+		Assert.Contains("0.82  82", PlayerLoop.Log);
 	}
 
 	[Fact]
