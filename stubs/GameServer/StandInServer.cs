@@ -23,7 +23,7 @@ namespace GameServer
 
 		// Hunting event tiers and their rewards; the item keys must exist in the game's tables.
 		static readonly string[] RewardPoints = { "100", "300", "500" };
-		static readonly string[,] RewardItems = { { "Robot", "Robo_05", "1" }, { "Gear", "Gear_C_1", "1" }, { "Mat", "Mat_C_01", "10" } };
+		static readonly string[,] RewardItems = { { "Robot", "Robo_C_05", "1" }, { "Gear", "Gear_C_1", "1" }, { "Mat", "Mat_C_01", "10" } };
 
 		TcpListener mListener;
 		string mStateFile;
