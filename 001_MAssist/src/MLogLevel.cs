@@ -1,0 +1,4 @@
+namespace MAssist
+{
+    public enum MLogLevel { INFO, WARNING, ERROR }
+}

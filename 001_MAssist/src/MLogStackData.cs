@@ -1,0 +1,8 @@
+namespace MAssist
+{
+    /// <summary>One call-stack frame of a log entry.</summary>
+    public class MLogStackData
+    {
+        public string shortMethodName = "";
+    }
+}
