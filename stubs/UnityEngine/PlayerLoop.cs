@@ -189,10 +189,11 @@ namespace UnityEngine
 
 		static void DestroyNow(GameObject go)
 		{
-			if (go.destroyed) return;
+			if (go.destroying) return;
+			go.destroying = true;
 			foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
-			foreach (Component c in go.components.ToList()) DestroyComponent(c);
-			go.destroyed = true;
+			foreach (Component c in go.components.Where(c => !(c is Transform)).ToList()) DestroyComponent(c);
+			go.destroyed = go.transform.destroyed = true;
 			if (go.transform.parentTransform != null) go.transform.parentTransform.children.Remove(go.transform);
 			objects.Remove(go);
 		}
@@ -200,7 +201,7 @@ namespace UnityEngine
 		static void DestroyComponent(Component c)
 		{
 			if (c.destroyed) return;
-			if (c is Transform && !c.owner.destroyed) { DestroyNow(c.owner); return; }
+			if (c is Transform) { DestroyNow(c.owner); return; }
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b != null)
 			{
@@ -631,7 +632,7 @@ namespace UnityEngine
 				{
 					Component existing = owner.GetComponentInParent(type) ?? FindAll<Component>(false).FirstOrDefault(c => type.IsInstanceOfType(c));
 					if (existing != null) return existing;
-					if (type.IsAbstract || type.Assembly.GetTypes().Any(t => t != type && type.IsAssignableFrom(t))) return null;
+					if (type.IsAbstract || HasSubclass(type)) return null;
 				}
 				if (type.IsAbstract || depth > 6) return null;
 				return Child(owner, name, type, nested, depth);
@@ -643,6 +644,14 @@ namespace UnityEngine
 				return o;
 			}
 			return type.IsValueType ? Activator.CreateInstance(type) : null;
+		}
+
+		static readonly Dictionary<Type, bool> subclassed = new Dictionary<Type, bool>();
+		static bool HasSubclass(Type type)
+		{
+			bool has;
+			if (!subclassed.TryGetValue(type, out has)) subclassed[type] = has = type.Assembly.GetTypes().Any(t => t != type && type.IsAssignableFrom(t));
+			return has;
 		}
 
 		static Component Child(Component owner, string name, Type type, Dictionary<string, string> nested, int depth)
