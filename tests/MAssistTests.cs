@@ -27,7 +27,7 @@ public class InspectedBehaviour : MonoBehaviour
 }
 
 /// <summary>Draws whatever a test gives it, from the loop's OnGUI passes.</summary>
-public class GuiHost : MonoBehaviour
+public class MAssistGuiHost : MonoBehaviour
 {
 	public Action draw;
 
@@ -72,7 +72,7 @@ public class MAssistTests : IDisposable
 
 	static void Host(Action draw)
 	{
-		new GameObject("host").AddComponent<GuiHost>().draw = draw;
+		new GameObject("host").AddComponent<MAssistGuiHost>().draw = draw;
 	}
 
 	static Vector2 Center(Rect r)

@@ -27,7 +27,6 @@ namespace MAssist
             item.instance = instance;
             item.instanceType = instance.GetType();
             item.objectType = ObjectType.INSTANCE;
-            item.UpdateInstance();
             return item;
         }
 
