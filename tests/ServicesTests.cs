@@ -25,8 +25,8 @@ public class ServicesTests : GameTest
 		Assert.Equal(new[] { "UnityAdsEnd" }, listener.tags);
 	}
 
-	[Fact(Skip = "blocked: csBecomeInappVerifyDelegater and csInappItemController need csPlayGameController, csPopupController, csCashItemInfoManager, csMailController, csShopController")]
-	public void A2_VerifiedPurchaseGrantsTheProduct()
+	[Fact(Skip = "blocked: csInappItemController needs csCashItemInfoManager, csGameInfoController, csPlayGameController, csMailController, csShopController, csTimerCheckedUtill")]
+	public void A2_PurchasedGemPackGrantsItsBonus()
 	{
 		Run("scene ScenePlay", "wait 1", "press csInappItemController.InappItemReward quaretra_inapp_3000_bonus");
 
