@@ -30,6 +30,7 @@ public static class Start
 			"csMiniTextMode", "csStoryItemPopupMode" } } },
 		// The main-menu scene: nothing in the code loads it, and its name never appears there.
 		{ "SceneMain", new[] { new[] { "MainController", "csMainGameController" } } },
+		{ "SceneTest", new[] { new[] { "TestController", "csTestAdmob", "csTestHttpConnection", "csTestLabelSize", "csTestNguiAnimation", "csTestNumberDigit", "csTestSocial" } } },
 	};
 
 	/// <summary>Server hosts the code names as fixed addresses; the stand-in server answers them all.</summary>
