@@ -41,6 +41,7 @@ public static class Start
 	/// <summary>Starts the server and the engine on a data folder and loads the first scene.</summary>
 	public static void Boot(string dataPath)
 	{
+		System.Reflection.Assembly.Load("Assembly-CSharp");
 		if (server != null) server.Dispose();
 		server = StandInServer.Start(Path.Combine(dataPath, "server"));
 		Environment.SetEnvironmentVariable("ONEP_SERVER", server.BaseUrl);
