@@ -4,8 +4,8 @@ using LitJson;
 
 /// <summary>
 /// The player's robots, gears, blueprints, materials and map progress. Nothing is held here: every
-/// list lives in the save (csPlayerSecure) as JSON text and is read on each call, so it survives a
-/// restart. Counts are kept as text, the form callers int.Parse.
+/// list lives in the save (csPlayerSecure) as JSON text and is read on each call (callers get fresh
+/// records), so it survives a restart. Counts are kept as text, the form callers int.Parse.
 /// </summary>
 public class csGameInfoController
 {
@@ -22,7 +22,7 @@ public class csGameInfoController
 	// Map n+1 opens when map n reaches this ounce (the numbers the map popup names).
 	static readonly int[] MAP_OPEN_OUNCE = { 10, 30, 50, 80, 80 };
 
-	static csGameInfoController _instance = null;
+	public static csGameInfoController _instance = null;
 
 	public static csGameInfoController GetGameInfoController()
 	{
@@ -40,23 +40,32 @@ public class csGameInfoController
 	csGameInfoController()
 	{
 		List<Dictionary<string, string>> _list = Load(ROBOT);
-		foreach (Dictionary<string, string> _record in _list.Where(r => Field(r, "BattleState") == "Y"))
+		List<Dictionary<string, string>> _deployed = _list.Where(r => Field(r, "BattleState") == "Y").ToList();
+		foreach (Dictionary<string, string> _record in _deployed)
 		{
 			_record["BattleState"] = "N";
 		}
-		Save(ROBOT, SortByState(_list));
+		if (_deployed.Count > 0)
+		{
+			Save(ROBOT, SortByState(_list));
+		}
 	}
 
 	#region Save
 
 	List<Dictionary<string, string>> Load(string _saveKey)
 	{
+		// Read as JsonData: mapping straight to Dictionary would take the field "Count" for its property.
+		List<Dictionary<string, string>> _list = new List<Dictionary<string, string>>();
 		string _json = csPlayerSecure.GetInstance().GetString(_saveKey);
-		if (_json == string.Empty)
+		if (_json != string.Empty)
 		{
-			return new List<Dictionary<string, string>>();
+			foreach (JsonData _item in JsonMapper.ToObject(_json))
+			{
+				_list.Add(_item.Keys.ToDictionary(k => k, k => (string)_item[k]));
+			}
 		}
-		return JsonMapper.ToObject<List<Dictionary<string, string>>>(_json);
+		return _list;
 	}
 
 	void Save(string _saveKey, List<Dictionary<string, string>> _list, bool _flush = true)
@@ -86,11 +95,6 @@ public class csGameInfoController
 		return string.Empty;
 	}
 
-	static Dictionary<string, string> Copy(Dictionary<string, string> _record)
-	{
-		return _record == null ? null : new Dictionary<string, string>(_record);
-	}
-
 	void NewIcon(string _kind)
 	{
 		csNewIconController _icon = csNewIconController.GetNewIconController();
@@ -109,11 +113,11 @@ public class csGameInfoController
 	#region Robot
 
 	/// <summary>
-	/// A copy of the owned robot's record ("Robo_NN"), or null when it is not owned.
+	/// The owned robot's record ("Robo_NN"), or null when it is not owned.
 	/// </summary>
 	public Dictionary<string, string> GetRobotInfo(string _robotKey)
 	{
-		return Copy(Find(Load(ROBOT), "Key", _robotKey));
+		return Find(Load(ROBOT), "Key", _robotKey);
 	}
 
 	public string GetRobotInfo(string _robotKey, string _field)
@@ -141,7 +145,7 @@ public class csGameInfoController
 		{
 			return;
 		}
-		_list[_index] = new Dictionary<string, string>(_info);
+		_list[_index] = _info;
 		Save(ROBOT, _list, _flush);
 	}
 
@@ -159,7 +163,7 @@ public class csGameInfoController
 		foreach (Dictionary<string, string> _info in _infos)
 		{
 			_list.RemoveAll(r => r["Key"] == _info["Key"]);
-			_list.Add(new Dictionary<string, string>(_info));
+			_list.Add(_info);
 		}
 		Save(ROBOT, SortByState(_list), _flush);
 		NewIcon("Robot");
@@ -215,7 +219,7 @@ public class csGameInfoController
 	}
 
 	/// <summary>
-	/// Copies of the robot records in manager-screen order: by robot number ("Robo_NN").
+	/// The robot records in manager-screen order: by robot number ("Robo_NN").
 	/// </summary>
 	public List<Dictionary<string, string>> GetRobotPopupInfo()
 	{
@@ -246,7 +250,7 @@ public class csGameInfoController
 
 	public Dictionary<string, string> GetGearInfo(string _gearPid)
 	{
-		return Copy(Find(Load(GEAR), "PidKey", _gearPid));
+		return Find(Load(GEAR), "PidKey", _gearPid);
 	}
 
 	public string GetGearInfo(string _gearPid, string _field)
@@ -289,7 +293,7 @@ public class csGameInfoController
 	public void AddGearInfo(Dictionary<string, string> _gear)
 	{
 		List<Dictionary<string, string>> _list = Load(GEAR);
-		_list.Add(new Dictionary<string, string>(_gear));
+		_list.Add(_gear);
 		Save(GEAR, _list);
 		NewIcon("Gear");
 	}
@@ -300,7 +304,7 @@ public class csGameInfoController
 		int _index = _list.FindIndex(r => r["PidKey"] == _gear["PidKey"]);
 		if (_index >= 0)
 		{
-			_list[_index] = new Dictionary<string, string>(_gear);
+			_list[_index] = _gear;
 			Save(GEAR, _list);
 		}
 	}
@@ -311,9 +315,9 @@ public class csGameInfoController
 
 	// Normal, core (grade S) and etc (chips, Mat_SS_01) materials are three lists of {Key, Count}.
 
-	int Count(string _saveKey, string _key)
+	int Count(string _saveKey, string _key, string _keyField = "Key")
 	{
-		string _count = Field(Find(Load(_saveKey), "Key", _key), "Count");
+		string _count = Field(Find(Load(_saveKey), _keyField, _key), "Count");
 		return _count == string.Empty ? 0 : int.Parse(_count);
 	}
 
@@ -335,10 +339,10 @@ public class csGameInfoController
 	/// <summary>
 	/// Spending more than is owned is refused and nothing changes; a count that reaches 0 drops the row.
 	/// </summary>
-	void Sub(string _saveKey, string _key, int _count)
+	void Sub(string _saveKey, string _key, int _count, string _keyField = "Key")
 	{
 		List<Dictionary<string, string>> _list = Load(_saveKey);
-		Dictionary<string, string> _record = Find(_list, "Key", _key);
+		Dictionary<string, string> _record = Find(_list, _keyField, _key);
 		int _have = _record == null ? 0 : int.Parse(_record["Count"]);
 		if (_count > _have)
 		{
@@ -404,9 +408,9 @@ public class csGameInfoController
 	public string GetCoreMaterialKey(int _index) { return KeyAt(CORE, _index); }
 	public string GetEtcMaterialKey(int _index) { return KeyAt(ETC, _index); }
 
-	public Dictionary<string, string> GetMaterialInfo(string _matKey) { return Copy(Find(Load(MATERIAL), "Key", _matKey)); }
-	public Dictionary<string, string> GetCoreMaterialInfo(string _matKey) { return Copy(Find(Load(CORE), "Key", _matKey)); }
-	public Dictionary<string, string> GetEtcMaterialInfo(string _matKey) { return Copy(Find(Load(ETC), "Key", _matKey)); }
+	public Dictionary<string, string> GetMaterialInfo(string _matKey) { return Find(Load(MATERIAL), "Key", _matKey); }
+	public Dictionary<string, string> GetCoreMaterialInfo(string _matKey) { return Find(Load(CORE), "Key", _matKey); }
+	public Dictionary<string, string> GetEtcMaterialInfo(string _matKey) { return Find(Load(ETC), "Key", _matKey); }
 
 	#endregion
 
@@ -427,13 +431,12 @@ public class csGameInfoController
 
 	public Dictionary<string, string> GetBluePrintInfo(string _key)
 	{
-		return Copy(Find(Load(BLUEPRINT), "ItemKey", _key));
+		return Find(Load(BLUEPRINT), "ItemKey", _key);
 	}
 
 	public string GetBluePrintItemCount(string _key)
 	{
-		string _count = Field(Find(Load(BLUEPRINT), "ItemKey", _key), "Count");
-		return _count == string.Empty ? "0" : _count;
+		return Count(BLUEPRINT, _key, "ItemKey").ToString();
 	}
 
 	public bool CheckBluePrintKey(string _key)
@@ -447,7 +450,7 @@ public class csGameInfoController
 		Dictionary<string, string> _record = Find(_list, "ItemKey", _info["ItemKey"]);
 		if (_record == null)
 		{
-			_list.Add(new Dictionary<string, string>(_info));
+			_list.Add(_info);
 		}
 		else
 		{
@@ -458,22 +461,7 @@ public class csGameInfoController
 
 	public void SubBluePrint(string _key, int _count)
 	{
-		List<Dictionary<string, string>> _list = Load(BLUEPRINT);
-		Dictionary<string, string> _record = Find(_list, "ItemKey", _key);
-		int _have = _record == null ? 0 : int.Parse(_record["Count"]);
-		if (_count > _have)
-		{
-			return;
-		}
-		if (_have == _count)
-		{
-			_list.Remove(_record);
-		}
-		else
-		{
-			_record["Count"] = (_have - _count).ToString();
-		}
-		Save(BLUEPRINT, _list);
+		Sub(BLUEPRINT, _key, _count, "ItemKey");
 	}
 
 	/// <summary>
