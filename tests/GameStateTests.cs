@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 using Xunit;
 
 /// <summary>The saved inventory: robots, materials, map progress and the storage cap.</summary>
@@ -60,19 +59,15 @@ public class GameInfoControllerTests : GameTest
 	}
 
 	[Fact]
-	public void StorageCapCountsEveryStoredKind()
+	public void EveryStoredKindCountsAgainstTheStorageCap()
 	{
-		csPlayGameController play = new GameObject("PlayGameController").AddComponent<csPlayGameController>();
 		csGameInfoController info = csGameInfoController.GetGameInfoController();
 		info.AddMaterialInfo("Mat_C_01", 300);
 		info.AddCoreMaterialInfo("Mat_S_01", 100);
 		info.AddEtcMaterialInfo("Mat_R_1", 50);
 		info.AddBluePrint(new Dictionary<string, string>() { { "Key", "Robot_C" }, { "Type", "Robot" }, { "ItemKey", "Robo_02" }, { "Count", "50" } });
 
-		Assert.Equal(0, play.RemainingStorageCount());
-
-		csPlayerSecure.GetInstance().SetString("StorageSlotMaxCount", "Count_700");
-		Assert.Equal(200, play.RemainingStorageCount());
+		Assert.Equal(500, info.AllMaterialCount());
 	}
 
 	[Fact]

@@ -95,17 +95,13 @@ public class csGameInfoController
 		return string.Empty;
 	}
 
+	/// <summary>
+	/// Lights a "new" badge (RobotNewIconState, GearNewIconState, StorageNewIconState,
+	/// MapNewIconState); csNewIconController shows it from the save.
+	/// </summary>
 	void NewIcon(string _kind)
 	{
-		csNewIconController _icon = csNewIconController.GetNewIconController();
-		if (_icon == null)
-		{
-			csPlayerSecure.GetInstance().SetString(_kind + "NewIconState", "Y");
-		}
-		else if (_kind == "Robot") _icon.RobotNewIconState(true);
-		else if (_kind == "Gear") _icon.GearNewIconState(true);
-		else if (_kind == "Storage") _icon.StorageNewIconState(true);
-		else _icon.MapNewIconState(true);
+		csPlayerSecure.GetInstance().SetString(_kind + "NewIconState", "Y");
 	}
 
 	#endregion
