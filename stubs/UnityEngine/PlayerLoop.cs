@@ -453,28 +453,31 @@ namespace UnityEngine
 
 		static GameObject Build(string objectName, Description d, Transform parent)
 		{
-			bool outer = building == null;
-			if (outer) building = new List<MonoBehaviour>();
-			GameObject go = new GameObject(objectName);
-			if (parent != null) go.transform.SetParent(parent, false);
-			try
+			return Batch(() =>
 			{
+				GameObject go = new GameObject(objectName);
+				if (parent != null) go.transform.SetParent(parent, false);
 				string value;
 				if (d.settings.TryGetValue("tag", out value)) go.tag = value;
 				if (d.settings.TryGetValue("active", out value)) go.active = bool.Parse(value);
 				List<Component> added = d.components.Select(n => AddComponent(go, FindType(n), false)).ToList();
 				foreach (Component c in added) Fill(c, d.settings, 0);
-			}
+				return go;
+			});
+		}
+
+		/// <summary>Builds objects with Awake/OnEnable held back until all of them exist, as a scene load does.</summary>
+		static GameObject Batch(Func<GameObject> make)
+		{
+			if (building != null) return make();
+			building = new List<MonoBehaviour>();
+			try { return make(); }
 			finally
 			{
-				if (outer)
-				{
-					List<MonoBehaviour> wake = building;
-					building = null;
-					foreach (MonoBehaviour b in wake) Wake(b);
-				}
+				List<MonoBehaviour> wake = building;
+				building = null;
+				foreach (MonoBehaviour b in wake) Wake(b);
 			}
-			return go;
 		}
 
 		internal static Object Instantiate(Object original, Transform parent = null)
@@ -499,11 +502,9 @@ namespace UnityEngine
 
 		static GameObject Clone(GameObject source, Transform parent)
 		{
-			bool outer = building == null;
-			if (outer) building = new List<MonoBehaviour>();
-			GameObject go = new GameObject(parent == null ? source.name + "(Clone)" : source.name);
-			try
+			return Batch(() =>
 			{
+				GameObject go = new GameObject(parent == null ? source.name + "(Clone)" : source.name);
 				go.tag = source.tag; go.active = source.active;
 				if (parent != null) go.transform.SetParent(parent, false);
 				go.transform.localPosition = source.transform.localPosition;
@@ -514,17 +515,8 @@ namespace UnityEngine
 					foreach (FieldInfo f in Fields(c.GetType())) f.SetValue(copy, f.GetValue(c));
 				}
 				foreach (Transform child in source.transform.children) Clone(child.gameObject, go.transform);
-			}
-			finally
-			{
-				if (outer)
-				{
-					List<MonoBehaviour> wake = building;
-					building = null;
-					foreach (MonoBehaviour b in wake) Wake(b);
-				}
-			}
-			return go;
+				return go;
+			});
 		}
 
 		static IEnumerable<FieldInfo> Fields(Type type)
