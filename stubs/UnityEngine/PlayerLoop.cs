@@ -650,6 +650,9 @@ namespace UnityEngine
 		{
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(owner.transform, false);
+			string value;
+			if (nested.TryGetValue("active", out value)) go.active = bool.Parse(value);
+			if (nested.TryGetValue("tag", out value)) go.tag = value;
 			if (type == null || typeof(Transform).IsAssignableFrom(type)) return go.transform;
 			Component c = AddComponent(go, type, building == null);
 			Fill(c, nested, depth + 1);
