@@ -71,7 +71,7 @@ public class csBottomRobotList : InfinityBaseItem
 	{
 		// Drag starts only for a filled slot whose robot is not in battle, not refreshing, with no
 		// popup open and no drag already running.
-		if (mRobotState && mBattleState == false && mRefreshState == false && csPlayGameController.GetPlayGameController ().mPopupController.IsShowingPopup () == false && mDragState == false) {
+		if (mRobotState && mBattleState == false && mRefreshState == false && csPlayGameController.GetPlayGameController ().mPopupController.IsPopupShowing () == false && mDragState == false) {
 			if (mPlayingEditor) {
 				InputCheckEditor ();
 			} else {

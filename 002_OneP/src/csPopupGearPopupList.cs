@@ -15,7 +15,7 @@ public class csPopupGearPopupList : MonoBehaviour
     /// the title is set.
     /// </summary>
     private List<string> mTypeKey = new List<string>() { "Text442", "Text438","Text441", "Text440", "Text439"}; 
-    public RenbeVik.InfinityScrollView.InfinityScrollView mScrollView = null;
+    public OneP.InfinityScrollView.InfinityScrollView mScrollView = null;
     public csPopupRobotGearManager mManagerController = null;
     public List<GameObject> mDisableCover = new List<GameObject>();
     public UnityEngine.UI.Text mTitleText;

@@ -17,7 +17,7 @@ public class csPopupRobotGearManager : csPopupBase
     public csPopupGearInfoManager mGearInfoMgr = null;
     public csPopupGearEquipSetting mGearEquipSetting = null;
     public csPopupRobotTuningDone mRobotTuningDone = null;
-    public RenbeVik.InfinityScrollView.InfinityScrollView mScrollView = null;
+    public OneP.InfinityScrollView.InfinityScrollView mScrollView = null;
     public GameObject mNoItemObj = null;
     public GameObject mNoItemText = null;
     public UnityEngine.UI.Text mItemCountText = null;
