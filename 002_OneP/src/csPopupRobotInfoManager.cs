@@ -9,10 +9,10 @@ using UnityEngine.UI;
 public class csPopupRobotInfoManager : MonoBehaviour
 {
 	public csPopupRobotGearManager mController;
-	public csPopupRobotTuning mTuningPopup;
-	public csPopupRobotUpgrade mUpgradePopup;
 	public csPopupGearPopupList mGearListPopup;
 	public csPopupRobotSkillInfo mSkillInfo;
+	public csPopupRobotTuning mTuningPopup;
+	public csPopupRobotUpgrade mUpgradePopup;
 
 	public Text mNameText;
 	public Text mLevelText;

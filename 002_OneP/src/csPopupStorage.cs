@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -88,7 +89,7 @@ public class csPopupStorage : csPopupBase
 		{
 			// Blueprints name their robot or gear as the storage rows do.
 			key = info.GetBluePrintKey(_index);
-			System.Collections.Generic.Dictionary<string, string> bluePrint = info.GetBluePrintInfo(key);
+			Dictionary<string, string> bluePrint = info.GetBluePrintInfo(key);
 			count = bluePrint["Count"];
 			image = "BPrintIcon";
 			if (bluePrint["Type"].Contains("Gear"))
