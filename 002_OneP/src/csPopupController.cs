@@ -316,7 +316,7 @@ public class csPopupController : csEventListener
 	public void ShowPopupEnergyCharge(int _needEnergy)
 	{
 		mEnergyNeed = _needEnergy;
-		mEnergyPrice = (_needEnergy + 9) / 10;
+		mEnergyPrice = _needEnergy / 10;
 		mEnergyText.text = _needEnergy.ToString();
 		mEnergyPriceText.text = mEnergyPrice.ToString();
 		mEnergyObj.SetActive(true);
