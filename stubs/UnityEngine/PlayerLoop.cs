@@ -594,6 +594,15 @@ namespace UnityEngine
 				}
 				return;
 			}
+			if (value != null && type == typeof(GameObject) && owner != null)
+			{
+				// A blank child carrying the listed components, as the missing scene's object would.
+				GameObject child = Child(owner, f.Name, null, nested, depth).gameObject;
+				foreach (string n in value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+					Fill(AddComponent(child, FindType(n), building == null), nested, depth + 1);
+				f.SetValue(target, child);
+				return;
+			}
 			if (value != null && !IsObjectType(type)) { f.SetValue(target, Convert(value, type)); return; }
 			if (current != null && !(current is Object && !(Object)current)) return;
 			object filled = NewValue(type, owner, f.Name, nested, depth, false);
