@@ -1,6 +1,7 @@
 // The start: what Unity does for the game — builds each scene's objects from the table below, runs
 // frames on the simulated clock, and takes typed commands (from standard input or a file):
 //   scene NAME | press Class.Method [args] | wait SECONDS | show | prefs | quit
+//   and the input the engine would deliver: tap X Y | drag X1 Y1 X2 Y2 (screen points) | key NAME
 // It also starts the stand-in game server on a loopback port and points the game's settings at it.
 using System;
 using System.Collections.Generic;
@@ -79,13 +80,21 @@ public static class Start
 		{
 			case "scene": SceneManager.LoadScene(words[1]); return "";
 			case "press": Press(words[1], words.Skip(2).ToArray()); PlayerLoop.Frame(); return "";
-			case "wait": PlayerLoop.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); return "";
+			case "wait": PlayerLoop.Run(Number(words[1])); return "";
+			case "tap": PlayerLoop.Tap(new Vector2(Number(words[1]), Number(words[2]))); PlayerLoop.Frame(); PlayerLoop.Frame(); return "";
+			case "drag":
+				PlayerLoop.Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])));
+				for (int i = 0; i < 7; i++) PlayerLoop.Frame();
+				return "";
+			case "key": PlayerLoop.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); PlayerLoop.Frame(); return "";
 			case "show": return Show();
 			case "prefs": return string.Concat(PlayerPrefs.All.Select(kv => kv.Key + " = " + kv.Value + "\n"));
 			case "quit": Application.Quit(); return "";
 		}
 		return "unknown command: " + words[0] + "\n";
 	}
+
+	static float Number(string word) { return float.Parse(word, System.Globalization.CultureInfo.InvariantCulture); }
 
 	/// <summary>Finds the live component by class name (Class or Class#n for the n-th) — as the live objects list it.</summary>
 	public static MonoBehaviour Find(string className)
