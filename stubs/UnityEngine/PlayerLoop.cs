@@ -556,6 +556,14 @@ namespace UnityEngine
 			return settings.Where(kv => kv.Key.StartsWith(prefix)).ToDictionary(kv => kv.Key.Substring(prefix.Length), kv => kv.Value);
 		}
 
+		/// <summary>The settings of list entry i: the list's own (`field.x`), then the entry's (`field.i.x`).</summary>
+		static Dictionary<string, string> Entry(Dictionary<string, string> nested, int i)
+		{
+			Dictionary<string, string> entry = nested.Where(kv => !char.IsDigit(kv.Key[0])).ToDictionary(kv => kv.Key, kv => kv.Value);
+			foreach (KeyValuePair<string, string> kv in Nested(nested, i + ".")) entry[kv.Key] = kv.Value;
+			return entry;
+		}
+
 		static void FillField(object target, Component owner, FieldInfo f, string value, Dictionary<string, string> nested, int depth)
 		{
 			Type type = f.FieldType;
@@ -578,7 +586,7 @@ namespace UnityEngine
 				else if (value != null || IsObjectType(element))
 				{
 					int n = value != null ? count : DefaultListLength;
-					for (int i = 0; i < n; i++) items.Add(NewValue(element, owner, f.Name + i, nested, depth, true));
+					for (int i = 0; i < n; i++) items.Add(NewValue(element, owner, f.Name + i, Entry(nested, i), depth, true));
 				}
 				if (type.IsArray)
 				{
