@@ -114,4 +114,97 @@ public class MapMailTests : PlayTest
 		Assert.Equal("N", Save("MapSettingRobot_01"));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	[Fact]
+	public void MiningTakesOneRobotAMapAllows()
+	{
+		Play("MapOpenState_06", "Y");
+		Run("press csPlayGameController.ButtonActionMap", "press csMapPopup.Listener AnimEnd",
+			"press csMapPopup.ButtonActionShowInfo 06", "press csMapRobotList.ButtonActionSelect");
+		Assert.Equal("This robot cannot mine here.", SystemText());
+		Assert.Equal("", Save("MapSettingRobot_06"));
+
+		Run("press csMapPopup.ButtonActionShowInfo 01", "press csMapRobotList.ButtonActionSelect", "press csMapRobotList.ButtonActionSelect");
+		Assert.Equal("A robot is already mining here.", SystemText());
+	}
+
+	[Fact]
+	public void P34_PickerEndsARechargeForEnergy()
+	{
+		Play();
+		csGameInfoController.GetGameInfoController().SetRobotInfo("Robo_01", "BattleState", "R", true, true);
+		Run("press csPlayGameController.ButtonActionMap", "press csMapPopup.Listener AnimEnd",
+			"press csMapPopup.ButtonActionShowInfo 01", "press csMapRobotList.ButtonActionRefreshTouch");
+
+		Assert.Equal("N", csGameInfoController.GetGameInfoController().GetRobotInfo("Robo_01", "BattleState"));
+		Assert.Equal("190", csPlayGameController.GetPlayGameController().GetCurrentEnergy());
+
+		// Short of energy: the offer of the missing energy, rounded up to tens.
+		csGameInfoController.GetGameInfoController().SetRobotInfo("Robo_01", "BattleState", "R", true, true);
+		PlayerPrefs.SetString("CurrentEnergy", "Energy_3");
+		Run("press csMapPopup.ButtonActionShowInfo 01", "press csMapRobotList.ButtonActionRefreshTouch");
+		csPopupController popups = Find<csPopupController>();
+		Assert.True(popups.mEnergyObj.activeSelf);
+		Assert.Equal("10", popups.mEnergyText.text);
+		Assert.Equal("R", csGameInfoController.GetGameInfoController().GetRobotInfo("Robo_01", "BattleState"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P35_DailyDungeonCostsEnergyAndMovesIn()
+	{
+		Play("DailyDungeonType", "2");
+		Run("press csPlayGameController.ButtonActionMap", "press csMapPopup.Listener AnimEnd",
+			"press csMapPopup.ButtonActionTap Dun", "press csMapPopup.Listener AnimEnd",
+			"press csMapDungeon.ShowPoup 2", "press csMapDungeon.ButtonActionMoveMap 1");
+
+		Assert.Equal("190", csPlayGameController.GetPlayGameController().GetCurrentEnergy());
+		Assert.Equal("Y", Save("DungeonState"));
+		Assert.Equal("Dun_2_1", Save("DungeonKey"));
+		Assert.Equal("1", Save("DungeonAgoMapKey"));
+		Assert.Equal("Map03", csGameInfoController.GetGameInfoController().GetCurrentMapKey());
+		Assert.False(Find<csMapPopup>() != null);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void DungeonOpensOnItsDayAndNeedsTheStageEnergy()
+	{
+		Play("DailyDungeonType", "2");
+		PlayerPrefs.SetString("CurrentEnergy", "Energy_12");
+		Run("press csPlayGameController.ButtonActionMap", "press csMapPopup.Listener AnimEnd",
+			"press csMapPopup.ButtonActionTap Dun", "press csMapPopup.Listener AnimEnd");
+		csMapDungeon dungeon = Find<csMapDungeon>();
+
+		Run("press csMapDungeon.ShowPoup 1");
+		Assert.Equal("This dungeon is closed today.", SystemText());
+		Assert.False(dungeon.mPopup.activeSelf);
+
+		// Stage 2 (15 energy) is still covered; stage 1 costs 10, more than is left after it.
+		Run("press csMapDungeon.ShowPoup 2");
+		Assert.False(dungeon.mPopupCover[0].activeSelf);
+		Assert.True(dungeon.mPopupCover[1].activeSelf);
+		Run("press csMapDungeon.ButtonActionMoveMap 2");
+		Assert.Equal("Not enough energy.", SystemText());
+		Assert.Equal("N", Save("DungeonState"));
+		Assert.Equal("12", csPlayGameController.GetPlayGameController().GetCurrentEnergy());
+	}
+
+	[Fact]
+	public void P36_AreaInfoShowsTheMapsJunkAndMaterials()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionAreaData");
+		csPopupAreaInfo area = Find<csPopupAreaInfo>();
+
+		Assert.Equal("Junkyard", area.mMapName.text);
+		Assert.Equal("Oper_material_01", area.mGetMatImage[0].sprite.name);
+		Assert.Equal("Oper_" + csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Material, "Mat_S_01", "ImageName"), area.mGetMatImage[3].sprite.name);
+		Run("press csPopupAreaInfo.ButtonActionPopup", "press csPopupAreaInfo.ButtonActionClose");
+		Assert.False(area.mPopup.activeSelf);
+		Assert.True(area.gameObject.activeSelf);
+		Run("press csPopupAreaInfo.ButtonActionClose");
+		Assert.False(area.gameObject.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
 }
