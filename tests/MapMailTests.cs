@@ -207,4 +207,67 @@ public class MapMailTests : PlayTest
 		Assert.False(area.gameObject.activeSelf);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	[Fact]
+	public void P37_StoryChooserEntersAnEpisode()
+	{
+		Play("StoryScene_01_3", "Y");
+		Run("press csPlayGameController.ButtonActionStoryPopup");
+		csStoryPopup story = Find<csStoryPopup>();
+		story.Listener("ButtonAction", Info("1"));
+		Assert.True(story.mStoryEnterPopup.activeSelf);
+		Assert.False(story.mEnterLockObj[1].activeSelf);
+		Assert.True(story.mEnterLockObj[2].activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+
+		story.Listener("Enter", Info("2"));
+		Run("wait 0.1");
+
+		Assert.Equal("SceneStorymode", PlayerLoop.SceneName);
+		Assert.Equal("Manual", Save("StoryModeMoveState"));
+		Assert.Equal("Scene1", Save("StoryType"));
+		Assert.Equal("2", Save("StoryIndex"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void StoryChooserNamesWhereALockedMapOpens()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionStoryPopup");
+		Find<csStoryPopup>().Listener("Disable", Info("3"));
+
+		Assert.Equal("Reach 1 ounces in Harbor to unlock.", SystemText());
+	}
+
+	[Fact]
+	public void P38_MenuSwitchesSoundAndOpensTheMail()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonActionBgm");
+		Assert.Equal("N", Save("BgmState"));
+		Assert.False(Find<csMenuPopup>().mBgmOnObj.activeSelf);
+
+		Run("press csMenuPopup.ButtonActionMail");
+		Assert.Null(Find<csMenuPopup>());
+		Assert.NotNull(Find<csMailPopupController>());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P38_MenuInADungeonLeavesIt()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionMap", "press csMapPopup.Listener AnimEnd",
+			"press csMapPopup.ButtonActionTap Dun", "press csMapPopup.Listener AnimEnd",
+			"press csMapDungeon.ShowPoup 1", "press csMapDungeon.ButtonActionMoveMap 1");
+		Run("press csPlayGameController.ButtonActionMenu");
+		Assert.Equal("Leave the dungeon?", Find<csPopupController>().mNoticeDec.text);
+
+		Run("press csPopupController.ButtonActionNoticeOk");
+
+		Assert.Equal("N", Save("DungeonState"));
+		Assert.Equal("Map01", csGameInfoController.GetGameInfoController().GetCurrentMapKey());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
 }
