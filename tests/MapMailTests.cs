@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -268,6 +269,65 @@ public class MapMailTests : PlayTest
 
 		Assert.Equal("N", Save("DungeonState"));
 		Assert.Equal("Map01", csGameInfoController.GetGameInfoController().GetCurrentMapKey());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	/// <summary>Opens the mailbox from the menu and waits for the list the server sends.</summary>
+	static List<csMailList> OpenMail()
+	{
+		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonActionMail", "wait 1");
+		return MailRows();
+	}
+
+	static List<csMailList> MailRows()
+	{
+		return Find<csMailPopupController>().mScroll.GetItemList().Select(row => row.GetComponent<csMailList>()).ToList();
+	}
+
+	static void SendMail(string type, string key, string count, string grade = "C", string type2 = "")
+	{
+		Dictionary<string, string> mail = new Dictionary<string, string>()
+			{ { "Type", type }, { "Bonus", "N" }, { "Key", key }, { "Count", count }, { "Grade", grade }, { "Type2", type2 } };
+		csMailController.GetMailController().SendLocalMail(mail, "Text1124", "Text1274");
+	}
+
+	[Fact]
+	public void P39_MailIsReadClaimedAndDeleted()
+	{
+		Play();
+		// The first run's mails: 100 Soline and a robot.
+		List<csMailList> rows = OpenMail();
+		Assert.Equal(2, rows.Count);
+		csMailList soline = rows.Single(row => row.mMailInfo["Type"] == "Soline");
+		Assert.Equal("x100", soline.mItemCount.text);
+		soline.ButtonActionRead();
+		Assert.True(Find<csMailPopupController>().mReadPopup.activeSelf);
+		Run("press csMailPopupController.ButtonActionGetItem", "wait 2");
+
+		Assert.Equal(120, Cash(GEM));
+		rows = MailRows();
+		Assert.Equal("Robot", rows.Single().mMailInfo["Type"]);
+
+		// A mail marked read on the server can be thrown away from its row.
+		csSolrofenHttpManager.GetInstance().ReadMail((result, status) => { }, rows[0].mMailInfo["MailNo"]);
+		Run("press csMailPopupController.ButtonActionClose");
+		rows = OpenMail();
+		rows[0].ButtonActionDelete();
+		Run("wait 2");
+		Assert.Empty(MailRows());
+		Assert.Null(csGameInfoController.GetGameInfoController().GetRobotInfo("Robo_101"));
+
+		// Claim all.
+		SendMail("Gold", "Gold", "500");
+		SendMail("Energy", "Energy", "50");
+		PlayerPrefs.SetString("CurrentEnergy", "Energy_100");
+		Run("press csMailPopupController.ButtonActionClose");
+		Assert.Equal(2, OpenMail().Count);
+		Run("press csMailPopupController.ButtonActionAllRead", "wait 2");
+
+		Assert.Empty(MailRows());
+		Assert.Equal(3500, Cash(GOLD));
+		Assert.Equal("150", csPlayGameController.GetPlayGameController().GetCurrentEnergy());
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 }

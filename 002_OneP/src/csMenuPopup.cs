@@ -31,19 +31,19 @@ public class csMenuPopup : csPopupBase
 	public void ButtonActionMail()
 	{
 		ButtonActionClose(false);
-		mPopupController.GetPopup<csMailPopupController>("PopupMail").ShowPopup(mPopupController);
+		mPopupController.GetPopup<csMailPopupController>("PopupMail", true).ShowPopup(mPopupController);
 	}
 
 	public void ButtonActionLog()
 	{
 		ButtonActionClose(false);
-		mPopupController.GetPopup<csLogPopup>("PopupLog").ShowLogPopup(mPopupController);
+		mPopupController.GetPopup<csLogPopup>("PopupLog", true).ShowLogPopup(mPopupController);
 	}
 
 	public void ButtonActionReset()
 	{
 		ButtonActionClose(false);
-		mPopupController.GetPopup<csPopupReset>("PopupReset").ShowPopup(mPopupController);
+		mPopupController.GetPopup<csPopupReset>("PopupReset", true).ShowPopup(mPopupController);
 	}
 
 	public void ButtonActionBgm()

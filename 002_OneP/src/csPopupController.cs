@@ -133,11 +133,17 @@ public class csPopupController : csEventListener
 	}
 
 	/// <summary>
-	/// The popup built from Resources/popup/_name, made on first use and kept.
+	/// The popup built from Resources/popup/_name, made on first use and kept. _fresh builds a new one
+	/// in place of the kept one, for screens whose state lasts one opening (mail list, stamps, reset).
 	/// </summary>
-	public T GetPopup<T>(string _name) where T : Component
+	public T GetPopup<T>(string _name, bool _fresh = false) where T : Component
 	{
 		GameObject obj;
+		if (_fresh && mPopupDic.TryGetValue(_name, out obj) && obj != null)
+		{
+			Destroy(obj);
+			mPopupDic.Remove(_name);
+		}
 		if (!mPopupDic.TryGetValue(_name, out obj) || obj == null)
 		{
 			obj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString(_name, "popup");
@@ -194,7 +200,7 @@ public class csPopupController : csEventListener
 
 	public void ShowPopupLoginReward()
 	{
-		GetPopup<csAttendPopup>("PopupAttend").ShowPopup(this);
+		GetPopup<csAttendPopup>("PopupAttend", true).ShowPopup(this);
 	}
 
 	public void ShowPopupAreaData(string _mapKey)
