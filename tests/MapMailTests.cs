@@ -330,4 +330,45 @@ public class MapMailTests : PlayTest
 		Assert.Equal("150", csPlayGameController.GetPlayGameController().GetCurrentEnergy());
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	[Fact]
+	public void MailClaimGrantsEachKindItsWay()
+	{
+		Play();
+		SendMail("Robot", "Robo_01", "2", "C", "C");
+		SendMail("Gear", "Gear_C_2", "1");
+		SendMail("Mat", "Mat_C_01", "5");
+		SendMail("Box", "Box6", "2", "A", "6");
+		OpenMail();
+		Run("press csMailPopupController.ButtonActionAllRead", "wait 2");
+
+		csGameInfoController info = csGameInfoController.GetGameInfoController();
+		Assert.Equal("2", info.GetRobotInfo("Robo_01", "Count"));
+		Assert.Equal("A", info.GetRobotInfo("Robo_101", "Grade"));
+		Assert.Equal(6, info.GetGearCount());
+		Assert.Equal(45, info.GetMaterialCount("Mat_C_01"));
+		Assert.Equal(120, Cash(GEM));
+		// Claim all leaves boxes: a box opens from its own mail, into one reward mail per box.
+		csMailList box = MailRows().Single();
+		Assert.Equal("Box", box.mMailInfo["Type"]);
+		box.ButtonActionRead();
+		Run("press csMailPopupController.ButtonActionGetItem", "wait 2");
+		Assert.Equal(2, Find<csShopBoxOpen>().GetBoxInfo(false).Count);
+		Assert.Equal(new[] { "Mat", "Mat" }, csMailController.GetMailController().GetServerMailInfo().Select(mail => mail["Type"]));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void MaterialMailWaitsForStorageRoom()
+	{
+		Play();
+		csGameInfoController.GetGameInfoController().AddMaterialInfo("Mat_C_02", 378);
+		SendMail("Mat", "Mat_C_01", "5");
+		OpenMail().Single(row => row.mMailInfo["Type"] == "Mat").ButtonActionRead();
+		Run("press csMailPopupController.ButtonActionGetItem", "wait 2");
+
+		Assert.Equal("Storage is full.", SystemText());
+		Assert.Equal(40, csGameInfoController.GetGameInfoController().GetMaterialCount("Mat_C_01"));
+		Assert.Equal(3, MailRows().Count);
+	}
 }
