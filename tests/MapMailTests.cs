@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -370,5 +372,68 @@ public class MapMailTests : PlayTest
 		Assert.Equal("Storage is full.", SystemText());
 		Assert.Equal(40, csGameInfoController.GetGameInfoController().GetMaterialCount("Mat_C_01"));
 		Assert.Equal(3, MailRows().Count);
+	}
+
+	[Fact]
+	public void P40_AttendanceStampsTheDayTheServerCounts()
+	{
+		Play("LoginRewardState", "Y");
+		csAttendPopup attend = Find<csAttendPopup>();
+		Assert.Equal("N", Save("LoginRewardState"));
+		Assert.Equal("Count_1", Save("LoginTotalCount"));
+		Assert.Equal("Count_1", Save("LoginCntCount"));
+		Assert.StartsWith("1 ", attend.mContinuityLoginText.text);
+
+		// The stamp comes a moment later; closing waits for it.
+		Assert.False(attend.mCheckObjList[0].activeSelf);
+		Run("press csAttendPopup.ButtonActionClose");
+		Assert.True(attend.gameObject.activeSelf);
+		Run("wait 1.5", "press csAttendPopup.ButtonActionClose");
+		Assert.True(attend.mCheckObjList[0].activeSelf);
+		Assert.False(attend.mContinuityCheckList[0].activeSelf);
+		Assert.False(attend.gameObject.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AttendanceStampWaitsForTheServersAnswer()
+	{
+		Play();
+		// The answer comes 2 s after the board opens (here: a 2 s frame), later than the stamp delay.
+		PlayerPrefs.SetString("LoginRewardState", "Y");
+		float frame = PlayerLoop.FrameTime;
+		PlayerLoop.FrameTime = 2f;
+		try { Run("press csMapObjController.MainUiOn"); }
+		finally { PlayerLoop.FrameTime = frame; }
+		Run("wait 2");
+
+		csAttendPopup attend = Find<csAttendPopup>();
+		Assert.True(attend.mCheckObjList[0].activeSelf);
+		Assert.False(attend.mContinuityCheckList[0].activeSelf);
+	}
+
+	[Fact]
+	public void AttendanceFifthDayInARowStampsTheStreakBoard()
+	{
+		// On the server: nine days of play, the last four in a row up to yesterday.
+		Start.Stop();
+		File.WriteAllText(Path.Combine(DataPath, "server", "gameserver.json"), "{\"nextUserId\":1001,\"nextMailNo\":0,\"users\":{\"1001\":{"
+			+ "\"USER_ID\":\"1001\",\"AUTH_TYPE\":\"guest\",\"AUTH_ID\":\"testUID\",\"ACCESSTOKEN\":\"t1001\",\"NICK\":\"P\",\"DATA_VERSION\":\"0\","
+			+ "\"userdata\":{},\"mail\":[],\"hunt\":{},\"products\":{},\"connect\":{\"LAST\":\"" + DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd")
+			+ "\",\"CNT\":4,\"CNT_TOTAL\":9}}}}");
+		Start.Boot(DataPath);
+		Play("LoginRewardState", "Y", "LoginCntCount", "Count_4", "LoginTotalCount", "Count_9");
+		csAttendPopup attend = Find<csAttendPopup>();
+		Assert.True(attend.mCheckObjList[8].activeSelf);
+		Assert.False(attend.mCheckObjList[9].activeSelf);
+		Assert.False(attend.mContinuityCheckList[0].activeSelf);
+
+		Run("wait 1.5");
+
+		Assert.True(attend.mCheckObjList[9].activeSelf);
+		Assert.True(attend.mContinuityCheckList[0].activeSelf);
+		Assert.False(attend.mContinuityCheckList[1].activeSelf);
+		Assert.Equal("Count_5", Save("LoginCntCount"));
+		Assert.Equal("Count_10", Save("LoginTotalCount"));
 	}
 }

@@ -22,7 +22,8 @@ public class csAttendPopup : csPopupBase
     private int mCheckObjIndex;
     private int mCntCheckObjIndex;
     private bool mCheckObjState;
-    private float mIngTime;
+    // Below 0 until the server answers; the stamp delay counts from the answer.
+    private float mIngTime = -1f;
 
     public void ShowPopup(csPopupController _popup)
     {
@@ -31,6 +32,7 @@ public class csAttendPopup : csPopupBase
         // The flag above is written before the request, so it stays "N" even if the request fails.
         csSolrofenHttpManager.GetInstance().LoginReward((JSONObject _jsonResult, bool _isSuccess) =>
         {
+            mIngTime = 0f;
             if (_isSuccess)
             {
                 Debug.Log("LoginReward Success");
@@ -140,9 +142,9 @@ public class csAttendPopup : csPopupBase
 
     void Update()
     {
-        // Fires once, after 1.5 s of unscaled time, so it also runs while timeScale is 0.
-        // mCheckObjState stops it from repeating.
-        if (!mCheckObjState)
+        // Fires once, 1.5 s of unscaled time after the server's answer, so it also runs while
+        // timeScale is 0. mCheckObjState stops it from repeating.
+        if (!mCheckObjState && mIngTime >= 0f)
         {
             mIngTime += Time.unscaledDeltaTime;
             if (mIngTime >= 1.5f)
