@@ -40,6 +40,14 @@ public abstract class PlayTest : GameTest
 		return popups.mSystemObj.activeSelf ? popups.mSystemText.text : null;
 	}
 
+	/// <summary>The mails on the server, as the client fetches them.</summary>
+	protected static List<Dictionary<string, string>> ServerMails()
+	{
+		csMailController.GetMailController().GetFromServerMail();
+		Run("wait 0.1");
+		return csMailController.GetMailController().GetServerMailInfo();
+	}
+
 	protected static string Save(string key)
 	{
 		return csPlayerSecure.GetInstance().GetString(key);
@@ -356,7 +364,7 @@ public class MapMailTests : PlayTest
 		box.ButtonActionRead();
 		Run("press csMailPopupController.ButtonActionGetItem", "wait 2");
 		Assert.Equal(2, Find<csShopBoxOpen>().GetBoxInfo(false).Count);
-		Assert.Equal(new[] { "Mat", "Mat" }, csMailController.GetMailController().GetServerMailInfo().Select(mail => mail["Type"]));
+		Assert.Equal(new[] { "Mat", "Mat" }, ServerMails().Select(mail => mail["Type"]));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
@@ -435,5 +443,38 @@ public class MapMailTests : PlayTest
 		Assert.False(attend.mContinuityCheckList[1].activeSelf);
 		Assert.Equal("Count_5", Save("LoginCntCount"));
 		Assert.Equal("Count_10", Save("LoginTotalCount"));
+	}
+
+	[Fact]
+	public void P41_AchievementRewardsPayAndRaiseTheLevel()
+	{
+		Play();
+		PlayerPrefs.SetString("Achieve_1_1_Value", "5");
+		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonActionLog", "press csLogPopup.ButtonActionReward 1", "wait 0.1");
+
+		// Slot 1 of the Junkyard: 500 gold and a box by mail.
+		Assert.Equal(3500, Cash(GOLD));
+		Assert.Contains(ServerMails(), mail => mail["Type"] == "Box" && mail["Type2"] == "3");
+		Assert.Equal("2", Save("Achieve_1_1_Level"));
+		Assert.Equal("1", Save("Achieve_ALl_Value"));
+
+		PlayerPrefs.SetString("Achieve_ALl_Value", "5");
+		Run("press csLogPopup.BUttonActionTap 0", "press csLogPopup.ButtonActionAllReward");
+		Assert.Equal(1, csGameInfoController.GetGameInfoController().GetEtcMaterialCount("Mat_SS_01"));
+		Assert.Equal("2", Save("Achieve_ALl_Level"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AchievementNotReachedOrAtTheTopPaysNothing()
+	{
+		Play("Achieve_2_3_Level", "10");
+		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonActionLog", "press csLogPopup.ButtonActionReward 2");
+		Assert.Equal("Not achieved yet.", SystemText());
+
+		Run("press csLogPopup.BUttonActionTap 1", "press csLogPopup.ButtonActionReward 3");
+		Assert.Equal("Already at the maximum level.", SystemText());
+		Assert.Equal("Max", Find<csLogPopup>().mButtonText[2].text);
+		Assert.Equal(3000, Cash(GOLD));
 	}
 }
