@@ -477,4 +477,55 @@ public class MapMailTests : PlayTest
 		Assert.Equal("Max", Find<csLogPopup>().mButtonText[2].text);
 		Assert.Equal(3000, Cash(GOLD));
 	}
+
+	[Fact]
+	public void P42_ResetSendsOuncesBackForAJackpot()
+	{
+		Play("MAX_PLAYER_OUNCE_Map01", "20", "MapOpenState_02", "Y", "MAX_PLAYER_OUNCE_Map02", "10");
+		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonActionReset", "press csPopupReset.ButtonActionReset");
+		Assert.Equal("Reset all ounces for a jackpot?", Find<csPopupController>().mNoticeDec.text);
+		Run("press csPopupController.ButtonActionNoticeOk");
+
+		// 30 ounces: 30^1.8 + 30 × 250 gold, 30 energy, one box.
+		int gold = (int)(Mathf.Pow(30, 1.8f) + 30 * 250);
+		Assert.Equal(3000 + gold, Cash(GOLD));
+		Assert.Equal("230", csPlayGameController.GetPlayGameController().GetCurrentEnergy());
+		Assert.Equal("1", Save("TotalResetCount"));
+		Assert.Equal(2, csGameInfoController.GetGameInfoController().GetTotalOunce());
+		Assert.Single(ServerMails(), mail => mail["Key"] == "Box13");
+
+		// The result closes after both reveals, into the first map.
+		Run("press csPopupReset.ButtonActionResetEnd");
+		Assert.NotNull(Find<csPopupReset>());
+		Run("press csPopupReset.Listener ItemOpenEnd", "press csPopupReset.Listener ItemOpenEnd", "press csPopupReset.ButtonActionResetEnd");
+		Assert.Null(Find<csPopupReset>());
+		Assert.Equal("Map01", csGameInfoController.GetGameInfoController().GetCurrentMapKey());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P42_ResetAfterAnAdDoublesTheJackpot()
+	{
+		Play("MAX_PLAYER_OUNCE_Map01", "150");
+		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonActionReset", "press csPopupReset.ButtonActionAd");
+
+		int gold = (int)(Mathf.Pow(150, 1.8f) + 150 * 250);
+		Assert.Equal(3000 + 2 * gold, Cash(GOLD));
+		Assert.Equal("500", csPlayGameController.GetPlayGameController().GetCurrentEnergy());
+		// 150 ounces earn a second box; both come in one mail.
+		Assert.Equal("2", ServerMails().Single(mail => mail["Key"] == "Box13")["Count"]);
+		Assert.Equal("1", Save("MAX_PLAYER_OUNCE_Map01"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ResetNeedsThirtyOuncesMoreEachTime()
+	{
+		Play("MAX_PLAYER_OUNCE_Map01", "39", "TotalResetCount", "1");
+		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonActionReset", "press csPopupReset.ButtonActionReset");
+
+		Assert.Equal("Not enough ounces for a reset.", SystemText());
+		Assert.Equal("40'Oz", Find<csPopupReset>().mNeedOunce.text);
+		Assert.False(Find<csPopupController>().mNoticeObj.activeSelf);
+	}
 }
