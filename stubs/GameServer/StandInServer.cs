@@ -335,7 +335,7 @@ namespace GameServer
 			return reply.ToJsonString(JsonOptions);
 		}
 
-		// Finds the account by authType + authId, creating it on first login.
+		// Finds the account by authType + authId, creating it on first login (without a nickname: the prologue asks for one).
 		JsonObject Login(Dictionary<string, string> form)
 		{
 			string authType = form.GetValueOrDefault("authType", "guest");
@@ -349,7 +349,7 @@ namespace GameServer
 				user = new JsonObject
 				{
 					["USER_ID"] = id.ToString(), ["AUTH_TYPE"] = authType, ["AUTH_ID"] = authId, ["ACCESSTOKEN"] = Guid.NewGuid().ToString("N"),
-					["NICK"] = "Player" + id, ["DATA_VERSION"] = "0", ["userdata"] = new JsonObject(), ["mail"] = new JsonArray(),
+					["NICK"] = string.Empty, ["DATA_VERSION"] = "0", ["userdata"] = new JsonObject(), ["mail"] = new JsonArray(),
 					["connect"] = new JsonObject { ["LAST"] = string.Empty, ["CNT"] = 0, ["CNT_TOTAL"] = 0 },
 					["hunt"] = new JsonObject(), ["products"] = new JsonObject()
 				};
