@@ -561,6 +561,7 @@ public class csLoginController : csEventListener
                 csDataReadWriteManager.GetInstance().TryToStartSaveManager(int.Parse(version));
 
                 mLoadingObj.SetActive(true);        //시간
+                VersionCheck();
             }
             else
             {

@@ -160,6 +160,8 @@ namespace GameServer
 			switch (path)
 			{
 				case "/check/version.json":
+					// The newest app build; "android" in the state file, 1 unless set there.
+					return "{\"android\":\"" + ((string)mState["android"] ?? "1") + "\"}";
 				case "/check/server.json":
 					return "{\"android\":\"1\"}";
 				case "/util/time":
@@ -193,6 +195,8 @@ namespace GameServer
 					reply["END_DT"] = monthEnd;
 					return reply.ToJsonString(JsonOptions);
 			}
+			if (path == "/becomeCoupon/init/excuteGenerateUser.ctv")
+				return "{\"code\":\"Y\",\"desc\":\"" + Guid.NewGuid().ToString("N") + "\"}";
 			if (path.StartsWith("/becomeCoupon/"))
 				return "{\"code\":\"N\",\"desc\":\"unknown coupon\"}";
 
@@ -340,6 +344,8 @@ namespace GameServer
 		{
 			string authType = form.GetValueOrDefault("authType", "guest");
 			string authId = form.GetValueOrDefault("authId", string.Empty);
+			if (authId == string.Empty)
+				return Status("-3", "no auth id");
 			JsonObject users = mState["users"].AsObject();
 			JsonObject user = users.Select(p => p.Value.AsObject()).FirstOrDefault(u => (string)u["AUTH_TYPE"] == authType && (string)u["AUTH_ID"] == authId);
 			if (user == null)

@@ -1,0 +1,236 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The first scenes from the start: logo (T-1..T-3), intro and sign-in (I-2..I-9), loading (L-1).
+/// I-1 (the intro loads the tables) is in TableTests.</summary>
+public class IntroTests : GameTest
+{
+	/// <summary>Opens the intro; the intro scene keeps its provider picker, touch area, loading mark and
+	/// notice hidden until the code shows them.</summary>
+	static csLoginController EnterIntro()
+	{
+		Run("scene SceneIntro", "wait 0.1");
+		csLoginController login = (csLoginController)Start.Find("csLoginController");
+		foreach (GameObject hidden in new[] { login.mAndroidObj, login.mTouchObj, login.mLoadingObj, login.mNoticePopup })
+			hidden.SetActive(false);
+		return login;
+	}
+
+	[Fact]
+	public void T1_LogoSetsTheScreenAndStartsTheAdsAndAccounts()
+	{
+		Application.targetFrameRate = -1;
+		Screen.sleepTimeout = 0;
+		Run("wait 0.1");
+
+		Assert.Equal(60, Application.targetFrameRate);
+		Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
+		Assert.Equal(ScreenOrientation.AutoRotation, Screen.orientation);
+		Assert.False(Screen.autorotateToPortrait);
+		Assert.NotNull(Start.Find("csMovieAdController"));
+	}
+
+	[Fact]
+	public void T2_OnlyTheLogoEventLeavesForTheIntro()
+	{
+		Run("press csLanguageController.Listener AnimEnd");
+		Assert.Equal("SceneLogo", PlayerLoop.SceneName);
+
+		Run("press csLanguageController.Listener Logo");
+		Assert.Equal("SceneIntro", PlayerLoop.SceneName);
+	}
+
+	[Fact]
+	public void T3_AnUnlistedLanguagePicksTheKoreanTable()
+	{
+		Application.systemLanguage = SystemLanguage.Unknown;
+		LO.SetStaticInfo(null);
+		try
+		{
+			Run("scene SceneLoading", "wait 0.1");
+
+			Assert.Equal("ko", csLanguageController.GetLanguageString());
+			Assert.Contains("LoadingController/loadingText: \"팁: ", Run("show"));
+		}
+		finally
+		{
+			Application.systemLanguage = SystemLanguage.English;
+			LO.SetStaticInfo(null);
+		}
+	}
+
+	[Fact]
+	public void I2_StoredLoginTakesTheSoundSettingsFromTheSave()
+	{
+		csSolrofenAccountManager.GetInstance().SetUserLoginInfo("guest", "device-1");
+		csPlayerSecure.GetInstance().SetString("BgmState", "N");
+		AudioController.SetCategoryVolume("BGM", 1);
+		AudioController.SetCategoryVolume("EFFECT", 0);
+		csSoundDelegater.StopBGM("Intro&End");
+		csLoginController login = EnterIntro();
+
+		Assert.Equal(0f, AudioController.GetCategoryVolume("BGM"));
+		Assert.Equal(1f, AudioController.GetCategoryVolume("EFFECT"));
+		Assert.True(AudioController.IsPlaying("Intro&End"));
+		Assert.Equal(new[] { false, true, false, false }, login.mIntroTextImage.Select(g => g.activeSelf));
+	}
+
+	[Fact]
+	public void I3_SkipPlaysTheSkipAndShowsTheTouchArea()
+	{
+		csLoginController login = EnterIntro();
+		Run("press csLoginController.ButtonActionSkip");
+
+		Assert.Equal(new[] { "Skip" }, login.mIntroAnim.triggers);
+		Assert.True(login.mTouchObj.activeSelf);
+	}
+
+	[Fact]
+	public void I3_OfflineTheTouchAreaNeverShows()
+	{
+		Application.internetReachability = NetworkReachability.NotReachable;
+		try
+		{
+			csLoginController login = EnterIntro();
+			Run("press csLoginController.Listener AnimEnd", "press csLoginController.ButtonActionSkip");
+
+			Assert.False(login.mTouchObj.activeSelf);
+			Assert.Empty(login.mIntroAnim.triggers);
+		}
+		finally
+		{
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		}
+	}
+
+	[Fact]
+	public void I4_StartWithoutAStoredLoginShowsTheProviders()
+	{
+		csLoginController login = EnterIntro();
+		Run("press csLoginController.ButtonActionStart", "wait 1");
+
+		Assert.True(login.mAndroidObj.activeSelf);
+		Assert.Equal("", PlayerPrefs.GetString("PlayerAccessToken"));
+		Assert.Equal("SceneIntro", PlayerLoop.SceneName);
+	}
+
+	[Fact]
+	public void I4_StartWithAStoredLoginSignsInAgainWithoutTheDaysReward()
+	{
+		EnterIntro();
+		Run("press csLoginController.ButtonActoinLoginGuest", "wait 1");
+		string token = PlayerPrefs.GetString("PlayerAccessToken");
+		PlayerPrefs.DeleteKey("PlayerAccessToken");
+
+		EnterIntro();
+		Run("press csLoginController.ButtonActionStart", "wait 1");
+
+		Assert.Equal(token, PlayerPrefs.GetString("PlayerAccessToken"));
+		Assert.Equal("N", PlayerPrefs.GetString("LoginRewardState"));
+		Assert.Equal("SceneLoading", PlayerLoop.SceneName);
+	}
+
+	[Fact]
+	public void I5_ProviderSignInKeepsTheProviderLogin()
+	{
+		EnterIntro();
+		Run("press csLoginController.ButtonActionGooglePlus", "wait 1");
+
+		Assert.Equal("google", PlayerPrefs.GetString("LoginType"));
+		Assert.Equal(PlayerPrefs.GetString("DeviceUID"), PlayerPrefs.GetString("LoginUID"));
+		Assert.NotEqual("", PlayerPrefs.GetString("PlayerAccessToken"));
+		Assert.Equal("SceneLoading", PlayerLoop.SceneName);
+	}
+
+	[Fact]
+	public void I6_RefusedLoginKeepsNoSessionAndStaysOnTheIntro()
+	{
+		csLoginController login = EnterIntro();
+		login.LoginDoneListener("guest", "", "");
+		Run("wait 1");
+
+		Assert.Contains("AccToken Error ResponseStatus_Fail", PlayerLoop.Log);
+		Assert.Equal("", PlayerPrefs.GetString("PlayerAccessToken"));
+		Assert.Equal("", PlayerPrefs.GetString("LoginType"));
+		Assert.False(login.mLoadingObj.activeSelf);
+		Assert.Equal("SceneIntro", PlayerLoop.SceneName);
+	}
+
+	[Fact]
+	public void I7_GuestSignInThenTheDailyDataEnterTheLoading()
+	{
+		EnterIntro();
+		Run("press csLoginController.ButtonActoinLoginGuest", "wait 1");
+
+		DateTime now = DateTime.Now;
+		Assert.Matches("^[0-9a-f]{32}$", PlayerPrefs.GetString("PlayerAccessToken"));
+		Assert.Equal("1001", PlayerPrefs.GetString("PlayerUID"));
+		Assert.Equal("Player1001", PlayerPrefs.GetString("PlayerNickName"));
+		Assert.Equal("guest", PlayerPrefs.GetString("LoginType"));
+		Assert.Equal("0", PlayerPrefs.GetString("UserDataVersion"));
+		Assert.Equal(now.ToString("yyyy-MM-dd"), PlayerPrefs.GetString("ServerDate"));
+		Assert.NotEqual("", PlayerPrefs.GetString("DailyDungeonType"));
+		Assert.Equal("1", PlayerPrefs.GetString("ExEventKey"));
+		Assert.Equal("HUNT_" + now.ToString("yyyyMM"), PlayerPrefs.GetString("HuntEventKey"));
+		Assert.Equal("500", PlayerPrefs.GetString("HuntEventPoint_2"));
+		Assert.Equal("Y", PlayerPrefs.GetString("LoginRewardState"));
+		Assert.Equal("SceneLoading", PlayerLoop.SceneName);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void I8_OutdatedAppShowsTheNoticeAndExitOpensTheStore()
+	{
+		Directory.CreateDirectory(Path.Combine(DataPath, "server"));
+		File.WriteAllText(Path.Combine(DataPath, "server", "gameserver.json"), "{\"android\":\"2\",\"nextUserId\":1000,\"nextMailNo\":0,\"users\":{}}");
+		Start.Boot(DataPath);
+		csLoginController login = EnterIntro();
+		Run("press csLoginController.ButtonActoinLoginGuest", "wait 1");
+
+		Assert.Equal("SceneIntro", PlayerLoop.SceneName);
+		Assert.True(login.mNoticePopup.activeSelf);
+		Assert.False(login.mLoadingObj.activeSelf);
+		Assert.Equal("Please update the game.", login.mBodyText.text);
+
+		Run("press csLoginController.ButtonActionExit");
+		Assert.Contains("MoveOtherProcess https://play.google.com/store/apps/details?id=com.solrofen.irobo", PlayerLoop.Log);
+		Assert.True(PlayerLoop.QuitRequested);
+	}
+
+	[Fact]
+	public void I9_TestButtonsSwitchTheTutorial()
+	{
+		EnterIntro();
+		Run("press csLoginController.ButtonActionTestTutorialN");
+		Assert.Equal("N", PlayerPrefs.GetString("TutorialState"));
+
+		Run("press csLoginController.ButtonActionTestTutorialY");
+		Assert.Equal("Y", PlayerPrefs.GetString("TutorialState"));
+	}
+
+	[Fact]
+	public void L1_FirstRunShowsATipThenThePrologue()
+	{
+		Run("scene SceneLoading", "wait 2.9");
+		Assert.Equal("SceneLoading", PlayerLoop.SceneName);
+		Assert.Contains("LoadingController/loadingText: \"Tip: ", Run("show"));
+
+		Run("wait 0.2");
+		Assert.Equal("SceneStorymode", PlayerLoop.SceneName);
+		Assert.Equal("Scene0", PlayerPrefs.GetString("StoryType"));
+		Assert.Equal("1", PlayerPrefs.GetString("StoryIndex"));
+	}
+
+	[Fact]
+	public void L1_AfterThePrologueTheLoadingOpensThePlayScene()
+	{
+		csPlayerSecure.GetInstance().SetString("PrologueState", "Y");
+		Run("scene SceneLoading", "wait 3.1");
+
+		Assert.Equal("ScenePlay", PlayerLoop.SceneName);
+		Assert.Equal("", PlayerPrefs.GetString("StoryType"));
+	}
+}
