@@ -30,6 +30,7 @@ public static class Start
 			"csMiniTextMode", "csStoryItemPopupMode" } } },
 		// The main-menu scene: nothing in the code loads it, and its name never appears there.
 		{ "SceneMain", new[] { new[] { "MainController", "csMainGameController" } } },
+		{ "SceneTest", new[] { new[] { "TestController", "csTestAdmob", "csTestHttpConnection", "csTestLabelSize", "csTestNguiAnimation", "csTestNumberDigit", "csTestSocial" } } },
 	};
 
 	/// <summary>Server hosts the code names as fixed addresses; the stand-in server answers them all.</summary>
@@ -40,6 +41,7 @@ public static class Start
 	/// <summary>Starts the server and the engine on a data folder and loads the first scene.</summary>
 	public static void Boot(string dataPath)
 	{
+		System.Reflection.Assembly.Load("Assembly-CSharp");
 		if (server != null) server.Dispose();
 		server = StandInServer.Start(Path.Combine(dataPath, "server"));
 		Environment.SetEnvironmentVariable("ONEP_SERVER", server.BaseUrl);
