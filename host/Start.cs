@@ -48,7 +48,6 @@ public static class Start
 		PlayerLoop.Reset(dataPath);
 		PlayerLoop.HostMap.Clear();
 		foreach (string host in FixedHosts) PlayerLoop.HostMap[host] = new Uri(server.BaseUrl).Authority;
-		AppDomain.CurrentDomain.Load("Assembly-CSharp"); // the scenes' component types live there
 		PlayerLoop.SceneBuilder = BuildScene;
 		SceneManager.LoadScene(FirstScene);
 	}
