@@ -177,6 +177,10 @@ public class IntroTests : GameTest
 		Assert.Equal("HUNT_" + now.ToString("yyyyMM"), PlayerPrefs.GetString("HuntEventKey"));
 		Assert.Equal("500", PlayerPrefs.GetString("HuntEventPoint_2"));
 		Assert.Equal("Y", PlayerPrefs.GetString("LoginRewardState"));
+		// The day timer runs to the next half hour of the server's clock (and has counted down since).
+		int halfHour = ((now.Minute < 30 ? 30 : 60) - now.Minute) * 60;
+		Assert.Equal(now.Minute < 30, csTimerCheckedUtill.GetTimerUtill().GetDayState());
+		Assert.InRange(csTimerCheckedUtill.GetTimerUtill().GetDayRemainingTime(), halfHour - 2, halfHour);
 		Assert.Equal("SceneLoading", PlayerLoop.SceneName);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
