@@ -594,6 +594,15 @@ namespace UnityEngine
 				}
 				return;
 			}
+			if (value != null && type == typeof(GameObject) && owner != null)
+			{
+				// A blank child carrying the listed components, as the missing scene's object would.
+				GameObject child = Child(owner, f.Name, null, nested, depth).gameObject;
+				foreach (string n in value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+					Fill(AddComponent(child, FindType(n), building == null), nested, depth + 1);
+				f.SetValue(target, child);
+				return;
+			}
 			if (value != null && !IsObjectType(type)) { f.SetValue(target, Convert(value, type)); return; }
 			if (current != null && !(current is Object && !(Object)current)) return;
 			object filled = NewValue(type, owner, f.Name, nested, depth, false);
@@ -650,6 +659,9 @@ namespace UnityEngine
 		{
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(owner.transform, false);
+			string value;
+			if (nested.TryGetValue("active", out value)) go.active = bool.Parse(value);
+			if (nested.TryGetValue("tag", out value)) go.tag = value;
 			if (type == null || typeof(Transform).IsAssignableFrom(type)) return go.transform;
 			Component c = AddComponent(go, type, building == null);
 			Fill(c, nested, depth + 1);
