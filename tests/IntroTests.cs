@@ -8,15 +8,10 @@ using Xunit;
 /// I-1 (the intro loads the tables) is in TableTests.</summary>
 public class IntroTests : GameTest
 {
-	/// <summary>Opens the intro; the intro scene keeps its provider picker, touch area, loading mark and
-	/// notice hidden until the code shows them.</summary>
 	static csLoginController EnterIntro()
 	{
 		Run("scene SceneIntro", "wait 0.1");
-		csLoginController login = (csLoginController)Start.Find("csLoginController");
-		foreach (GameObject hidden in new[] { login.mAndroidObj, login.mTouchObj, login.mLoadingObj, login.mNoticePopup })
-			hidden.SetActive(false);
-		return login;
+		return (csLoginController)Start.Find("csLoginController");
 	}
 
 	[Fact]
