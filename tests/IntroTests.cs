@@ -163,7 +163,7 @@ public class IntroTests : GameTest
 		DateTime now = DateTime.Now;
 		Assert.Matches("^[0-9a-f]{32}$", PlayerPrefs.GetString("PlayerAccessToken"));
 		Assert.Equal("1001", PlayerPrefs.GetString("PlayerUID"));
-		Assert.Equal("Player1001", PlayerPrefs.GetString("PlayerNickName"));
+		Assert.Equal("", PlayerPrefs.GetString("PlayerNickName"));	// a new account has no nickname until the prologue sets one
 		Assert.Equal("guest", PlayerPrefs.GetString("LoginType"));
 		Assert.Equal("0", PlayerPrefs.GetString("UserDataVersion"));
 		Assert.Equal(now.ToString("yyyy-MM-dd"), PlayerPrefs.GetString("ServerDate"));
