@@ -1,0 +1,416 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The story scene (S-1..S-9): episodes set up from the save, the dialogue, monologue, in-field and
+/// art-caption steps, the scene changes, the end of an episode and the ending credits.</summary>
+public class StoryTests : GameTest
+{
+	static csStorySceneController Story { get { return (csStorySceneController)Start.Find("csStorySceneController"); } }
+
+	/// <summary>Opens the story scene on a saved episode, as the loading scene or the story chooser does.</summary>
+	static csStorySceneController Episode(string type, string index)
+	{
+		csPlayerSecure.GetInstance().SetString("StoryType", type);
+		csPlayerSecure.GetInstance().SetString("StoryIndex", index);
+		Run("scene SceneStorymode", "wait 0.1");
+		return Story;
+	}
+
+	/// <summary>Opens the episode and lets its start animation end ("Start").</summary>
+	static csStorySceneController Begin(string type, string index)
+	{
+		Episode(type, index);
+		Run("press csStorySceneController.Listener Start");
+		return Story;
+	}
+
+	static string TextBox()
+	{
+		csStoryTextBox box = Object.FindObjectOfType<csStoryTextBox>();
+		return box == null ? null : box.mText.text;
+	}
+
+	static void SignIn()
+	{
+		Run("scene SceneIntro", "wait 0.1", "press csLoginController.ButtonActoinLoginGuest", "wait 1");
+	}
+
+	[Fact]
+	public void S1_FirstRunGoesFromTheLogoThroughTheIntroAndLoadingToThePrologue()
+	{
+		Run("press csLanguageController.Listener Logo", "wait 0.1", "press csLoginController.ButtonActoinLoginGuest", "wait 1");
+		Assert.Equal("SceneLoading", PlayerLoop.SceneName);
+		Run("wait 3.1");
+
+		csStorySceneController story = Story;
+		Assert.Equal("SceneStorymode", PlayerLoop.SceneName);
+		Assert.Equal("Prologue", story.mTitleText.text);
+		Assert.True(story.mStory_0_Bg.activeSelf);
+		Assert.Equal(new[] { "S_Huez" }, story.mRobotContainer.Keys);
+		// No nickname yet: the prologue cannot be skipped.
+		Assert.False(story.mSkipButtonObj.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void S1_EnterInTheStoryChooserSetsUpThatEpisode()
+	{
+		csPlayerSecure.GetInstance().SetString("PrologueState", "Y");
+		Run("scene ScenePlay", "wait 0.5", "press csPlayGameController.ButtonActionStoryPopup");
+		csStoryPopup chooser = (csStoryPopup)Start.Find("csStoryPopup");
+		chooser.Listener("ButtonAction", new Dictionary<string, string> { { "INFO", "3" } });
+		chooser.Listener("Enter", new Dictionary<string, string> { { "INFO", "4" } });
+		Run("wait 0.1");
+
+		csStorySceneController story = Story;
+		Assert.Equal("SceneStorymode", PlayerLoop.SceneName);
+		Assert.Equal("Manual", PlayerPrefs.GetString("StoryModeMoveState"));
+		Assert.Equal("Episode 3-4", story.mTitleText.text);
+		Assert.Equal("Story_BGM_3", csSoundDelegater.mCurrentBGM);
+		Assert.Equal(new[] { false, false, true, false, false, false }, story.mBgList.Select(b => b.activeSelf));
+		Assert.Equal(new[] { "S_Huez", "S_Hui", "S_Jullu" }, story.mRobotContainer.Keys);
+		Assert.Equal(new[] { "off" }, story.mRobotContainer["S_Jullu"].GetComponent<csStoryCharacterController>().mAnim.triggers);
+		// S_Huez faces the other way (mirrored), S_Hui keeps the prefab's facing.
+		Assert.Equal(-1f, story.mRobotContainer["S_Huez"].transform.localScale.x);
+		Assert.Equal(1f, story.mRobotContainer["S_Hui"].transform.localScale.x);
+	}
+
+	[Theory]
+	[InlineData("Scene0", "1", true, null, false)]
+	[InlineData("Scene2", "1", false, "Here we go.", false)]
+	[InlineData("Scene7", "1", false, null, true)]
+	public void S2_BeginStartsTheDialogueTheInFieldStoryOrTheCredits(string type, string index, bool dialogue, string textBox, bool credits)
+	{
+		csStorySceneController story = Begin(type, index);
+
+		Assert.False(story.mStartObj.activeSelf);
+		Assert.Equal(dialogue, story.mDialogueMode.mDialogueObj.activeSelf);
+		Assert.Equal(textBox, TextBox());
+		Assert.Equal(credits, story.mEndingCredit.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void S3_TappingTheDialogueShowsTheNextLine()
+	{
+		csStorySceneController story = Begin("Scene0", "1");
+		story.mDialogueMode.ShowDialogue("0", "1", "10");
+		Assert.Equal("Hey! Can you hear me?", story.mDialogueMode.mText.text);
+		Assert.True(story.mDialogueMode.mRightImage.gameObject.activeSelf);
+
+		Run("press csDialogueMode.ButtonActionTextBox");
+
+		Assert.Equal("Huez", story.mDialogueMode.mName.text);
+		Assert.Equal("Who is there?", story.mDialogueMode.mText.text);
+		Assert.Equal("Story_Huez", story.mDialogueMode.mLeftImage.sprite.name);
+		Assert.True(story.mDialogueMode.mLeftImage.gameObject.activeSelf);
+		Assert.False(story.mDialogueMode.mRightImage.gameObject.activeSelf);
+	}
+
+	/// <summary>The row's NextType picks the next step: in-field, monologue, art caption or the end.</summary>
+	[Theory]
+	[InlineData("45", "house emoticon")]
+	[InlineData("24", "monologue")]
+	[InlineData("13", "art caption")]
+	[InlineData("53", "end")]
+	public void S3_NextTypeOfTheLinePicksTheNextStep(string number, string next)
+	{
+		csStorySceneController story = Begin("Scene0", "1");
+		story.mDialogueMode.ShowDialogue("0", "1", number);
+
+		Run("press csDialogueMode.ButtonActionTextBox");
+
+		Assert.False(story.mDialogueMode.mDialogueObj.activeSelf);
+		Assert.Equal(next == "house emoticon", story.mHouseEmo_2.activeSelf);
+		Assert.Equal(next == "monologue", story.mMonologeMode.mMonologObj.activeSelf);
+		Assert.Equal(next == "art caption", story.mItemPopupMode.mItemPopup.activeSelf);
+		Assert.Equal(next == "end", story.mEndObj.activeSelf);
+	}
+
+	[Fact]
+	public void S4_TheMonologueAsksForANameAndTheServerTakesIt()
+	{
+		SignIn();
+		csStorySceneController story = Episode("Scene0", "1");
+		story.mMonologeMode.ShowMonolog("0", "1", "25");
+		Assert.Equal("Enter a name.", story.mMonologeMode.mText.text);
+
+		Run("press csMonologueMode.ButtonActionTextBox");
+		Assert.True(story.mNickNamePopup.activeSelf);
+
+		Run("press csNickNamePopup.InputNickName Robo", "press csNickNamePopup.ButtonActionOk");
+
+		Assert.Equal("Robo", PlayerPrefs.GetString("PlayerNickName"));
+		Assert.False(story.mNickNamePopup.activeSelf);
+		Assert.Equal("Nice to meet you. Come, let us go home.", story.mDialogueMode.mText.text);
+		Assert.True(story.mDialogueMode.mDialogueObj.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void S4_ANameTheServerRefusesKeepsThePopupOpen()
+	{
+		SignIn();
+		csStorySceneController story = Episode("Scene0", "1");
+		story.mMonologeMode.ShowMonolog("0", "1", "26");
+
+		Run("press csNickNamePopup.ButtonActionOk");
+
+		Assert.Contains("NickName Error", PlayerLoop.Log);
+		Assert.Equal("", PlayerPrefs.GetString("PlayerNickName"));
+		Assert.True(story.mNickNamePopup.activeSelf);
+		Assert.False(story.mDialogueMode.mDialogueObj.activeSelf);
+	}
+
+	[Fact]
+	public void S4_WithANicknameThePrologueCanBeSkippedAndTheNameStepPasses()
+	{
+		PlayerPrefs.SetString("PlayerNickName", "Robo");
+		csStorySceneController story = Episode("Scene0", "1");
+		Assert.True(story.mSkipButtonObj.activeSelf);
+
+		story.mMonologeMode.ShowMonolog("0", "1", "26");
+
+		Assert.False(story.mNickNamePopup.activeSelf);
+		Assert.Equal("Nice to meet you. Come, let us go home.", story.mDialogueMode.mText.text);
+	}
+
+	[Fact]
+	public void S4_TheSilentMonologueStepGoesOnAfterThreeSecondsOrATap()
+	{
+		csStorySceneController story = Begin("Scene0", "1");
+		story.mMonologeMode.ShowMonolog("0", "1", "7");
+		Run("press csMonologueMode.ButtonActionTextBox", "wait 2.8");
+		Assert.Equal("Power low. Systems shutting down.", story.mMonologeMode.mText.text);
+
+		Run("wait 0.3");
+		Assert.Equal("Reboot sequence started.", story.mMonologeMode.mText.text);
+
+		// A tap on the silent step cancels its timer: the story moves once.
+		story.mMonologeMode.ShowMonolog("0", "1", "8");
+		Run("press csMonologueMode.ButtonActionTextBox", "wait 3.5");
+		Assert.Equal("Reboot sequence started.", story.mMonologeMode.mText.text);
+		Assert.True(story.mMonologeMode.mMonologObj.activeSelf);
+	}
+
+	[Fact]
+	public void S5_TheInFieldStoryRunsOnTimeAndTaps()
+	{
+		csStorySceneController story = Begin("Scene0", "1");
+		Run("press csDialogueMode.ButtonActionTextBox", "wait 2.9");
+		Assert.NotNull(GameObject.Find("Fx_Boom"));
+		Assert.Null(TextBox());
+
+		Run("wait 0.2");
+		Assert.Equal("What was that sound?", TextBox());
+
+		Run("press csStoryTextBox.ButtonActionTouch");
+
+		Assert.Null(TextBox());
+		Assert.True(story.mMiniTextMode.mNoiseObj.activeSelf);
+		Assert.Equal(new[] { "noise" }, story.mMiniTextMode.mNoiseObj.GetComponent<Animator>().triggers);
+		Assert.Equal(new[] { "wake" }, story.mCamAnim.triggers);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void S5_AnAttackStepGoesOnAfterItsHit()
+	{
+		csStorySceneController story = Begin("Scene2", "2");
+		csStoryCharacterController huez = story.mRobotContainer["S_Huez"].GetComponent<csStoryCharacterController>();
+		Assert.Equal(new[] { "attack" }, huez.mAnim.triggers);
+
+		huez.Listener("AttackTiming");
+		Assert.False(story.mRobotContainer.ContainsKey("S_Mon"));
+		Assert.NotNull(GameObject.Find("FX_atk_Crash"));
+		Run("wait 0.9");
+		Assert.False(story.mEndObj.activeSelf);
+
+		Run("wait 0.2");
+		Assert.True(story.mEndObj.activeSelf);
+	}
+
+	[Fact]
+	public void S5_AMoveStepGoesOnWhenTheWalkEnds()
+	{
+		csStorySceneController story = Begin("Scene1", "2");
+		GameObject hui = story.mRobotContainer["S_Hui"];
+		story.mMiniTextMode.ShowInGameStory("1", "2", "9");
+
+		Run("wait 2");
+		Assert.False(story.mEndObj.activeSelf);
+
+		Run("wait 2");
+		Assert.Equal(new[] { "walk", "idle" }, hui.GetComponent<csStoryCharacterController>().mAnim.triggers);
+		Assert.InRange(hui.transform.localPosition.x, 6.9f, 7f);
+		Assert.True(story.mEndObj.activeSelf);
+	}
+
+	[Fact]
+	public void S5_EmoticonsShowOverTheCharactersForTwoSeconds()
+	{
+		csStorySceneController story = Begin("Scene6", "1");
+		story.mMiniTextMode.ShowInGameStory("6", "1", "5");
+		csEmoticonController emoticon = Object.FindObjectsOfType<csEmoticonController>().Single(e => e.transform.parent == story.mMiniTextMode.mUiCanvas);
+
+		Assert.Equal(1, emoticon.mEmoticonList.FindIndex(e => e.activeSelf));
+		Assert.Contains("disable", story.mRobotContainer["S_Light"].GetComponent<csStoryCharacterController>().mAnim.triggers);
+		Run("wait 2.1");
+
+		Assert.True(emoticon == null);
+		Assert.True(story.mEndObj.activeSelf);
+	}
+
+	[Fact]
+	public void S6_TheArtCaptionShowsTheFindAndNextGoesOn()
+	{
+		csStorySceneController story = Begin("Scene0", "1");
+		story.mDialogueMode.ShowDialogue("0", "1", "13");
+		Run("press csDialogueMode.ButtonActionTextBox");
+
+		csStoryItemPopupMode caption = story.mItemPopupMode;
+		Assert.Equal("Old Core", caption.mItemName.text);
+		Assert.Equal("This core was in your chest.", caption.mText.text);
+		Assert.Equal("Hui", caption.mCharName.text);
+		Assert.Equal("Art_Core", caption.mItemImage.sprite.name);
+
+		Run("press csStoryItemPopupMode.ButtonActionNext");
+		Assert.False(caption.mItemPopup.activeSelf);
+		Assert.Equal("It still works. So do you.", story.mDialogueMode.mText.text);
+
+		// The last caption of episode 1-1 ends the episode.
+		caption.ShowItemPopup("1", "1", "7");
+		Run("press csStoryItemPopupMode.ButtonActionNext");
+		Assert.True(story.mEndObj.activeSelf);
+	}
+
+	[Fact]
+	public void S7_ThePrologueChangesToTheHouseMidway()
+	{
+		csStorySceneController story = Begin("Scene0", "1");
+		story.mDialogueMode.ShowDialogue("0", "1", "27");
+		Run("press csDialogueMode.ButtonActionTextBox");
+		Assert.True(story.mSceneChangeObj.activeSelf);
+
+		Run("press csStorySceneController.Listener SceneNext");
+		Assert.False(story.mStory_0_Bg.activeSelf);
+		Assert.True(story.mHuezHouseObj.activeSelf);
+		Assert.True(story.mHuiObj.activeSelf);
+
+		Run("press csStorySceneController.Listener SceneEnd");
+		Assert.False(story.mSceneChangeObj.activeSelf);
+		Assert.True(story.mHouseEmo_1.activeSelf);
+		Assert.True(story.mHouseEmo_1.GetComponent<csEmoticonController>().mEmoticonList[1].activeSelf);
+		Assert.Equal("Intro&End", csSoundDelegater.mCurrentBGM);
+
+		Run("wait 1.1");
+		Assert.False(story.mHouseEmo_1.activeSelf);
+		Assert.Equal("So this is home.", TextBox());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void S7_Episode6_4ChangesInto6_5AndSavesIt()
+	{
+		csStorySceneController story = Episode("Scene6", "4");
+		Assert.True(story.mFactoryObj.activeSelf && story.m6_4_Obj.activeSelf);
+		story.EndAnim();
+		Assert.True(story.mSceneChangeObj.activeSelf);
+		Assert.False(story.mEndObj.activeSelf);
+
+		Run("press csStorySceneController.Listener SceneNext");
+		Assert.Equal("5", PlayerPrefs.GetString("StoryIndex"));
+		Assert.False(story.m6_4_Obj.activeSelf);
+		Assert.Equal(new Vector3(-2.5f, -2.5f, 0f), story.mRobotContainer["S_Huez"].transform.position);
+
+		Run("press csStorySceneController.Listener SceneEnd");
+		Assert.Equal("...", TextBox());
+		story.EndAnim();
+		Assert.True(story.mEndObj.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void S8_TheFirstPrologueEndSavesItAndPlaysEpisode1_1()
+	{
+		csStorySceneController story = Begin("Scene0", "1");
+		story.mDialogueMode.ShowDialogue("0", "1", "53");
+		Run("press csDialogueMode.ButtonActionTextBox");
+		Assert.True(story.mEndObj.activeSelf);
+
+		Run("press csStorySceneController.Listener End");
+		Assert.Equal("Y", PlayerPrefs.GetString("PrologueState"));
+		Assert.Equal("Scene1", PlayerPrefs.GetString("StoryType"));
+		Assert.Equal("1", PlayerPrefs.GetString("StoryIndex"));
+
+		Run("wait 1.1");
+		Assert.Equal("SceneStorymode", PlayerLoop.SceneName);
+		Assert.Equal("Episode 1-1", Story.mTitleText.text);
+		Assert.Equal(new[] { "S_Hui", "S_Huez", "S_Mon" }, Story.mRobotContainer.Keys);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	/// <summary>A replayed prologue and any other episode go back through the loading scene to the play scene.</summary>
+	[Theory]
+	[InlineData("Scene0", "1")]
+	[InlineData("Scene2", "3")]
+	public void S8_OtherEndsGoBackThroughLoadingToThePlayScene(string type, string index)
+	{
+		csPlayerSecure.GetInstance().SetString("PrologueState", "Y");
+		Episode(type, index);
+
+		Run("press csStorySceneController.Listener End");
+		Assert.Equal("SceneLoading", PlayerLoop.SceneName);
+		Assert.Equal(type, PlayerPrefs.GetString("StoryType"));
+
+		Run("wait 3.1");
+		Assert.Equal("ScenePlay", PlayerLoop.SceneName);
+	}
+
+	[Fact]
+	public void S9_TheEndingCreditsCanBeSkippedWhileTimeStands()
+	{
+		csStorySceneController story = Begin("Scene7", "1");
+		Run("press csStorySceneController.ButtonActionEndingSkipPopup");
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(story.mEndingSkipPopup.activeSelf);
+
+		Run("press csStorySceneController.ButtonActionEndingSkip false");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(story.mEndingSkipPopup.activeSelf);
+		Assert.True(story.mEndingCredit.activeSelf);
+
+		Run("press csStorySceneController.ButtonActionEndingSkipPopup", "press csStorySceneController.ButtonActionEndingSkip true");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(story.mEndingCredit.activeSelf);
+		Assert.True(story.mEndObj.activeSelf);
+	}
+
+	[Fact]
+	public void S9_CreditsRunToTheirEndIntoTheEpisodeEnd()
+	{
+		csStorySceneController story = Begin("Scene7", "1");
+
+		Run("press csStorySceneController.Listener EndingEnd");
+
+		Assert.True(story.mEndObj.activeSelf);
+	}
+
+	/// <summary>At the last walk of episode 6-10 the credits roll only when the story was entered in Auto mode.</summary>
+	[Theory]
+	[InlineData("Auto", true)]
+	[InlineData("Manual", false)]
+	public void S9_TheLastWalkOf6_10RollsTheCreditsOnlyInAutoMode(string moveState, bool credits)
+	{
+		csPlayerSecure.GetInstance().SetString("StoryModeMoveState", moveState);
+		csStorySceneController story = Episode("Scene6", "10");
+		story.mMiniTextMode.ShowInGameStory("6", "10", "30");
+
+		Run("wait 4");
+
+		Assert.Equal(credits, story.mEndingCredit.activeSelf);
+		Assert.False(story.mEndObj.activeSelf);
+	}
+}
