@@ -414,3 +414,191 @@ public class StoryTests : GameTest
 		Assert.False(story.mEndObj.activeSelf);
 	}
 }
+
+/// <summary>The main-menu scene (U-1..U-3): nothing in the game loads it; the start builds it as "SceneMain".</summary>
+public class MainMenuTests : GameTest
+{
+	static csMainGameController Menu { get { return csMainGameController.GetMainGameController(); } }
+
+	[Fact]
+	public void U1_TheTitlePlaysItsSoundsAndTheMusicAtFourSeconds()
+	{
+		foreach (string sound in new[] { "Snd_Main_StartSound", "Snd_Swing_Wind", "Snd_Main_Bounce", "InGameBGM_Main" }) AudioController.Stop(sound);
+		Run("scene SceneMain", "wait 3.8");
+		Assert.True(AudioController.IsPlaying("Snd_Main_StartSound"));
+		Assert.True(AudioController.IsPlaying("Snd_Swing_Wind"));
+		Assert.True(AudioController.IsPlaying("Snd_Main_Bounce"));
+		Assert.False(AudioController.IsPlaying("InGameBGM_Main"));
+
+		Run("wait 0.3");
+		Assert.True(AudioController.IsPlaying("InGameBGM_Main"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	/// <summary>A player without a nickname gets the new-user panel, one with a nickname the saved-user panel.</summary>
+	[Theory]
+	[InlineData("", true)]
+	[InlineData("Robo", false)]
+	public void U2_TapToStartShowsTheNewOrSavedUserPanel(string nickName, bool newUser)
+	{
+		PlayerPrefs.SetString("PlayerNickName", nickName);
+		Run("scene SceneMain", "wait 0.1", "press csMainGameController.ButtonActionStartToTouch", "wait 0.8");
+		csMainGameController menu = Menu;
+		Assert.Equal(new[] { "begin" }, menu.mMainAnimator.triggers);
+		Assert.False(menu.mMainButtonCollider.enabled);
+		Assert.False(menu.mNewUserBase.activeSelf || menu.mSavedUserBase.activeSelf);
+
+		Run("wait 0.3");
+		Assert.Equal(newUser, menu.mNewUserBase.activeSelf);
+		Assert.Equal(!newUser, menu.mSavedUserBase.activeSelf);
+		Assert.True(menu.mCouponButtonAnim.gameObject.activeSelf && menu.mEventButtonAnim.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void U3_StartGameOpensThePlayGameScene()
+	{
+		PlayerPrefs.SetString("PlayerNickName", "Robo");
+		Run("scene SceneMain", "wait 0.1", "press csMainGameController.ButtonActionStartToTouch", "wait 1.1", "press csMainGameController.ButtonActionStartGame");
+		csMainGameController menu = Menu;
+		Assert.Equal(new[] { "begin", "gamestart" }, menu.mMainAnimator.triggers);
+		Assert.Equal(new[] { "bounce" }, menu.mStartGameButtonAnim.triggers);
+		Assert.False(menu.mSavedUserBase.activeSelf || menu.mCouponButtonAnim.gameObject.activeSelf);
+
+		Run("wait 0.7");
+		Assert.Equal("ScenePlayGame", PlayerLoop.SceneName);
+	}
+
+	[Fact]
+	public void U3_WithoutANicknameTheMenuStaysAndTheBackKeyDoesNothing()
+	{
+		Run("scene SceneMain", "wait 0.1", "press csMainGameController.ButtonActionStartGame", "wait 1", "key Escape");
+
+		Assert.Equal("SceneMain", PlayerLoop.SceneName);
+		Assert.False(PlayerLoop.QuitRequested);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+}
+
+/// <summary>Records what an animation event relay passes on.</summary>
+public class RelayRecorder : csEventListener
+{
+	public List<string> mTags = new List<string>();
+
+	public override void Listener(string _tag, Dictionary<string, string> _info = null)
+	{
+		mTags.Add(_info == null ? _tag : _tag + " " + string.Join(",", _info.Keys));
+	}
+}
+
+/// <summary>The utilities placed in any scene (H-1..H-4), built as a scene holds them.</summary>
+public class SceneUtilityTests : GameTest
+{
+	/// <summary>A canvas matches the height on screens 16:9 or wider, the width on taller ones; the camera's
+	/// view height follows the aspect from 3.6 at 16:9.</summary>
+	[Theory]
+	[InlineData(1280, 720, 1f, 3.6f)]
+	[InlineData(1280, 960, 0f, 4.8f)]
+	public void H1_CanvasAndCameraFitTheScreen(int width, int height, float match, float viewSize)
+	{
+		Screen.width = width;
+		Screen.height = height;
+		try
+		{
+			GameObject canvas = PlayerLoop.Create("Canvas", "csCanvasResolution");
+			GameObject camera = PlayerLoop.Create("Main Camera", "Camera", "csCameraResolution");
+			Run("wait 0.1");
+
+			Assert.Equal(match, canvas.GetComponent<csCanvasResolution>().mCanvasScaler.matchWidthOrHeight);
+			Assert.Equal(viewSize, camera.GetComponent<Camera>().orthographicSize, 3);
+		}
+		finally
+		{
+			Screen.width = 1280;
+			Screen.height = 720;
+		}
+	}
+
+	/// <summary>Only a battery level below 4 % ends the game, and this machine has none to read (the level's
+	/// path is fixed in the code), so the check finds nothing and the game goes on; the exit it would take
+	/// saves first.</summary>
+	[Fact]
+	public void H2_TheBatteryIsCheckedEveryTenSecondsAndTheExitSavesFirst()
+	{
+		csBatteryCheckController battery = PlayerLoop.Create("BatteryCheck", "csBatteryCheckController").GetComponent<csBatteryCheckController>();
+		Run("wait 10.5");
+		Assert.True(battery.IsInvoking("InvokeBatteryCheck"));
+		Assert.False(PlayerLoop.QuitRequested);
+
+		PlayerPrefs.SetString("StoryType", "Scene1");
+		battery.ReadyForExit();
+
+		Assert.True(PlayerLoop.QuitRequested);
+		Assert.Contains("Scene1", System.IO.File.ReadAllText(System.IO.Path.Combine(DataPath, "PlayerPrefs.json")));
+	}
+
+	[Fact]
+	public void H3_ParticlesGoOnWhileTimeStands()
+	{
+		GameObject effect = PlayerLoop.Create("Fx_Story_Fire", "ParticleSystem", "ParticaleAnimator");
+		Time.timeScale = 0f;
+		Run("wait 1");
+
+		Assert.InRange(effect.GetComponent<ParticleSystem>().time, 0.95f, 1.05f);
+	}
+
+	[Fact]
+	public void H4_TheNoiseOverlayTellsTheStoryItsAnimationEnded()
+	{
+		csPlayerSecure.GetInstance().SetString("StoryType", "Scene0");
+		csPlayerSecure.GetInstance().SetString("StoryIndex", "1");
+		Run("scene SceneStorymode", "wait 0.1");
+		csStorySceneController story = (csStorySceneController)Start.Find("csStorySceneController");
+		story.mMiniTextMode.ShowInGameStory("0", "1", "4");
+		Assert.True(story.mMiniTextMode.mNoiseObj.activeSelf);
+
+		Run("press csAnimationReceiver.AnimationEventType");
+
+		Assert.False(story.mMiniTextMode.mNoiseObj.activeSelf);
+		Assert.Equal("Everything is flickering.", story.mDialogueMode.mText.text);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void H4_TheFirstTagGoesOnceThenTheTagWithItsInfo()
+	{
+		RelayRecorder listener = PlayerLoop.Create("Listener", "RelayRecorder").GetComponent<RelayRecorder>();
+		csAnimationReceiver receiver = PlayerLoop.Create("Fx", "csAnimationReceiver", "mFirstTag = Open", "mTag = Hit").GetComponent<csAnimationReceiver>();
+		receiver.mListener = listener;
+
+		receiver.AnimationEventType();
+		receiver.AnimationEventType();
+		receiver.mInfo["INFO"] = "1";
+		receiver.AnimationEventType();
+		receiver.MonsterDisable();
+
+		Assert.Equal(new[] { "Open", "Hit", "Hit INFO", "MonsterDisable" }, listener.mTags);
+	}
+
+	/// <summary>Off and Destroy act on the base object when one is set, otherwise on the receiver's own.</summary>
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void H4_OffAndDestroyActOnTheBaseObjectOrTheOwnOne(bool withBase)
+	{
+		GameObject own = PlayerLoop.Create("Fx", "csAnimationReceiver", "mBaseObj = @none");
+		GameObject baseObj = new GameObject("Effect");
+		csAnimationReceiver receiver = own.GetComponent<csAnimationReceiver>();
+		if (withBase) receiver.mBaseObj = baseObj;
+		GameObject target = withBase ? baseObj : own;
+
+		receiver.AnimationOff();
+		Assert.False(target.activeSelf);
+		Assert.Equal(withBase, own.activeSelf);
+
+		target.SetActive(true);
+		receiver.AnimationDestroy();
+		Run("wait 0.1");
+		Assert.True(target == null);
+		Assert.Equal(withBase, own != null);
+	}
+}
