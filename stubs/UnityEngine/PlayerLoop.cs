@@ -586,7 +586,13 @@ namespace UnityEngine
 				else if (value != null || IsObjectType(element))
 				{
 					int n = value != null ? count : DefaultListLength;
-					for (int i = 0; i < n; i++) items.Add(NewValue(element, owner, f.Name + i, Entry(nested, i), depth, true));
+					for (int i = 0; i < n; i++)
+					{
+						string components;
+						items.Add(element == typeof(GameObject) && owner != null && nested.TryGetValue(i.ToString(), out components)
+							? WithComponents(owner, f.Name + i, components, Entry(nested, i), depth)
+							: NewValue(element, owner, f.Name + i, Entry(nested, i), depth, true));
+					}
 				}
 				if (type.IsArray)
 				{
@@ -604,17 +610,22 @@ namespace UnityEngine
 			}
 			if (value != null && type == typeof(GameObject) && owner != null)
 			{
-				// A blank child carrying the listed components, as the missing scene's object would.
-				GameObject child = Child(owner, f.Name, null, nested, depth).gameObject;
-				foreach (string n in value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
-					Fill(AddComponent(child, FindType(n), building == null), nested, depth + 1);
-				f.SetValue(target, child);
+				f.SetValue(target, WithComponents(owner, f.Name, value, nested, depth));
 				return;
 			}
 			if (value != null && !IsObjectType(type)) { f.SetValue(target, Convert(value, type)); return; }
 			if (current != null && !(current is Object && !(Object)current)) return;
 			object filled = NewValue(type, owner, f.Name, nested, depth, false);
 			if (filled != null) f.SetValue(target, filled);
+		}
+
+		/// <summary>A blank child carrying the listed components, as the missing scene's object would.</summary>
+		static GameObject WithComponents(Component owner, string name, string components, Dictionary<string, string> nested, int depth)
+		{
+			GameObject child = Child(owner, name, null, nested, depth).gameObject;
+			foreach (string n in components.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+				Fill(AddComponent(child, FindType(n), building == null), nested, depth + 1);
+			return child;
 		}
 
 		static bool IsObjectType(Type t)
