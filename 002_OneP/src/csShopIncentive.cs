@@ -116,7 +116,7 @@ public class csShopIncentive : csShopBase {
 				string key = itemKeyList[0].GetField("itemKey").str;
 
 				// Reset to the item image on every refresh. Only Mat swaps to the material image,
-				// and its sprite and texts are read from the Gear table.
+				// and its sprite and texts are read from the Material table.
 				mItemImage.gameObject.SetActive(true);
 				mMatImage.gameObject.SetActive(false);
 
@@ -141,11 +141,11 @@ public class csShopIncentive : csShopBase {
 					mItemImage.gameObject.SetActive(false);
 					mMatImage.gameObject.SetActive(true);
 
-					mMatImage.sprite = csSpriteController.GetSpriteController().GetUiSpriteByName(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Gear , key ,"ImageName"));
+					mMatImage.sprite = csSpriteController.GetSpriteController().GetUiSpriteByName(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Material , key ,"ImageName"));
 					
-					mItemName.text = LO.UILabelString(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Gear , key ,"Name"));
+					mItemName.text = LO.UILabelString(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Material , key ,"Name"));
 					
-					mItemDec.text = LO.UILabelString(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Gear , key ,"Dec"));
+					mItemDec.text = LO.UILabelString(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Material , key ,"Dec"));
 
 				}
 

@@ -127,7 +127,7 @@ public class csShopSolineMake : csShopBase
 
             csPlayerSecure.GetInstance().SetString("Soline_Work_StartTime", "Time_" + currTime, csDataReadWriteManager.FlushState.FlushState_Default);
             csPlayerSecure.GetInstance().SetString("Soline_Work_IngTime", "Time_" + 0, csDataReadWriteManager.FlushState.FlushState_Default);
-            csPlayerSecure.GetInstance().SetString("Soline_Work_EndTime", "Time_" + currTime + mMaxTime, csDataReadWriteManager.FlushState.FlushState_Default);
+            csPlayerSecure.GetInstance().SetString("Soline_Work_EndTime", "Time_" + (currTime + mMaxTime), csDataReadWriteManager.FlushState.FlushState_Default);
             csPlayerSecure.GetInstance().SetString("Soline_Work_State", "Y", csDataReadWriteManager.FlushState.FlushState_Default);
             RefreshList();
             mController.RefreshCash();

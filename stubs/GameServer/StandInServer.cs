@@ -21,9 +21,10 @@ namespace GameServer
 	{
 		static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
-		// Hunting event tiers and their rewards; the item keys must exist in the game's tables.
+		// Hunting event tiers and their rewards: type, table key, count, then the key and grade the reward
+		// mail carries (a robot is owned as "Robo_05"); the item keys must exist in the game's tables.
 		static readonly string[] RewardPoints = { "100", "300", "500" };
-		static readonly string[,] RewardItems = { { "Robot", "Robo_C_05", "1" }, { "Gear", "Gear_C_1", "1" }, { "Mat", "Mat_C_01", "10" } };
+		static readonly string[,] RewardItems = { { "Mat", "Mat_C_01", "10", "Mat_C_01", "C" }, { "Gear", "Gear_C_1", "1", "Gear_C_1", "C" }, { "Robot", "Robo_C_05", "1", "Robo_05", "C" } };
 
 		TcpListener mListener;
 		string mStateFile;
@@ -313,6 +314,15 @@ namespace GameServer
 						|| (string)hunt[tier.ToString()] == "true" || (int)hunt["SUM"] < int.Parse(RewardPoints[tier]))
 						return Status("-3", "reward refused").ToJsonString(JsonOptions);
 					hunt[tier.ToString()] = "true";
+					// The reward goes to the mailbox, as the client tells the player.
+					mailNo = (int)mState["nextMailNo"] + 1;
+					mState["nextMailNo"] = mailNo;
+					mails.Add(new JsonObject
+					{
+						["MAIL_NO"] = mailNo.ToString(), ["MAIL_TYPE"] = "E", ["MAIL_TITLE"] = "Text999", ["MAIL_BODY"] = "Text1274", ["_READ"] = "N", ["_DELETE"] = "N",
+						["MAIL_INFO"] = new JsonObject { ["Type"] = RewardItems[tier, 0], ["Bonus"] = "N", ["Key"] = RewardItems[tier, 3], ["Count"] = RewardItems[tier, 2],
+							["Grade"] = RewardItems[tier, 4], ["Type2"] = RewardItems[tier, 4], ["Title"] = "Text999", ["Body"] = "Text1274" }
+					});
 					Save();
 					break;
 				case "/irobo/term/setProduct":

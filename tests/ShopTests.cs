@@ -1,0 +1,176 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Valvivel.JSON;
+using Xunit;
+
+/// <summary>Shop, box opening, tongs, devices, CCTV, buffs, area rewards and the small popups (P-43..P-60).</summary>
+public class ShopTests : PlayTest
+{
+	static Dictionary<string, string> Item(string price, string priceType, string info)
+	{
+		return new Dictionary<string, string>() { { "Price", price }, { "PriceType", priceType }, { "INFO", info } };
+	}
+
+	[Fact]
+	public void P43_ShopOpensOnTheTabAskedFor()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionShop 1");
+		csShopController shop = Find<csShopController>();
+		Assert.Equal("Soline", shop.mSubTitle.text);
+		Assert.Equal("20", shop.mSolineText.text);
+		Assert.True(shop.mBaseObj[1].activeSelf);
+
+		Run("press csShopController.ButtonActionTap 4");
+		Assert.Equal("Soline Investment", shop.mSubTitle.text);
+		Assert.False(shop.mBaseObj[1].activeSelf);
+		Assert.True(shop.mBaseObj[4].activeSelf);
+
+		Run("press csShopController.ButtonActionClose");
+		Assert.False(shop.gameObject.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P44_FreeBoxOpensAfterItsAd()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionShop 5");
+		string box = Save("ShopSpecialBoxKey_0");
+		Assert.NotEqual("", box);
+
+		Run("press csShopSpecial.ButtonActionBoxOpen 0");
+
+		Assert.Equal("Y", Save("ShopBoxOpenState_0"));
+		csShopBoxOpen opened = Find<csShopBoxOpen>();
+		Assert.Equal(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Box, "Box" + box, "Name"), opened.mTitleText.text);
+		Run("press csShopBoxOpen.ButtonActionClose", "press csShopSpecial.ButtonActionBoxOpen 0");
+		Assert.Equal("Not achieved yet.", SystemText());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void FreeBoxesAreNewAfterFifteenMinutesOrForTwentySoline()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionShop 5", "press csShopSpecial.ButtonActionBoxOpen 0", "press csShopBoxOpen.ButtonActionClose");
+
+		// Twenty Soline: new boxes at once.
+		Run("press csShopSpecial.ButtonActionGemRefresh true", "press csShopSpecial.ButtonActionGemRefreshOk");
+		Assert.Equal(0, Cash(GEM));
+		Assert.Equal("N", Save("ShopBoxOpenState_0"));
+
+		// Without the Soline: the way to the Soline tab.
+		Run("press csShopSpecial.ButtonActionBoxOpen 1", "press csShopBoxOpen.ButtonActionClose");
+		Run("press csShopSpecial.ButtonActionGemRefreshOk", "press csPopupController.ButtonActionNoticeOk");
+		Assert.Equal("Y", Save("ShopBoxOpenState_1"));
+		Assert.True(Find<csShopController>().mBaseObj[1].activeSelf);
+
+		// Back after fifteen minutes: the tab shows new boxes.
+		PlayerPrefs.SetString("ShopSpecialBox_StartTime", (csTimerCheckedUtill.GetTimerUtill().GetTime() - 900).ToString());
+		Run("press csShopController.ButtonActionTap 5");
+		Assert.Equal("N", Save("ShopBoxOpenState_1"));
+		Assert.Equal("15 : 00", Find<csShopSpecial>().mTimeText.text);
+	}
+
+	[Fact]
+	public void P45_BoxAndEnergyAreBoughtAfterTheConfirmation()
+	{
+		Play();
+		PlayerPrefs.SetString("CurrentEnergy", "Energy_50");
+		Run("press csPlayGameController.ButtonActionShop 0");
+		csShopItem items = Find<csShopItem>();
+
+		items.Listener("Energy", Item("10", "Gem", "Half"));
+		Assert.Equal("Purchase", Find<csPopupController>().mNoticeTitle.text);
+		Run("press csPopupController.ButtonActionNoticeOk");
+		Assert.Equal(10, Cash(GEM));
+		Assert.Equal("150", csPlayGameController.GetPlayGameController().GetCurrentEnergy());
+
+		items.Listener("BoxOpen", Item("1000", "Gold", "6_1"));
+		Run("press csPopupController.ButtonActionNoticeOk");
+		Assert.Equal(2000, Cash(GOLD));
+		Assert.Equal("Material Box", Find<csShopBoxOpen>().mTitleText.text);
+		Assert.Null(Find<csShopController>());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ShortOfSolineTheShopTurnsToTheSolineTab()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionShop 2");
+		Find<csShopItem>().Listener("BoxOpen", Item("50", "Gem", "1_1"));
+		Assert.Equal("Not enough Soline. Go to the shop?", Find<csPopupController>().mNoticeDec.text);
+		Run("press csPopupController.ButtonActionNoticeOk");
+		Assert.True(Find<csShopController>().mBaseObj[1].activeSelf);
+
+		Run("press csShopController.ButtonActionTap 0");
+		Find<csShopItem>().Listener("BoxOpen", Item("5000", "Gold", "6_1"));
+		Assert.Equal("Not enough gold.", SystemText());
+		Assert.Equal(3000, Cash(GOLD));
+		Assert.Equal(20, Cash(GEM));
+	}
+
+	[Fact]
+	public void P46_SolineInvestmentPaysBackWhenItsTimeIsUp()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionShop 4", "press csShopSolineMake.ButtonActionStart", "press csPopupController.ButtonActionNoticeOk");
+
+		int start = int.Parse(Save("Soline_Work_StartTime").Replace("Time_", ""));
+		Assert.Equal(10, Cash(GEM));
+		Assert.Equal("Y", Save("Soline_Work_State"));
+		Assert.Equal("Time_" + (start + 3600), Save("Soline_Work_EndTime"));
+
+		// Back an hour later.
+		PlayerPrefs.SetString("Soline_Work_StartTime", "Time_" + (start - 3600));
+		Run("press csShopController.ButtonActionTap 0", "press csShopController.ButtonActionTap 4", "wait 1.1");
+		Assert.Equal("End", Save("Soline_Work_State"));
+		Run("press csShopSolineMake.ButtonActionStart");
+
+		Assert.Equal(25, Cash(GEM));
+		Assert.Equal("Level_2", Save("Soline_Work_Level"));
+		Assert.Equal("N", Save("Soline_Work_State"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void SolineInvestmentStopsAtLevelSeven()
+	{
+		Play("Soline_Work_Level", "Level_7");
+		Run("press csPlayGameController.ButtonActionShop 4", "press csShopSolineMake.ButtonActionStart");
+
+		Assert.Equal("Investment is at the maximum level.", SystemText());
+		Assert.Equal("Max", Find<csShopSolineMake>().mStartObj.GetComponent<UnityEngine.UI.Text>().text);
+		Assert.False(Find<csPopupController>().mNoticeObj.activeSelf);
+	}
+
+	[Fact]
+	public void P47_HuntingEventRewardComesByMail()
+	{
+		Play();
+		string eventKey = null;
+		csSolrofenHttpManager.GetInstance().ServerGetEventState((result, ok) => eventKey = result.GetField("result").GetField("EVENT_KEY").str);
+		Run("wait 0.1");
+		// Hunting on the field adds to the player's points.
+		csSolrofenHttpManager.GetInstance().ServerSetHuntCount((result, ok) => { }, "150", eventKey);
+		Run("press csPlayGameController.ButtonActionShop 6", "wait 0.1");
+		csShopIncentive hunt = Find<csShopIncentive>();
+		Assert.Equal("150 / 500", hunt.mCountText.text);
+		Assert.False(hunt.mGetCoverList[0].activeSelf);
+		Assert.True(hunt.mGetCoverList[1].activeSelf);
+		// The first reward is a material: its name comes from the material table.
+		Assert.Equal("Iron C", hunt.mItemName.text);
+
+		Run("press csShopIncentive.ButtonActionGetItem 0", "wait 0.1");
+
+		Assert.Equal("Sent to your mailbox.", SystemText());
+		Assert.False(hunt.mGetButton[0].activeSelf);
+		Dictionary<string, string> mail = ServerMails().Single(m => m["Type"] == "Mat");
+		Assert.Equal("Mat_C_01", mail["Key"]);
+		Assert.Equal("10", mail["Count"]);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+}
