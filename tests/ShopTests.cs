@@ -173,4 +173,19 @@ public class ShopTests : PlayTest
 		Assert.Equal("10", mail["Count"]);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	[Fact]
+	public void P48_UnpaidPacksGrantNothing()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionShop 1", "press csShopSoline.ButtonActionBuy quaretra_inapp_3000_bonus", "wait 0.1");
+		Assert.Equal(20, Cash(GEM));
+		Assert.Equal("", Save("Soline_Bonus_State_4"));
+		Assert.True(Find<csShopSoline>().mBonusObj[4].activeSelf);
+
+		Run("press csShopController.ButtonActionTap 0", "press csShopPackage.ButtonActionBuy quaretra_package_product", "wait 0.1");
+		Assert.Equal("", Save("Shop_Product_Buy_State"));
+		Assert.False(Find<csShopPackage>().mSoldOutObj[0].activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
 }

@@ -27,4 +27,13 @@ public class csShopPackage : csShopBase
 			mSoldOutObj[i].SetActive(csPlayerSecure.GetInstance().GetString(mBuyStateKey[i]) == "Y");
 		}
 	}
+
+	/// <summary>
+	/// A pack's buy button: a store purchase of _productKey.
+	/// </summary>
+	public void ButtonActionBuy(string _productKey)
+	{
+		csSoundDelegater.PlayEffect("Button00");
+		csSolrofenInAppManager.GetInstance().Purchase(_productKey);
+	}
 }

@@ -21,4 +21,13 @@ public class csShopSoline : csShopBase
 			mBonusObj[i].SetActive(csPlayerSecure.GetInstance().GetString("Soline_Bonus_State_" + i) != "Y");
 		}
 	}
+
+	/// <summary>
+	/// A pack's buy button: a store purchase of _productKey.
+	/// </summary>
+	public void ButtonActionBuy(string _productKey)
+	{
+		csSoundDelegater.PlayEffect("Button00");
+		csSolrofenInAppManager.GetInstance().Purchase(_productKey);
+	}
 }

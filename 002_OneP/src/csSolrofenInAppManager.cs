@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// In-app purchase manager. A purchase reaches the player only once its receipt is verified
 /// (csBecomeInappVerifyDelegater); then its contents are granted by csInappItemController.
@@ -13,6 +15,23 @@ public class csSolrofenInAppManager
 			_instance = new csSolrofenInAppManager();
 		}
 		return _instance;
+	}
+
+	csBecomeInappVerifyDelegater mVerify;
+
+	/// <summary>
+	/// Buys a product from the store; the receipt of a paid purchase goes to the billing server.
+	/// </summary>
+	public void Purchase(string _itemKey)
+	{
+		AndroidInAppPurchaseManager.Client.Purchase(_itemKey, (string _receipt) =>
+		{
+			if (mVerify == null)
+			{
+				mVerify = new GameObject("InappVerify").AddComponent<csBecomeInappVerifyDelegater>();
+			}
+			mVerify.VerifyBecomeAndroid(_receipt, _itemKey);
+		});
 	}
 
 	public void IOS_DisPatchPurchase(string _itemKey)
