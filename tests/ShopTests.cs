@@ -188,4 +188,29 @@ public class ShopTests : PlayTest
 		Assert.False(Find<csShopPackage>().mSoldOutObj[0].activeSelf);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	[Fact]
+	public void P49_BannerTurnsItsPagesAndTakesASwipe()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionShop 0", "wait 0.1");
+		csShopBannerController banner = Find<csShopBannerController>();
+		Assert.True(banner.mOnIndex[0].activeSelf);
+
+		// Two seconds on a page, then 790 units at 300 a second to the next.
+		Run("wait 5");
+		Assert.Equal(-790, banner.mBaseMoveObj.anchoredPosition.x);
+		Assert.True(banner.mOnIndex[1].activeSelf);
+		Assert.False(banner.mOnIndex[0].activeSelf);
+
+		// A swipe to the right goes back a page.
+		Run("drag 610 360 670 360", "wait 1.5");
+		Assert.Equal(0, banner.mBaseMoveObj.anchoredPosition.x);
+		Assert.True(banner.mOnIndex[0].activeSelf);
+
+		Run("press csShopBannerController.ButtonActionMoveTarget 2", "wait 6");
+		Assert.Equal(-1580, banner.mBaseMoveObj.anchoredPosition.x);
+		Assert.True(banner.mOnIndex[2].activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
 }
