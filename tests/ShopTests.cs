@@ -213,4 +213,25 @@ public class ShopTests : PlayTest
 		Assert.True(banner.mOnIndex[2].activeSelf);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	[Fact]
+	public void P50_OpenedBoxListsItsRewardAndMailsIt()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionShop 2");
+		Find<csShopItem>().Listener("BoxOpen", Item("1000", "Gold", "0_1"));
+		Run("press csPopupController.ButtonActionNoticeOk");
+
+		csShopBoxOpen opened = Find<csShopBoxOpen>();
+		Dictionary<string, string> reward = opened.GetBoxInfo(false).Single();
+		Assert.Equal("Robot", reward["Type"]);
+		csShopBoxOpenItem row = opened.mScroll.GetItemList().Single().GetComponent<csShopBoxOpenItem>();
+		Assert.Equal(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Robot, reward["Key"].Insert(4, "_C"), "SlotIcon"), row.mItemImage.sprite.name);
+		Assert.Equal("x1", row.mItemCount.text);
+		Assert.Contains(ServerMails(), mail => mail["Type"] == "Robot" && mail["Key"] == reward["Key"]);
+
+		Run("press csShopBoxOpen.ButtonActionClose");
+		Assert.True(Find<csShopController>().mBaseObj[2].activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
 }
