@@ -234,4 +234,68 @@ public class ShopTests : PlayTest
 		Assert.True(Find<csShopController>().mBaseObj[2].activeSelf);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	[Fact]
+	public void P51_TongsLevelUpCostsGoldByLevel()
+	{
+		Play();
+		Run("press csUiRightController.ButtonActionFirstTongsInfo");
+		csTongsInfoPopup info = Find<csTongsInfoPopup>();
+		Assert.Equal("Lv.1Basic Tongs", info.mItemName.text);
+		Assert.Equal("200 Gold", info.mUpgradePrice.text);
+
+		Run("press csTongsInfoPopup.ButtonActionLevelUp", "press csPopupController.ButtonActionNoticeOk");
+
+		Assert.Equal(2800, Cash(GOLD));
+		Assert.Equal("2", Save("Tongs_1_Level"));
+		Assert.Equal("400 Gold", info.mUpgradePrice.text);
+		Assert.Equal("22", info.mRaValue.text);
+		Assert.Equal("1.10", info.mSpeedValue.text);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TongsLevelUpWaitsForTheGold()
+	{
+		Play("Tongs_1_Level", "16");
+		Run("press csUiRightController.ButtonActionFirstTongsInfo", "press csTongsInfoPopup.ButtonActionLevelUp");
+
+		Assert.Equal("3200 Gold", Find<csTongsInfoPopup>().mUpgradePrice.text);
+		Assert.False(Find<csPopupController>().mNoticeObj.activeSelf);
+		Assert.Equal("16", Save("Tongs_1_Level"));
+	}
+
+	[Fact]
+	public void P52_SecondTongsAreBoughtWithSolineAndEquipped()
+	{
+		Play();
+		csCashItemInfoManager.GetInstance().AddItemCountCash(GEM, 80);
+		Run("press csUiRightController.ButtonActionSecondTongsBuy");
+		csTongsBuyPopup buy = Find<csTongsBuyPopup>();
+		Assert.Equal("50", buy.mBuyPrice[0].text);
+
+		buy.Listener("BuyButton", Info("2"));
+		Run("press csPopupController.ButtonActionNoticeOk");
+		Assert.Equal(50, Cash(GEM));
+		Assert.Equal("Y", Save("Tongs_2_BuyState"));
+		Assert.True(buy.mEquipObj[0].activeSelf);
+
+		buy.Listener("Equip", Info("2"));
+		Assert.Equal("Tongs_2", Save("SecondTongs"));
+		Assert.True(buy.mUnEquipObj[0].activeSelf);
+		buy.Listener("UnEquip", Info("2"));
+		Assert.Equal("", Save("SecondTongs"));
+		Assert.True(buy.mEquipObj[0].activeSelf);
+		buy.Listener("Info", Info("2"));
+		Assert.Equal("Lv.1Iron Tongs", Find<csTongsInfoPopup>().mItemName.text);
+		Run("press csTongsInfoPopup.ButtonActionClose");
+
+		// Short of Soline (Tongs_4 costs 200): on to the Soline tab of the shop.
+		buy.Listener("BuyButton", Info("4"));
+		Run("press csPopupController.ButtonActionNoticeOk");
+		Assert.False(buy.gameObject.activeSelf);
+		Assert.True(Find<csShopController>().mBaseObj[1].activeSelf);
+		Assert.Equal("", Save("Tongs_4_BuyState"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
 }

@@ -283,6 +283,8 @@ public class csPopupController : csEventListener
 		info.Add("Title", "Text511");
 		info.Add("Dec", "Text401");
 		info.Add("Tag", _tag);
+		// No item: a listener that reads INFO from any answer (csTongsBuyPopup) gets it empty.
+		info.Add("INFO", string.Empty);
 		ShowPopupNotice(_listener, info);
 	}
 
