@@ -298,4 +298,90 @@ public class ShopTests : PlayTest
 		Assert.Equal("", Save("Tongs_4_BuyState"));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	/// <summary>The house view, where the device shelf stands.</summary>
+	static csShelfController House()
+	{
+		Run("press csPlayGameController.ButtonActionCameraViewLeft", "press csPlayGameController.Listener HouseMove");
+		return Find<csShelfController>();
+	}
+
+	[Fact]
+	public void P53_ShelfTurnsPagesAndOpensADevice()
+	{
+		Play("Device_2_3", "Play", "Device_2_3_Level", "Level_1");
+		csShelfController shelf = House();
+		Assert.Equal("1", shelf.mListCountText.text);
+		Assert.True(shelf.mUpButtonCover.activeSelf);
+
+		Run("press csShelfController.ButtonActionDown");
+		Assert.Equal("2", shelf.mListCountText.text);
+		// Page 2 on the second list: slot 3 is in play, the others locked.
+		Assert.Equal("Item_2_3_1", shelf.mItemList_2[2].sprite.name);
+		Assert.Equal("Item_2_1_3", shelf.mItemList_2[0].sprite.name);
+
+		shelf.Listener("DeviceClick", Info("3"));
+		Assert.Equal("Light Show", Find<csDeviceInfo>().mItemName.text);
+		Run("press csDeviceInfo.ButtonActionClose");
+		shelf.Listener("DeviceClick", Info("1"));
+		Assert.Equal("Night Lamp", Find<csDeviceDisable>().mNameText.text);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P54_DeviceDevelopSpendsGoldAndMaterials()
+	{
+		Play("Device_1_1", "Play", "Device_1_1_Level", "Level_1");
+		House().Listener("DeviceClick", Info("1"));
+		Run("press csDeviceInfo.ButtonActionDevelopPoupp");
+		csDeviceInfo device = Find<csDeviceInfo>();
+		Assert.True(device.mDevelopObj.activeSelf);
+		Assert.Equal("1000", device.mDevPrice.text);
+
+		Run("press csDeviceInfo.ButtonActionDevelop");
+
+		// Price × (level + 1) gold and 5 of each material × level.
+		Assert.Equal(2000, Cash(GOLD));
+		Assert.Equal(35, csGameInfoController.GetGameInfoController().GetMaterialCount("Mat_C_01"));
+		Assert.Equal("Level_2", Save("Device_1_1_Level"));
+		Assert.Equal("Empties a full robot every 57 s.", device.mItemDec.text);
+		Assert.False(device.mDevelopObj.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void DeviceDevelopShortOfGoldOrMaterials()
+	{
+		Play("Device_1_1", "Play", "Device_1_1_Level", "Level_8");
+		House().Listener("DeviceClick", Info("1"));
+		Run("press csDeviceInfo.ButtonActionDevelopPoupp", "press csDeviceInfo.ButtonActionDevelop");
+		Assert.Equal("Not enough gold.", SystemText());
+		Assert.Equal("Level_8", Save("Device_1_1_Level"));
+
+		// Gold enough, 45 of each material short by 5: the offer to buy them in the shop.
+		PlayerPrefs.SetString("Device_1_1_Level", "Level_9");
+		csCashItemInfoManager.GetInstance().AddItemCountCash(GOLD, 10000);
+		Run("press csDeviceInfo.ButtonActionDevelopPoupp", "press csDeviceInfo.ButtonActionDevelop");
+		csDeviceInfo device = Find<csDeviceInfo>();
+		Assert.True(device.mPopupMatBuy.gameObject.activeSelf);
+		Assert.Equal("x5", device.mPopupMatBuy.mItemCount[0].text);
+		Assert.Equal(13000, Cash(GOLD));
+		Run("press csOperateMatSale.ButtonActionShop");
+		Assert.True(Find<csShopController>().mBaseObj[0].activeSelf);
+	}
+
+	[Theory]
+	[InlineData("Device_1_1", "1", "Drops here now!")]
+	[InlineData("Device_1_2", "1", "Drops on this map at another ounce.")]
+	[InlineData("Device_2_1", "2", "Drops on another map.")]
+	public void P55_LockedDeviceTellsWhereItDrops(string device, string page, string where)
+	{
+		Play();
+		csShelfController shelf = House();
+		if (page == "2") Run("press csShelfController.ButtonActionDown");
+		shelf.Listener("DeviceClick", Info(device.Substring(9)));
+
+		Assert.Equal(where, Find<csDeviceDisable>().mMapInfoText.text);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
 }
