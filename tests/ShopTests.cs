@@ -384,4 +384,155 @@ public class ShopTests : PlayTest
 		Assert.Equal(where, Find<csDeviceDisable>().mMapInfoText.text);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	[Fact]
+	public void P56_CctvOfferLeadsToTheDeviceTab()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionCCTV");
+		Assert.Equal("Buy a CCTV to rescue broken robots?", Find<csPopupController>().mNoticeDec.text);
+		Run("press csPopupController.ButtonActionNoticeOk");
+
+		csShopController shop = Find<csShopController>();
+		Assert.True(shop.mBaseObj[3].activeSelf);
+		Assert.Equal("Devices", shop.mSubTitle.text);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void CctvOfferIsNotMadeInADungeonOrWhenBought()
+	{
+		Play("ShopDevice_1", "Y");
+		Run("press csPlayGameController.ButtonActionCCTV");
+		Assert.False(Find<csPopupController>().mNoticeObj.activeSelf);
+
+		PlayerPrefs.SetString("DungeonState", "Y");
+		Run("press csPlayGameController.ButtonActionCCTV");
+		Assert.Equal("Leave the dungeon?", SystemText());
+		Assert.False(Find<csPopupController>().mNoticeObj.activeSelf);
+	}
+
+	[Fact]
+	public void P57_BuffStartsFromItsPopup()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionBuff 0");
+		csPopupController popups = Find<csPopupController>();
+		Assert.True(popups.mBuffObj.activeSelf);
+		Assert.Equal("180:00", popups.mBuffText.text);
+
+		Run("press csPopupController.ButtonActionBuffStart");
+
+		Assert.False(popups.mBuffObj.activeSelf);
+		Assert.True(csTimerCheckedUtill.GetTimerUtill().GetBuffState("0"));
+		Assert.Equal("Ui_Icon_Buff2_On", csPlayGameController.GetPlayGameController().mBuff_0_Image.sprite.name);
+		Assert.StartsWith("Time_", Save("Buff_StartTime_0"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P58_AreaRewardsMailEachOpenedMapOnce()
+	{
+		Play("AreaRewardState", "Y", "MapOpenState_02", "Y", "AreaReward_Map01", "Y", "MapOpenMsgState", "Y", "MapOpenNameKey", "Text517");
+		csShopAreaReward area = Find<csShopAreaReward>();
+		Assert.Equal("N", Save("AreaRewardState"));
+		Assert.Equal("Y", Save("AreaReward_Map02"));
+		Assert.True(area.mStampList[1].activeSelf);
+		Assert.False(area.mStampList[2].activeSelf);
+		List<Dictionary<string, string>> mails = ServerMails();
+		Assert.Contains(mails, mail => mail["Type"] == "Gold" && mail["Count"] == "100000");
+		Assert.Contains(mails, mail => mail["Type"] == "Soline" && mail["Count"] == "70");
+
+		// OK works once the new stamp is down.
+		Run("press csShopAreaReward.ButtonActionOk");
+		Assert.NotNull(Find<csShopAreaReward>());
+		Run("wait 1.5", "press csShopAreaReward.ButtonActionOk");
+		Assert.True(area.mStampList[2].activeSelf);
+		Assert.Null(Find<csShopAreaReward>());
+		Assert.Equal("Old Factory is now open!", SystemText());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P59_SmallPopupsAnswerTheirListenerAndCloseThemselves()
+	{
+		Play();
+		csPopupController popups = Find<csPopupController>();
+		popups.ShowPopupGuide(2);
+		Assert.Equal("Guide_2", popups.mGuideImage.sprite.name);
+		Run("press csPopupController.ButtonActionGuideClose");
+		Assert.False(popups.mGuideObj.activeSelf);
+
+		// A picked-up device goes into play.
+		popups.ShowPopupDiviceGet("Device_1_2", "Text1279");
+		Assert.Equal("Play", Save("Device_1_2"));
+		Assert.Equal("Level_1", Save("Device_1_2_Level"));
+		Run("press csPopupController.ButtonActionDeviceGetClose");
+
+		// A notice answers its listener's tag, or "Cancel".
+		Run("press csPlayGameController.ButtonActionCCTV", "press csPopupController.ButtonActionNoticeCancel");
+		Assert.Null(Find<csShopController>());
+
+		// A message goes away after its time, even with time stopped.
+		Time.timeScale = 0;
+		popups.ShowPopupSystem("Hello", 3f);
+		Run("wait 2.9");
+		Assert.Equal("Hello", SystemText());
+		Run("wait 0.2");
+		Assert.Null(SystemText());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void EnergyChargeCostsOneSolineForTenEnergy()
+	{
+		Play();
+		PlayerPrefs.SetString("CurrentEnergy", "Energy_10");
+		csPopupController popups = Find<csPopupController>();
+		popups.ShowPopupEnergyCharge(30);
+		Assert.Equal("3", popups.mEnergyPriceText.text);
+		Run("press csPopupController.ButtonActionEnergyBuy");
+		Assert.Equal(17, Cash(GEM));
+		Assert.Equal("40", csPlayGameController.GetPlayGameController().GetCurrentEnergy());
+
+		popups.ShowPopupEnergyCharge(200);
+		Run("press csPopupController.ButtonActionEnergyBuy", "press csPopupController.ButtonActionNoticeOk");
+		Assert.Equal(17, Cash(GEM));
+		Assert.True(Find<csShopController>().mBaseObj[1].activeSelf);
+	}
+
+	[Fact]
+	public void DungeonClearPaysChipsAndOpensTheNextStage()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionMap", "press csMapPopup.Listener AnimEnd",
+			"press csMapPopup.ButtonActionTap Dun", "press csMapPopup.Listener AnimEnd",
+			"press csMapDungeon.ShowPoup 2", "press csMapDungeon.ButtonActionMoveMap 1");
+		Find<csPopupController>().ShowPopupDungeonClear();
+		Run("press csPopupController.ButtonActionDungeonClearOk");
+
+		Assert.Equal(1, csGameInfoController.GetGameInfoController().GetEtcMaterialCount("Mat_R_2"));
+		Assert.Equal("2", Save("Dun_2_OpenLevel"));
+		Assert.Equal("N", Save("DungeonState"));
+		Assert.Equal("Map01", csGameInfoController.GetGameInfoController().GetCurrentMapKey());
+	}
+
+	[Fact]
+	public void P60_RobotListTestPopupAddsATestItemEachRefresh()
+	{
+		Play();
+		csPopupController popups = Find<csPopupController>();
+		csPopupRobotList list = popups.GetPopup<csPopupRobotList>("PopupRobotList");
+		list.ShowPopup(popups);
+		Assert.Equal(2, list.GetTotalItemCount());
+		Assert.Single(list.mInfinityScrollView.GetItemList());
+
+		for (int i = 0; i < 3; i++) list.ButtonListener("ClosePopup", null);
+		Assert.Equal(2, list.mInfinityScrollView.GetItemList().Count);
+
+		Run("key Escape");
+		Assert.False(list.gameObject.activeSelf);
+		Assert.Null(popups.mCurrentPopup);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
 }
