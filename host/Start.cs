@@ -1,6 +1,7 @@
 // The start: what Unity does for the game — builds each scene's objects from the table below, runs
 // frames on the simulated clock, and takes typed commands (from standard input or a file):
 //   scene NAME | press Class.Method [args] | wait SECONDS | show | prefs | quit
+//   (a button's info argument is written key=value,key=value)
 //   and the input the engine would deliver: tap X Y | drag X1 Y1 X2 Y2 (screen points) | key NAME
 // It also starts the stand-in game server on a loopback port and points the game's settings at it.
 using System;
@@ -126,6 +127,8 @@ public static class Start
 	{
 		if (value == "null") return null;
 		if (type.IsEnum) return Enum.Parse(type, value);
+		// What a scene button sends with its tag, e.g. INFO=3 or Price=10,PriceType=Gem,INFO=Half.
+		if (type == typeof(Dictionary<string, string>)) return value.Split(',').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p[1]);
 		if (type == typeof(Vector3) || type == typeof(Vector2))
 		{
 			float[] f = value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();

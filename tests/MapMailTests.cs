@@ -28,12 +28,6 @@ public abstract class PlayTest : GameTest
 		return (T)Start.Find(typeof(T).Name);
 	}
 
-	/// <summary>What a scene button sends with its tag.</summary>
-	protected static Dictionary<string, string> Info(string info)
-	{
-		return new Dictionary<string, string>() { { "INFO", info } };
-	}
-
 	protected static string SystemText()
 	{
 		csPopupController popups = Find<csPopupController>();
@@ -74,7 +68,7 @@ public class MapMailTests : PlayTest
 		Assert.Equal(0, Time.timeScale);
 
 		Run("press csMapPopup.Listener AnimEnd");
-		map.Listener("ButtonAction", Info("1"));
+		Run("press csMapPopup.Listener ButtonAction INFO=1");
 		Run("wait 0.1");
 
 		Assert.Equal("Map02", csGameInfoController.GetGameInfoController().GetCurrentMapKey());
@@ -89,10 +83,10 @@ public class MapMailTests : PlayTest
 		Run("press csPlayGameController.ButtonActionMap", "press csMapPopup.Listener AnimEnd");
 		csMapPopup map = Find<csMapPopup>();
 
-		map.Listener("ButtonAction", Info("2"));
+		Run("press csMapPopup.Listener ButtonAction INFO=2");
 		Assert.Equal("Reach 30 ounces in Old Factory to open.", SystemText());
 
-		map.Listener("ButtonAction", Info("0"));
+		Run("press csMapPopup.Listener ButtonAction INFO=0");
 		Assert.Equal("You are already on this map.", SystemText());
 		Assert.Equal("Map01", csGameInfoController.GetGameInfoController().GetCurrentMapKey());
 		Assert.True(map.gameObject.activeSelf);
@@ -225,13 +219,13 @@ public class MapMailTests : PlayTest
 		Play("StoryScene_01_3", "Y");
 		Run("press csPlayGameController.ButtonActionStoryPopup");
 		csStoryPopup story = Find<csStoryPopup>();
-		story.Listener("ButtonAction", Info("1"));
+		Run("press csStoryPopup.Listener ButtonAction INFO=1");
 		Assert.True(story.mStoryEnterPopup.activeSelf);
 		Assert.False(story.mEnterLockObj[1].activeSelf);
 		Assert.True(story.mEnterLockObj[2].activeSelf);
 		Assert.Empty(PlayerLoop.Exceptions);
 
-		story.Listener("Enter", Info("2"));
+		Run("press csStoryPopup.Listener Enter INFO=2");
 		Run("wait 0.1");
 
 		Assert.Equal("SceneStorymode", PlayerLoop.SceneName);
@@ -246,7 +240,7 @@ public class MapMailTests : PlayTest
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionStoryPopup");
-		Find<csStoryPopup>().Listener("Disable", Info("3"));
+		Run("press csStoryPopup.Listener Disable INFO=3");
 
 		Assert.Equal("Reach 1 ounces in Harbor to unlock.", SystemText());
 	}

@@ -7,11 +7,6 @@ using Xunit;
 /// <summary>Shop, box opening, tongs, devices, CCTV, buffs, area rewards and the small popups (P-43..P-60).</summary>
 public class ShopTests : PlayTest
 {
-	static Dictionary<string, string> Item(string price, string priceType, string info)
-	{
-		return new Dictionary<string, string>() { { "Price", price }, { "PriceType", priceType }, { "INFO", info } };
-	}
-
 	[Fact]
 	public void P43_ShopOpensOnTheTabAskedFor()
 	{
@@ -80,15 +75,13 @@ public class ShopTests : PlayTest
 		Play();
 		PlayerPrefs.SetString("CurrentEnergy", "Energy_50");
 		Run("press csPlayGameController.ButtonActionShop 0");
-		csShopItem items = Find<csShopItem>();
-
-		items.Listener("Energy", Item("10", "Gem", "Half"));
+		Run("press csShopItem.Listener Energy Price=10,PriceType=Gem,INFO=Half");
 		Assert.Equal("Purchase", Find<csPopupController>().mNoticeTitle.text);
 		Run("press csPopupController.ButtonActionNoticeOk");
 		Assert.Equal(10, Cash(GEM));
 		Assert.Equal("150", csPlayGameController.GetPlayGameController().GetCurrentEnergy());
 
-		items.Listener("BoxOpen", Item("1000", "Gold", "6_1"));
+		Run("press csShopItem.Listener BoxOpen Price=1000,PriceType=Gold,INFO=6_1");
 		Run("press csPopupController.ButtonActionNoticeOk");
 		Assert.Equal(2000, Cash(GOLD));
 		Assert.Equal("Material Box", Find<csShopBoxOpen>().mTitleText.text);
@@ -101,13 +94,13 @@ public class ShopTests : PlayTest
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionShop 2");
-		Find<csShopItem>().Listener("BoxOpen", Item("50", "Gem", "1_1"));
+		Run("press csShopItem.Listener BoxOpen Price=50,PriceType=Gem,INFO=1_1");
 		Assert.Equal("Not enough Soline. Go to the shop?", Find<csPopupController>().mNoticeDec.text);
 		Run("press csPopupController.ButtonActionNoticeOk");
 		Assert.True(Find<csShopController>().mBaseObj[1].activeSelf);
 
 		Run("press csShopController.ButtonActionTap 0");
-		Find<csShopItem>().Listener("BoxOpen", Item("5000", "Gold", "6_1"));
+		Run("press csShopItem.Listener BoxOpen Price=5000,PriceType=Gold,INFO=6_1");
 		Assert.Equal("Not enough gold.", SystemText());
 		Assert.Equal(3000, Cash(GOLD));
 		Assert.Equal(20, Cash(GEM));
@@ -219,7 +212,7 @@ public class ShopTests : PlayTest
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionShop 2");
-		Find<csShopItem>().Listener("BoxOpen", Item("1000", "Gold", "0_1"));
+		Run("press csShopItem.Listener BoxOpen Price=1000,PriceType=Gold,INFO=0_1");
 		Run("press csPopupController.ButtonActionNoticeOk");
 
 		csShopBoxOpen opened = Find<csShopBoxOpen>();
@@ -274,24 +267,24 @@ public class ShopTests : PlayTest
 		csTongsBuyPopup buy = Find<csTongsBuyPopup>();
 		Assert.Equal("50", buy.mBuyPrice[0].text);
 
-		buy.Listener("BuyButton", Info("2"));
+		Run("press csTongsBuyPopup.Listener BuyButton INFO=2");
 		Run("press csPopupController.ButtonActionNoticeOk");
 		Assert.Equal(50, Cash(GEM));
 		Assert.Equal("Y", Save("Tongs_2_BuyState"));
 		Assert.True(buy.mEquipObj[0].activeSelf);
 
-		buy.Listener("Equip", Info("2"));
+		Run("press csTongsBuyPopup.Listener Equip INFO=2");
 		Assert.Equal("Tongs_2", Save("SecondTongs"));
 		Assert.True(buy.mUnEquipObj[0].activeSelf);
-		buy.Listener("UnEquip", Info("2"));
+		Run("press csTongsBuyPopup.Listener UnEquip INFO=2");
 		Assert.Equal("", Save("SecondTongs"));
 		Assert.True(buy.mEquipObj[0].activeSelf);
-		buy.Listener("Info", Info("2"));
+		Run("press csTongsBuyPopup.Listener Info INFO=2");
 		Assert.Equal("Lv.1Iron Tongs", Find<csTongsInfoPopup>().mItemName.text);
 		Run("press csTongsInfoPopup.ButtonActionClose");
 
 		// Short of Soline (Tongs_4 costs 200): on to the Soline tab of the shop.
-		buy.Listener("BuyButton", Info("4"));
+		Run("press csTongsBuyPopup.Listener BuyButton INFO=4");
 		Run("press csPopupController.ButtonActionNoticeOk");
 		Assert.False(buy.gameObject.activeSelf);
 		Assert.True(Find<csShopController>().mBaseObj[1].activeSelf);
@@ -320,10 +313,10 @@ public class ShopTests : PlayTest
 		Assert.Equal("Item_2_3_1", shelf.mItemList_2[2].sprite.name);
 		Assert.Equal("Item_2_1_3", shelf.mItemList_2[0].sprite.name);
 
-		shelf.Listener("DeviceClick", Info("3"));
+		Run("press csShelfController.Listener DeviceClick INFO=3");
 		Assert.Equal("Light Show", Find<csDeviceInfo>().mItemName.text);
 		Run("press csDeviceInfo.ButtonActionClose");
-		shelf.Listener("DeviceClick", Info("1"));
+		Run("press csShelfController.Listener DeviceClick INFO=1");
 		Assert.Equal("Night Lamp", Find<csDeviceDisable>().mNameText.text);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
@@ -332,7 +325,8 @@ public class ShopTests : PlayTest
 	public void P54_DeviceDevelopSpendsGoldAndMaterials()
 	{
 		Play("Device_1_1", "Play", "Device_1_1_Level", "Level_1");
-		House().Listener("DeviceClick", Info("1"));
+		House();
+		Run("press csShelfController.Listener DeviceClick INFO=1");
 		Run("press csDeviceInfo.ButtonActionDevelopPoupp");
 		csDeviceInfo device = Find<csDeviceInfo>();
 		Assert.True(device.mDevelopObj.activeSelf);
@@ -353,7 +347,8 @@ public class ShopTests : PlayTest
 	public void DeviceDevelopShortOfGoldOrMaterials()
 	{
 		Play("Device_1_1", "Play", "Device_1_1_Level", "Level_8");
-		House().Listener("DeviceClick", Info("1"));
+		House();
+		Run("press csShelfController.Listener DeviceClick INFO=1");
 		Run("press csDeviceInfo.ButtonActionDevelopPoupp", "press csDeviceInfo.ButtonActionDevelop");
 		Assert.Equal("Not enough gold.", SystemText());
 		Assert.Equal("Level_8", Save("Device_1_1_Level"));
@@ -377,9 +372,9 @@ public class ShopTests : PlayTest
 	public void P55_LockedDeviceTellsWhereItDrops(string device, string page, string where)
 	{
 		Play();
-		csShelfController shelf = House();
+		House();
 		if (page == "2") Run("press csShelfController.ButtonActionDown");
-		shelf.Listener("DeviceClick", Info(device.Substring(9)));
+		Run("press csShelfController.Listener DeviceClick INFO=" + device.Substring(9));
 
 		Assert.Equal(where, Find<csDeviceDisable>().mMapInfoText.text);
 		Assert.Empty(PlayerLoop.Exceptions);
