@@ -9,7 +9,7 @@ using Xunit;
 /// The play scene as a returning player finds it: tutorial and first guide done, the map unlocked, signed
 /// in to the stand-in server; saves given as key, value pairs go in first.
 /// </summary>
-public abstract class PlayTest : GameTest
+public abstract class PopupSceneTest : GameTest
 {
 	protected static void Play(params string[] saves)
 	{
@@ -57,7 +57,7 @@ public abstract class PlayTest : GameTest
 }
 
 /// <summary>Map, mining, dungeon, area info, story chooser, menu, mail, attendance, achievements and reset (P-32..P-42).</summary>
-public class MapMailTests : PlayTest
+public class MapMailTests : PopupSceneTest
 {
 	[Fact]
 	public void P32_MapMovesToAnOpenedMap()

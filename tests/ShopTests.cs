@@ -5,7 +5,7 @@ using Valvivel.JSON;
 using Xunit;
 
 /// <summary>Shop, box opening, tongs, devices, CCTV, buffs, area rewards and the small popups (P-43..P-60).</summary>
-public class ShopTests : PlayTest
+public class ShopTests : PopupSceneTest
 {
 	[Fact]
 	public void P43_ShopOpensOnTheTabAskedFor()
