@@ -529,8 +529,27 @@ namespace UnityEngine
 
 		const int DefaultListLength = 10;
 
-		/// <summary>Fills a component's serialized fields the way the missing scene or prefab would have.</summary>
+		static Queue<Action> fillQueue;
+
+		/// <summary>
+		/// Fills a component's serialized fields the way the missing scene or prefab would have. Level by
+		/// level: the objects a component's fields create are filled after all of its fields, so a panel
+		/// that an owner and a deeper part both name is the owner's (a scene's objects all exist before
+		/// their references are set).
+		/// </summary>
 		static void Fill(object target, Dictionary<string, string> local, int depth)
+		{
+			if (fillQueue != null) { fillQueue.Enqueue(() => FillNow(target, local, depth)); return; }
+			fillQueue = new Queue<Action>();
+			try
+			{
+				FillNow(target, local, depth);
+				while (fillQueue.Count > 0) fillQueue.Dequeue()();
+			}
+			finally { fillQueue = null; }
+		}
+
+		static void FillNow(object target, Dictionary<string, string> local, int depth)
 		{
 			Component owner = target as Component;
 			string typeName = target.GetType().Name;
@@ -658,8 +677,10 @@ namespace UnityEngine
 		static Component Child(Component owner, string name, Type type, Dictionary<string, string> nested, int depth)
 		{
 			GameObject go = new GameObject(name);
-			go.transform.SetParent(owner.transform, false);
 			string value;
+			// `sibling = true`: the scene kept this panel beside its owner rather than inside it.
+			bool sibling = nested.TryGetValue("sibling", out value) && bool.Parse(value);
+			go.transform.SetParent(sibling ? owner.transform.parent : owner.transform, false);
 			if (nested.TryGetValue("active", out value)) go.active = bool.Parse(value);
 			if (nested.TryGetValue("tag", out value)) go.tag = value;
 			if (type == null || typeof(Transform).IsAssignableFrom(type)) return go.transform;
