@@ -870,8 +870,8 @@ public class csPopupMakeItem : csPopupBase {
             csPlayerSecure.GetInstance().SetString("Operate_Robot_Add_Count_" + mSelectPlusIndex.ToString(), string.Empty);
         }
 
-        // Normal is the base normal share minus the current rare and unique totals.
-        float _nor = mGradeNor - (mCurrRare + mCurrUni);
+        // Normal is what the current rare and unique totals leave of 100.
+        float _nor = 100 - (mCurrRare + mCurrUni);
 
 
         GradeImageSetting(_nor, mCurrRare, mCurrUni);

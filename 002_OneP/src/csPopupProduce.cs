@@ -737,12 +737,12 @@ public class csPopupProduce : csPopupBase
 			}
 
 			List<string> aKeyList = csGameInfoController.GetGameInfoController().RobotGradeInfo("C");
-			aKeyList.Remove( "1" );
-			aKeyList.Remove( "17" );
-			aKeyList.Remove( "21" );
-			aKeyList.Remove( "2" );
-			aKeyList.Remove( "13" );
-			aKeyList.Remove( "20" );
+			aKeyList.Remove( "Robo_C_01" );
+			aKeyList.Remove( "Robo_C_17" );
+			aKeyList.Remove( "Robo_C_21" );
+			aKeyList.Remove( "Robo_C_02" );
+			aKeyList.Remove( "Robo_C_13" );
+			aKeyList.Remove( "Robo_C_20" );
 
 			for( int i = 0; i < aKeyList.Count; i++ )
 			{
@@ -776,10 +776,10 @@ public class csPopupProduce : csPopupBase
 			}
 
 			List<string> aKeyList = csGameInfoController.GetGameInfoController().RobotGradeInfo("B");
-			aKeyList.Remove( "12" );
-			aKeyList.Remove( "4" );
-			aKeyList.Remove( "6" );
-			aKeyList.Remove( "10" );
+			aKeyList.Remove( "Robo_B_12" );
+			aKeyList.Remove( "Robo_B_04" );
+			aKeyList.Remove( "Robo_B_06" );
+			aKeyList.Remove( "Robo_B_10" );
 
 			for( int i = 0; i < aKeyList.Count; i++ )
 			{
@@ -795,7 +795,7 @@ public class csPopupProduce : csPopupBase
 			aCreateIdex.Add( 15 );
 
 			List<string> aKeyList = csGameInfoController.GetGameInfoController().RobotGradeInfo("A");
-			aKeyList.Remove( "15" );
+			aKeyList.Remove( "Robo_A_15" );
 
 			for( int i = 0; i < aKeyList.Count; i++ )
 			{
@@ -1102,9 +1102,12 @@ public class csPopupProduce : csPopupBase
 				aResultTypePer[aCheckIndex] += aCheckTotalPer;
 			}
 
+			// Cumulative totals are compared with the roll, as above.
+			float aSumPer = 0f;
 			for( int i = 0; i < aResultTypePer.Count; i++ )
 			{
-				if( aResultTypePer[i] > aRand )
+				aSumPer += aResultTypePer[i];
+				if( aSumPer > aRand )
 				{
 					return _type[i];
 				}

@@ -1,0 +1,352 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Storage, the production screen and crafting (P-10..P-21), opened from the play scene.</summary>
+public class ProductionTests : GameTest
+{
+	static csGameInfoController Info { get { return csGameInfoController.GetGameInfoController(); } }
+
+	static int Gold { get { return csCashItemInfoManager.GetInstance().GetItemCountCash(csCashItemInfoManager.CashStateType.CashStateType_GOLD); } }
+
+	static int Gem { get { return csCashItemInfoManager.GetInstance().GetItemCountCash(csCashItemInfoManager.CashStateType.CashStateType_GEM); } }
+
+	static string SystemText { get { return csPlayGameController.GetPlayGameController().mPopupController.mSystemText.text; } }
+
+	static string Label(string _key) { return LO.UILabelString(_key); }
+
+	/// <summary>The play scene of a player past both tutorials: Robo_01, 40 each of Mat_C_01..03, 3000 gold, 20 gems.</summary>
+	static void Play(params string[] _saves)
+	{
+		PlayerPrefs.SetString("TutorialState", "Y");
+		PlayerPrefs.SetString("ProduceTuto", "Y");
+		for (int i = 0; i < _saves.Length; i += 2) PlayerPrefs.SetString(_saves[i], _saves[i + 1]);
+		Run("scene ScenePlay", "wait 1");
+	}
+
+	static void SetGold(int _gold)
+	{
+		csCashItemInfoManager.GetInstance().SetItemCount("CashStateType_GOLD", _gold);
+	}
+
+	static csPopupProduce Produce() { return (csPopupProduce)Start.Find("csPopupProduce"); }
+
+	static csPopupMakeItem Craft() { return (csPopupMakeItem)Start.Find("csPopupMakeItem"); }
+
+	// ---------------------------------------------------------------- P-10 storage
+
+	[Fact]
+	public void P10_StorageListsEachTabAndShowsTheSelectedItem()
+	{
+		Play();
+		Info.AddCoreMaterialInfo("Mat_S_01", 3);
+		Info.AddBluePrint(new Dictionary<string, string>() { { "Key", "Robot_B" }, { "Type", "Robot" }, { "ItemKey", "Robo_04" }, { "Count", "7" } });
+
+		Run("press csPlayGameController.ButtonActionShowStorage");
+		csPopupStorage storage = (csPopupStorage)Start.Find("csPopupStorage");
+		Assert.Equal("130 / 500", storage.mStorageCountText.text);
+		Assert.Equal("Iron C", storage.mInfoName.text);
+		Run("press csPopupStorageItemList#2.ButtonActionSelect");
+		Assert.Equal("Copper C", storage.mInfoName.text);
+		Assert.Equal("x40", storage.mInfoCount.text);
+
+		Run("press csPopupStorage.ButtonActionTap Core");
+		Assert.Equal("Core 1", storage.mInfoName.text);
+		Assert.Equal("x3", storage.mInfoCount.text);
+		Run("press csPopupStorage.ButtonActionTap Blue");
+		Assert.Equal("Crane", storage.mInfoName.text);
+		Assert.Equal("x7", storage.mInfoCount.text);
+		Assert.Equal("N", PlayerPrefs.GetString("StorageNewIconState"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---------------------------------------------------------------- P-11..P-14 production screen
+
+	/// <summary>P-12 then P-16: the robot slot's operate button, the crafting popup's, back on the production screen.</summary>
+	static void StartRobotJob()
+	{
+		Run("press csPlayGameController.ButtonActionShowProduct", "press csPopupProduce.ButtonActionOperate", "press csPopupMakeItem.ButtonActionOperate");
+	}
+
+	[Fact]
+	public void P11_RunningJobCountsUpAndIsReadyAtItsEnd()
+	{
+		Play();
+		StartRobotJob();
+		csPopupProduce produce = Produce();
+		Assert.Equal("0%", produce.mProceedingPerText.text);
+		// 600 s left: four started blocks of 180 s at the robot row's GemPrice 2.
+		Assert.Equal("8", produce.mGemPriceText.text);
+
+		Run("wait 300");
+		Assert.Equal("Y", PlayerPrefs.GetString("ProductRobotState"));
+		Assert.InRange(int.Parse(produce.mProceedingPerText.text.TrimEnd('%')), 48, 50);
+		Assert.Equal("4", produce.mGemPriceText.text);
+
+		Run("wait 310");
+		Assert.Equal("Complete", PlayerPrefs.GetString("ProductRobotState"));
+		Assert.True(produce.mCompleteButton.activeSelf);
+		Assert.False(produce.mIngOperateButton.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P11_FirstOpeningStartsTheProductionTutorial()
+	{
+		PlayerPrefs.SetString("TutorialState", "Y");
+		Run("scene ScenePlay", "wait 1");
+
+		Run("press csPlayGameController.ButtonActionShowProduct");
+
+		Assert.True(csPlayGameController.GetPlayGameController().GetTutorialState());
+		Assert.Equal("T_2_1", csPlayGameController.GetPlayGameController().mTutorialController.mTutorialIndex);
+	}
+
+	[Fact]
+	public void P12_OperateOpensCraftingOnTheSlotAndBackReturnsToIt()
+	{
+		Play("ProduceSelectIndex", "3");
+		Run("press csPlayGameController.ButtonActionShowProduct");
+		Assert.Equal(Label("Text460"), Produce().mInfoText.text);
+
+		Run("press csPopupProduce.ButtonActionOperate");
+		Assert.Null(Produce());
+		Assert.Equal(Label("Text538"), Craft().mTitleText.text);
+		Assert.Equal("3", PlayerPrefs.GetString("ProduceSelectIndex"));
+
+		Run("press csPopupMakeItem.ButtonActionBack");
+		Assert.Null(Craft());
+		Assert.Equal(Label("Text460"), Produce().mInfoText.text);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P13_GemFinishCostsThePriceOfTheBlocksLeftAndCollects()
+	{
+		Play();
+		StartRobotJob();
+		Run("wait 100");
+		csCashItemInfoManager.GetInstance().SetItemCount("CashStateType_GEM", 5);
+
+		// About 500 s left: three blocks of 180 s at 2 gems, more than the 5 owned.
+		Run("press csPopupProduce.ButtonActionGemDone");
+		Assert.Equal(Label("Text1216"), SystemText);
+		Assert.Equal("Y", PlayerPrefs.GetString("ProductRobotState"));
+
+		csCashItemInfoManager.GetInstance().SetItemCount("CashStateType_GEM", 20);
+		Run("press csPopupProduce.ButtonActionGemDone", "press csPopupController.ButtonActionNoticeOk");
+		Assert.Equal(14, Gem);
+		Assert.Equal("N", PlayerPrefs.GetString("ProductRobotState"));
+		Assert.Equal(2, Info.GetRobotCount());
+		Assert.True(Produce().mProduceDone.gameObject.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P14_CancelIdlesTheSlotAndRefundsNothing()
+	{
+		Play();
+		StartRobotJob();
+
+		Run("press csPopupProduce.ButtonActionCancel");
+
+		Assert.Equal("N", PlayerPrefs.GetString("ProductRobotState"));
+		Assert.True(Produce().mOperateButton.activeSelf);
+		Assert.Equal(20, Info.GetMaterialCount("Mat_C_01"));
+		Assert.Equal(2000, Gold);
+		Assert.Equal(1, Info.GetRobotCount());
+	}
+
+	// ---------------------------------------------------------------- P-15 collect
+
+	/// <summary>Opens the production screen on a slot whose job has finished and collects it.</summary>
+	static csPopupProduceDone Collect(int _slot, params string[] _saves)
+	{
+		Play(_saves);
+		PlayerPrefs.SetString("ProduceSelectIndex", _slot.ToString());
+		Run("press csPlayGameController.ButtonActionShowProduct", "press csPopupProduce.ButtonActionComplete");
+		return Produce().mProduceDone;
+	}
+
+	static int RobotsAndCopies()
+	{
+		int all = 0;
+		for (int i = 0; i < Info.GetRobotCount(); i++) all += 1 + int.Parse(Info.GetRobotInfo(Info.GetRobotKey(i), "Count"));
+		return all;
+	}
+
+	[Fact]
+	public void P15_CollectedRobotIsNewOrACopyAndOpensInTheCapsule()
+	{
+		csPopupProduceDone done = Collect(0, "ProductRobotState", "Complete", "ProductRobotNorPer", "Per_100", "ProductRobotRarePer", "Per_0",
+			"ProductRobotUniPer", "Per_0");
+		Assert.Equal(2, RobotsAndCopies());
+		Run("press csPopupProduceDone.ButtonActionClose", "press csPopupProduce.ButtonActionComplete");
+		Assert.Equal(3, RobotsAndCopies());
+		Assert.Equal("NORMAL", done.mGradeName.text);
+
+		Run("press csPopupProduceDone.ButtonActionTouch", "press csPopupProduceDone.Listener OpenDone");
+		Assert.True(done.mInfoObj.activeSelf);
+		Assert.False(done.mCapsuleObj.activeSelf);
+		Run("press csPopupProduceDone.ButtonActionClose");
+		Assert.False(done.gameObject.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	static Dictionary<string, string> ProductRow(string _key)
+	{
+		return csTableManager.GetInstance().GetTableDictionary(csTableManager.TableKey_DicType.TableKey_DicType_Product, _key);
+	}
+
+	[Fact]
+	public void P15_RobotDrawLeavesOutShopRobotsNotBought()
+	{
+		// Robo_02 is sold in the shop; a produce flag alone does not make it a candidate.
+		Collect(0, "ProductRobotState", "Complete", "ProductRobotNorPer", "Per_100", "ProductRobotRarePer", "Per_0", "ProductRobotUniPer", "Per_0",
+			"Produce_Robot_Robo_C_02", "Y");
+		for (int i = 0; i < 20; i++) Run("press csPopupProduce.ButtonActionComplete");
+
+		Assert.Null(Info.GetRobotInfo("Robo_02"));
+		Assert.Equal(22, RobotsAndCopies());
+	}
+
+	[Fact]
+	public void P15_RobotTypeDrawOnADISRowTakesEveryType()
+	{
+		// A three-value row weighs types D, I and S: here half D (Robo_A_09, opened by its produce
+		// flag), half I (Robo_A_15).
+		Dictionary<string, string> row = ProductRow("Robot_01");
+		string sort = row["ASortPer"];
+		row["ASortPer"] = "50-50-0";
+		try
+		{
+			Collect(0, "ProductRobotState", "Complete", "ProductRobotNorPer", "Per_0", "ProductRobotRarePer", "Per_0", "ProductRobotUniPer", "Per_100",
+				"Produce_Robot_Robo_A_09", "Y");
+			for (int i = 0; i < 10; i++) Run("press csPopupProduce.ButtonActionComplete");
+		}
+		finally { row["ASortPer"] = sort; }
+
+		Assert.Equal("A", Info.GetRobotInfo("Robo_09", "Grade"));
+		Assert.Equal("A", Info.GetRobotInfo("Robo_15", "Grade"));
+	}
+
+	[Theory]
+	[InlineData(1, "Gear", "ProductGearState", "ProductGearKey", "Gear_02")]
+	[InlineData(2, "Blueprint", "ProductBluePrintState", "ProductBluePrintKey", "Robo_04")]
+	[InlineData(3, "Material", "ProductMaterialState", "ProductMaterialKey", "Mat_B_02")]
+	[InlineData(3, "Energy", "ProductMaterialState", "ProductMaterialKey", "Energy")]
+	[InlineData(4, "ExGear", "ProductExGearState", "ProductExGearKey", "Gear_S_27")]
+	public void P15_CollectDeliversEachKindOfJob(int _slot, string _kind, string _stateKey, string _itemKey, string _item)
+	{
+		csPopupProduceDone done = Collect(_slot, _stateKey, "Complete", _itemKey, _item, "ProductGearNorPer", "Per_0", "ProductGearRarePer", "Per_100",
+			"ProductGearUniPer", "Per_0", "ProductBluePrintType", "Robot", "ProductMaterialCount", "Count_5");
+
+		Assert.Equal("N", PlayerPrefs.GetString(_stateKey));
+		Assert.True(done.gameObject.activeSelf);
+		if (_kind == "Gear")
+		{
+			Dictionary<string, string> gear = Info.GetGearInfo(Info.GetGearPid(5));
+			Assert.Equal("B", gear["Grade"]);
+			Assert.Equal("2", gear["GearType"]);
+		}
+		else if (_kind == "Blueprint")
+		{
+			Assert.Equal("B", Info.GetRobotInfo("Robo_04", "Grade"));
+		}
+		else if (_kind == "Material")
+		{
+			Assert.Equal(5, Info.GetMaterialCount("Mat_B_02"));
+		}
+		else if (_kind == "Energy")
+		{
+			Assert.Equal("205", csPlayGameController.GetPlayGameController().GetCurrentEnergy());
+		}
+		else
+		{
+			Assert.Equal("Gear_S_27", Info.GetGearInfo(Info.GetGearPid(5))["Key"]);
+			Assert.Equal("S", Info.GetGearInfo(Info.GetGearPid(5))["Grade"]);
+		}
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P15_WithStorageFullTheResultGoesToTheMail()
+	{
+		Run("scene SceneIntro", "wait 1", "press csLoginController.ButtonActoinLoginGuest", "wait 1");
+		csPopupProduceDone done = Collect(3, "ProductMaterialState", "Complete", "ProductMaterialKey", "Mat_B_02", "ProductMaterialCount", "Count_400",
+			"StorageSlotMaxCount", "Count_500");
+
+		Assert.Equal(0, Info.GetMaterialCount("Mat_B_02"));
+		Assert.Equal(Label("Text1326"), SystemText);
+		Assert.Equal("Y", PlayerPrefs.GetString("MenuNewIconState"));
+		Assert.Contains("\"Key\":\"Mat_B_02\",\"Count\":\"400\"", File.ReadAllText(Path.Combine(DataPath, "server", "gameserver.json")));
+		Assert.True(done.gameObject.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---------------------------------------------------------------- P-16..P-21 crafting
+
+	static void OpenCraft(int _mode)
+	{
+		Run("press csPlayGameController.ButtonActionShowGearOperate " + _mode);
+	}
+
+	/// <summary>The bonus slot's picker: the tab, then the first row's material at the slider amount.</summary>
+	static void PickBonus(string _slotButton, string _tab, int _count)
+	{
+		Run("press csPopupMakeItem." + _slotButton, "press csOperateMaterialPopup.ButtonActionTap" + _tab);
+		Craft().mMaterialPopup.mCountSlider.value = _count;
+		Run("press csOperateMaterialPopup.SliderCount", "press csOperateMaterialPopup.ButtonActionOk");
+	}
+
+	[Fact]
+	public void P16_RobotCraftTakesMaterialsGoldAndBonusAndSavesTheRaisedOdds()
+	{
+		Play();
+		Info.AddCoreMaterialInfo("Mat_S_01", 5);
+		OpenCraft(0);
+
+		// Core 1 adds 1 % rare and 0.3 % unique a piece; two of them leave 100 - 11 - 1.6 normal.
+		PickBonus("ButtonActionPlusFirst", "Core", 2);
+		Assert.Equal("87.4%", Craft().mGradePerText[0].text);
+		Run("press csPopupMakeItem.ButtonActionOperate");
+
+		Assert.Equal("Y", PlayerPrefs.GetString("ProductRobotState"));
+		Assert.Equal("Per_87.4", PlayerPrefs.GetString("ProductRobotNorPer"));
+		Assert.Equal("Per_11", PlayerPrefs.GetString("ProductRobotRarePer"));
+		Assert.Equal("Per_1.6", PlayerPrefs.GetString("ProductRobotUniPer"));
+		Assert.Equal("Mat_S_01", PlayerPrefs.GetString("Operate_Robot_Add_Key_0"));
+		Assert.Equal(3, Info.GetCoreMaterialCount("Mat_S_01"));
+		Assert.Equal(20, Info.GetMaterialCount("Mat_C_02"));
+		Assert.Equal(2000, Gold);
+		Assert.NotNull(Produce());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P16_RobotCraftShortOfMaterialsOffersThemAndShortOfGoldSaysSo()
+	{
+		Play();
+		Info.SubMaterialInfo("Mat_C_03", 30);
+		OpenCraft(0);
+		Run("press csPopupMakeItem.ButtonActionOperate");
+		csOperateMatSale sale = Craft().mMatSalePopup;
+		Assert.True(sale.gameObject.activeSelf);
+		Assert.Equal("x10", sale.mItemCount[0].text);
+		Assert.False(sale.mItemObj[1].activeSelf);
+
+		Run("press csOperateMatSale.ButtonActionShop");
+		Assert.False(sale.gameObject.activeSelf);
+		Assert.NotNull(Start.Find("csShopController"));
+
+		Info.AddMaterialInfo("Mat_C_03", 30);
+		SetGold(999);
+		OpenCraft(0);
+		Run("press csPopupMakeItem.ButtonActionOperate");
+		Assert.Equal(Label("Text1265"), SystemText);
+		Assert.Equal("", PlayerPrefs.GetString("ProductRobotState"));
+		Assert.Equal(40, Info.GetMaterialCount("Mat_C_01"));
+		Assert.Equal(999, Gold);
+	}
+}
