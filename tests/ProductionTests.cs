@@ -349,4 +349,143 @@ public class ProductionTests : GameTest
 		Assert.Equal(40, Info.GetMaterialCount("Mat_C_01"));
 		Assert.Equal(999, Gold);
 	}
+
+	[Fact]
+	public void P17_GearCraftTakesTheBonusMaterialOnceAndSavesItsOdds()
+	{
+		Play();
+		OpenCraft(1);
+		PickBonus("ButtonActionPlusFirst", "Nor", 5);
+		Run("press csPopupMakeItem.ButtonActionOperate");
+
+		Assert.Equal("Y", PlayerPrefs.GetString("ProductGearState"));
+		Assert.Equal("Gear_01", PlayerPrefs.GetString("ProductGearKey"));
+		Assert.Equal("Time_300", PlayerPrefs.GetString("ProductGearEndTime"));
+		// Iron C adds 0.1 % rare a piece: 80-17-3 becomes 79.5-17.5-3.
+		Assert.Equal("Per_79.5", PlayerPrefs.GetString("ProductGearNorPer"));
+		Assert.Equal("Per_17.5", PlayerPrefs.GetString("ProductGearRarePer"));
+		// 10 for the recipe and 5 as the bonus.
+		Assert.Equal(25, Info.GetMaterialCount("Mat_C_01"));
+		Assert.Equal(30, Info.GetMaterialCount("Mat_C_02"));
+		Assert.Equal(2500, Gold);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	static void AddBluePrint(string _key, string _type, string _item, int _count)
+	{
+		Info.AddBluePrint(new Dictionary<string, string>() { { "Key", _key }, { "Type", _type }, { "ItemKey", _item }, { "Count", _count.ToString() } });
+	}
+
+	[Fact]
+	public void P18_BlueprintOfTheChosenGradeSpendsItsPiecesAndGold()
+	{
+		Play();
+		AddBluePrint("Gear_B", "Gear", "Gear_B_1", 25);
+		OpenCraft(2);
+		Run("press csPopupMakeItem.ButtonActionBlueType Gear", "press csOperateBluePrintPopup.ButtonActionSelectGrade B");
+		Assert.Equal("25/20", Craft().mBluePrintController.mDrawCount.text);
+
+		Run("press csPopupMakeItem.ButtonActionOperate");
+
+		Assert.Equal("Y", PlayerPrefs.GetString("ProductBluePrintState"));
+		Assert.Equal("Gear_B_1", PlayerPrefs.GetString("ProductBluePrintKey"));
+		Assert.Equal("Gear", PlayerPrefs.GetString("ProductBluePrintType"));
+		Assert.Equal("Time_1200", PlayerPrefs.GetString("ProductBluePrintEndTime"));
+		Assert.Equal("5", Info.GetBluePrintItemCount("Gear_B_1"));
+		Assert.Equal(2000, Gold);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Theory]
+	[InlineData(5, 3000, "Text1383")]
+	[InlineData(10, 999, "Text1265")]
+	public void P18_BlueprintShortageNamesWhatIsShort(int _pieces, int _gold, string _text)
+	{
+		Play();
+		AddBluePrint("Robot_C", "Robot", "Robo_01", _pieces);
+		SetGold(_gold);
+		OpenCraft(2);
+
+		Run("press csPopupMakeItem.ButtonActionOperate");
+
+		Assert.Equal(Label(_text), SystemText);
+		Assert.Equal("", PlayerPrefs.GetString("ProductBluePrintState"));
+		Assert.Equal(_pieces.ToString(), Info.GetBluePrintItemCount("Robo_01"));
+	}
+
+	[Fact]
+	public void P19_MaterialBatchTakesGoldAndMaterialsForTheChosenCount()
+	{
+		Play();
+		OpenCraft(3);
+		csOperateMatPopup mat = Craft().mMaterialController;
+		// Iron B: 10 Iron C and 100 gold each; 40 Iron C make at most 4.
+		Assert.Equal("4", mat.mCountMaxText.text);
+		Run("press csOperateMatPopup.ButtonActionCountUp", "press csOperateMatPopup.ButtonActionCountUp", "press csOperateMatPopup.ButtonActionCountUp",
+			"press csOperateMatPopup.ButtonActionCountDown");
+		Assert.Equal("200", Craft().mGoldText.text);
+
+		Run("press csPopupMakeItem.ButtonActionOperate");
+
+		Assert.Equal("Mat_B_01", PlayerPrefs.GetString("ProductMaterialKey"));
+		Assert.Equal("Count_2", PlayerPrefs.GetString("ProductMaterialCount"));
+		Assert.Equal("Time_120", PlayerPrefs.GetString("ProductMaterialEndTime"));
+		Assert.Equal(20, Info.GetMaterialCount("Mat_C_01"));
+		Assert.Equal(2800, Gold);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P19_MaterialBatchOfTwoMaterialsIsBoundAndPaidByEach()
+	{
+		Dictionary<string, string> row = ProductRow("Mat_B_01");
+		string need = row["NeedMaterial"], value = row["MaterialValue"];
+		row["NeedMaterial"] = "Mat_C_01-Mat_C_02";
+		row["MaterialValue"] = "10-20";
+		try
+		{
+			Play();
+			OpenCraft(3);
+			// 40 Iron C cover 4, 40 Plastic C only 2.
+			Assert.Equal("2", Craft().mMaterialController.mCountMaxText.text);
+			Run("press csOperateMatPopup.ButtonActionCountUp", "press csOperateMatPopup.ButtonActionCountUp", "press csOperateMatPopup.ButtonActionCountUp");
+			Run("press csPopupMakeItem.ButtonActionOperate");
+		}
+		finally { row["NeedMaterial"] = need; row["MaterialValue"] = value; }
+
+		Assert.Equal("Count_2", PlayerPrefs.GetString("ProductMaterialCount"));
+		Assert.Equal(20, Info.GetMaterialCount("Mat_C_01"));
+		Assert.Equal(0, Info.GetMaterialCount("Mat_C_02"));
+	}
+
+	/// <summary>A swipe over a carousel: the touch lands, its event trigger reports TouchBegan, the finger moves by _dx.</summary>
+	static void Swipe(string _target, float _dx)
+	{
+		PlayerLoop.Drag(new Vector2(640, 360), new Vector2(640 + _dx, 360));
+		PlayerLoop.Frame();
+		Start.Press(_target + ".Listener", "TouchBegan");
+		for (int i = 0; i < 6; i++) PlayerLoop.Frame();
+	}
+
+	[Fact]
+	public void P19_GradeAEnergyIsBoundAndPaidByItsMaterialsWithoutGold()
+	{
+		Play();
+		for (int i = 1; i <= 6; i++) Info.AddMaterialInfo("Mat_A_0" + i, 3);
+		SetGold(0);
+		OpenCraft(3);
+		// A swipe to the right goes back from the first entry to the last, energy.
+		Swipe("csPopupMakeItem", 300);
+		Assert.Equal("<color=#608394FF>" + Label("Text381") + "</color>", Craft().mMatListNameText[0].text);
+		Run("press csOperateMatPopup.ButtonActionGradeA");
+		Assert.Equal("3", Craft().mMaterialController.mCountMaxText.text);
+
+		Run("press csOperateMatPopup.ButtonActionCountUp", "press csOperateMatPopup.ButtonActionCountUp", "press csPopupMakeItem.ButtonActionOperate");
+
+		Assert.Equal("Energy", PlayerPrefs.GetString("ProductMaterialKey"));
+		Assert.Equal("Count_2", PlayerPrefs.GetString("ProductMaterialCount"));
+		Assert.Equal(1, Info.GetMaterialCount("Mat_A_01"));
+		Assert.Equal(1, Info.GetMaterialCount("Mat_A_06"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
 }

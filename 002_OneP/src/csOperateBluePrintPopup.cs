@@ -126,11 +126,11 @@ public class csOperateBluePrintPopup : MonoBehaviour
 				// Making is allowed only when the blueprint is owned and gold covers the cost;
 				// mShortageGold is cleared at the start of every refresh.
 				mBaseController.mBaseMatSetState = true;
-				mBaseController.mShortageGold = true;
 			}
 			else
 			{
 				mBaseController.mBaseMatSetState = false;
+				mBaseController.mShortageGold = true;
 			}
 			
 			

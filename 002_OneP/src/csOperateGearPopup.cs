@@ -207,20 +207,6 @@ public class csOperateGearPopup : MonoBehaviour
 		}
 
 
-		if(mBaseController.mPlusMatInfo.Count > 0)
-		{
-			for(int count=0; count<2; count++)
-			{
-				if(mBaseController.mPlusMatInfo.ContainsKey("PlusInfo_" + count.ToString()))
-				{
-					csGameInfoController.GetGameInfoController().SubMaterialInfo(mBaseController.mPlusMatInfo["PlusInfo_" + count.ToString()]["Key"], 
-					                                                             int.Parse(mBaseController.mPlusMatInfo["PlusInfo_" + count.ToString()]["Count"]));
-				}
-			}
-		}
-
-
-
 		if(mBaseController.mPlusMatInfo.ContainsKey("PlusInfo_0"))
 		{
 			string key = mBaseController.mPlusMatInfo["PlusInfo_0"]["Key"];

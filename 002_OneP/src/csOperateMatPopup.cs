@@ -66,10 +66,22 @@ public class csOperateMatPopup : MonoBehaviour
       int _itemGold  = int.Parse(_needGold);
       int _haveGold  = csCashItemInfoManager.GetInstance().GetItemCountCash(csCashItemInfoManager.CashStateType.CashStateType_GOLD);
 
-      if (_haveGold >= _itemGold)
+      // Grade A costs the energy materials and no gold: the scarcest material bounds the amount.
+      string[] _energyMat = mBaseController.mProductInfo["Energy"]["NeedMaterial"].Split('-');
+      mNeedMatCount = int.Parse(mBaseController.mProductInfo["Energy"]["MaterialValue"].Split('-')[0]);
+      if (mSelectGrade == "A")
+      {
+        mMaxProduceCount = 999;
+        foreach (string _key in _energyMat)
+        {
+          mMaxProduceCount = Mathf.Min(mMaxProduceCount, csGameInfoController.GetGameInfoController().GetMaterialCount(_key) / mNeedMatCount);
+        }
+        mBaseController.mBaseMatSetState = mMaxProduceCount > 0;
+      }
+      else if (_haveGold >= _itemGold)
       {
         mBaseController.mBaseMatSetState = true;
-        // Gold alone bounds the amount here, e.g. 1000 gold at 150 each allows 6.
+        // Gold alone bounds grade B, e.g. 1000 gold at 150 each allows 6.
         mMaxProduceCount = _haveGold / _itemGold;
       }
       else
@@ -145,8 +157,8 @@ public class csOperateMatPopup : MonoBehaviour
 
         mBaseController.mMakeMatKey.Add(_splitNeedMat[_matIndex]);
 
-        // Each pass overwrites these, so they end up holding the last listed material. SliderMove
-        // and ButtonActionOperate use only that one.
+        // Each pass overwrites these, so they end up holding the last listed material, which
+        // SliderMove shows.
         mNeedMatKey   = _splitNeedMat[_matIndex];
         mNeedMatCount = int.Parse(_splitValue[_matIndex]);
 
@@ -166,9 +178,9 @@ public class csOperateMatPopup : MonoBehaviour
           // Example: owning 25 with 4 needed per production gives 5.
           int _max = _matCount / _checkedMatCount[_matIndex];
 
-          // -1 marks that some material is short. This guard keeps later materials from lifting
-          // the maximum back up.
-          if (_max > mMaxProduceCount && mMaxProduceCount != -1)
+          // The scarcest material bounds the amount. -1 marks that some material is short; this
+          // guard keeps later materials from lifting the maximum back up.
+          if ((_matIndex == 0 || _max < mMaxProduceCount) && mMaxProduceCount != -1)
           {
             mMaxProduceCount = _max;
           }
@@ -417,11 +429,13 @@ public class csOperateMatPopup : MonoBehaviour
         csCashItemInfoManager.GetInstance().SubItemCountCash(csCashItemInfoManager.CashStateType.CashStateType_GOLD, _gold);
         mBaseController.RefresCash();
        
-        // material sub
-        mNeedMatCount *= _currentCount;
-
-        // material sub
-        csGameInfoController.GetGameInfoController().SubMaterialInfo(mNeedMatKey, mNeedMatCount);
+        // material sub: every listed material times the amount
+        string[] _needMat = mBaseController.mProductInfo["Mat_" + mSelectGrade + "_" + mSelectIndex]["NeedMaterial"].Split('-');
+        string[] _needValue = mBaseController.mProductInfo["Mat_" + mSelectGrade + "_" + mSelectIndex]["MaterialValue"].Split('-');
+        for (int i = 0; i < _needMat.Length; i++)
+        {
+          csGameInfoController.GetGameInfoController().SubMaterialInfo(_needMat[i], int.Parse(_needValue[i]) * _currentCount);
+        }
 
         // set time
         string _needTime = mBaseController.mProductInfo["Mat_" + mSelectGrade + "_" + mSelectIndex]["NeedTime"];
