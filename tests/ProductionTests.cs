@@ -488,4 +488,88 @@ public class ProductionTests : GameTest
 		Assert.Equal(1, Info.GetMaterialCount("Mat_A_06"));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	[Fact]
+	public void P20_ExGearDrawsTwoMaterialsOnceAndMakesAnEventGear()
+	{
+		Play("ExEventKey", "2");
+		OpenCraft(4);
+		string b = PlayerPrefs.GetString("ExmNeedMatKey_0"), a = PlayerPrefs.GetString("ExmNeedMatKey_1");
+		Assert.StartsWith("Mat_B_0", b);
+		Assert.StartsWith("Mat_A_0", a);
+		Run("press csPopupMakeItem.ButtonActionOperate");
+		csOperateMatSale sale = Craft().mMatSalePopup;
+		Assert.Equal("x50", sale.mItemCount[0].text);
+		Assert.Equal("x30", sale.mItemCount[1].text);
+		Assert.False(sale.mItemObj[2].activeSelf);
+
+		Run("press csPopupMakeItem.ButtonActionClose", "press csPopupMakeItem.ButtonActionClose");
+		Info.AddEtcMaterialInfo("Mat_SS_01", 1);
+		Info.AddMaterialInfo(b, 50);
+		Info.AddMaterialInfo(a, 30);
+		SetGold(5000);
+		OpenCraft(4);
+		Run("press csPopupMakeItem.ButtonActionOperate");
+
+		Assert.Equal("Y", PlayerPrefs.GetString("ProductExGearState"));
+		// Event 2 makes one of Gear_S_31..35.
+		Assert.InRange(int.Parse(PlayerPrefs.GetString("ProductExGearKey").Replace("Gear_S_", "")), 31, 35);
+		Assert.Equal("N", PlayerPrefs.GetString("ExGearMatKeyState"));
+		Assert.Equal(0, Info.GetEtcMaterialCount("Mat_SS_01"));
+		Assert.Equal(0, Info.GetMaterialCount(b));
+		Assert.Equal(0, Info.GetMaterialCount(a));
+		Assert.Equal(0, Gold);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P21_GearBlueprintCarouselNamesEachSlotsGear()
+	{
+		Play();
+		OpenCraft(2);
+		Run("press csPopupMakeItem.ButtonActionBlueType Gear");
+
+		string blueprint = "<color=#608394FF>" + Label("Text431") + "</color>";
+		Assert.Equal("Scoop C-1" + blueprint, Craft().mMatListNameText[0].text);
+		Assert.Equal("Sensor C-2" + blueprint, Craft().mMatListNameText[1].text);
+		Assert.Equal("Battery C-24" + blueprint, Craft().mMatListNameText[4].text);
+		Assert.Equal("0/10", Craft().mBluePrintController.mDrawCount.text);
+	}
+
+	[Fact]
+	public void P21_RobotListUnlocksBoughtAndProducedRobotsOnly()
+	{
+		// Robo_13 bought in the shop, Robo_07 made producible; Robo_02 (a shop robot) only flagged.
+		Play("Shop_Buy_Robot_Index_13_Sate", "Y", "Produce_Robot_Robo_C_07", "Y", "Produce_Robot_Robo_C_02", "Y");
+		OpenCraft(0);
+
+		Run("press csPopupMakeItem.ButtonActionRobotList");
+
+		List<GameObject> locks = ((csOperateRobotList)Start.Find("csOperateRobotList")).mLockObjList;
+		Assert.False(locks[6].activeSelf);
+		Assert.False(locks[4].activeSelf);
+		Assert.True(locks[1].activeSelf);
+		Assert.True(locks[0].activeSelf);
+		Run("press csPopupMakeItem.ButtonActionClose");
+		Assert.Null(Start.Find("csOperateRobotList"));
+		Assert.NotNull(Craft());
+	}
+
+	[Fact]
+	public void P21_MaterialCardAndGradeSwitch()
+	{
+		Play();
+		OpenCraft(3);
+		Run("press csPopupMakeItem.ButtonActionMatInfoPopup 0");
+		csDictionaryInfo card = Craft().mMatInfoPopup;
+		Assert.True(card.gameObject.activeSelf);
+		Assert.Equal("Iron C", card.mNameText.text);
+		Assert.Equal("x40", card.mCountText.text);
+
+		Run("press csPopupMakeItem.ButtonActionClose");
+		Assert.False(card.gameObject.activeSelf);
+		Run("press csPopupMakeItem.ButtonActionGrade A");
+		Assert.Equal("Oper_material_13", Craft().mMatListImage[0].sprite.name);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
 }

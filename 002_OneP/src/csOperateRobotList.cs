@@ -78,12 +78,12 @@ public class csOperateRobotList : csEventListener
 
         List<string> _robotKeyList = csGameInfoController.GetGameInfoController().RobotGradeInfo("C");
 
-        _robotKeyList.Remove("1");//Error Robot
-        _robotKeyList.Remove("17");//Payment Robot
-        _robotKeyList.Remove("21");//Cash Robot.
-        _robotKeyList.Remove("2");//Cash Robot.
-        _robotKeyList.Remove("13");//Cash Robot.
-        _robotKeyList.Remove("20");//Cash Robot.
+        _robotKeyList.Remove("Robo_C_01");//Error Robot
+        _robotKeyList.Remove("Robo_C_17");//Payment Robot
+        _robotKeyList.Remove("Robo_C_21");//Cash Robot.
+        _robotKeyList.Remove("Robo_C_02");//Cash Robot.
+        _robotKeyList.Remove("Robo_C_13");//Cash Robot.
+        _robotKeyList.Remove("Robo_C_20");//Cash Robot.
 
         for (int i = 0; i < _robotKeyList.Count; i++)
         {
@@ -105,10 +105,10 @@ public class csOperateRobotList : csEventListener
 
         // Grade B follows the same steps, and grade A below does too.
         _robotKeyList = csGameInfoController.GetGameInfoController().RobotGradeInfo("B");
-        _robotKeyList.Remove("12");//Cash Robot.
-        _robotKeyList.Remove("4");//Cash Robot.
-        _robotKeyList.Remove("6");//Cash Robot.
-        _robotKeyList.Remove("10");//Cash Robot.
+        _robotKeyList.Remove("Robo_B_12");//Cash Robot.
+        _robotKeyList.Remove("Robo_B_04");//Cash Robot.
+        _robotKeyList.Remove("Robo_B_06");//Cash Robot.
+        _robotKeyList.Remove("Robo_B_10");//Cash Robot.
 
         for (int i = 0; i < _robotKeyList.Count; i++)
         {
@@ -126,7 +126,7 @@ public class csOperateRobotList : csEventListener
         }
 
         _robotKeyList = csGameInfoController.GetGameInfoController().RobotGradeInfo("A");
-        _robotKeyList.Remove("15");//Cash Robot.
+        _robotKeyList.Remove("Robo_A_15");//Cash Robot.
 
         for (int i = 0; i < _robotKeyList.Count; i++)
         {

@@ -386,7 +386,7 @@ public class csPopupMakeItem : csPopupBase {
                         _key = "Gear_A";
                     }
 
-                    string _titleKey = _key + "_" + mCurrentIndex.ToString();
+                    string _titleKey = _key + "_" + _baseIndex.ToString();
                     mMatListNameText[_i].text = LO.UILabelString(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Gear, _titleKey, "Name")) + "<color=#608394FF>" + LO.UILabelString("Text431") + "</color>";
 
                     string _listKey = _key + "_" + _baseIndex.ToString();
