@@ -188,7 +188,7 @@ public class csPopupRobotGearManager : csPopupBase
         }
     }
     /// <summary>
-    /// Needs at least 10 gems, then adds one to the expansion counter and redraws the count. With
+    /// Pays 10 gems, then adds one to the expansion counter and redraws the count. With
     /// fewer gems, a notice tagged "GoShop" is shown, which Listener turns into the shop. The slot
     /// popup closes in both cases.
     /// </summary>
@@ -198,6 +198,7 @@ public class csPopupRobotGearManager : csPopupBase
         int pCash = csCashItemInfoManager.GetInstance().GetItemCountCash(csCashItemInfoManager.CashStateType.CashStateType_GEM);
         if (pCash >= 10)
         {
+            csCashItemInfoManager.GetInstance().SubItemCountCash(csCashItemInfoManager.CashStateType.CashStateType_GEM, 10);
             string pSlotCount = csPlayerSecure.GetInstance().GetString("GearSlotCount");
             if (pSlotCount == string.Empty)
             {

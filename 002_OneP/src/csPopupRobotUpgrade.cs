@@ -96,6 +96,7 @@ public class csPopupRobotUpgrade : csEventListener
 	private void RobotInfo()
     {
         mUpgradeState = true;
+        mShortageKey = string.Empty;
         
         mSelectKey = mInfo["Key"];
         mGrade = mInfo["Grade"];
@@ -139,9 +140,10 @@ public class csPopupRobotUpgrade : csEventListener
 		if (mGoldType)
 		{
 			// Gold type skips the copy checks, so only the gold check further down can clear
-			// mUpgradeState.
+			// mUpgradeState. It spends no copies.
 			mUpgradeState = true;
 			mNextUpgradeState = true;
+			mNeedRobotCount = 0;
 		}
 
 		else
@@ -166,6 +168,7 @@ public class csPopupRobotUpgrade : csEventListener
 			if (mNeedRobotCount > iRobotCount)
 			{
 				mUpgradeState = false;
+				mShortageKey = "Robot";
 			}
 			
 			// Chaining into a next upgrade is considered only while level + 2 is below the cap,
@@ -462,6 +465,11 @@ public class csPopupRobotUpgrade : csEventListener
 				csPlayGameController.GetPlayGameController().mPopupController.ShowPopupSystem(LO.UILabelString("Text1296"), 3.0f);
 			}
 			
+			else if (mShortageKey == "Robot")
+			{
+				csPlayGameController.GetPlayGameController().mPopupController.ShowPopupSystem(LO.UILabelString("Text1383"), 3.0f);
+			}
+			
 			else
 			{
 				csPlayGameController.GetPlayGameController().mPopupController.ShowPopupSystem(LO.UILabelString("Text1265"), 3.0f);
@@ -599,10 +607,13 @@ public class csPopupRobotUpgrade : csEventListener
 				mDoneDec.text = LO.UILabelString("Text1325");
 			}
 
-            // Gold and chips are taken on both success and failure.
+            // Gold and chips are taken on both success and failure; the gold type takes no chips.
             csCashItemInfoManager.GetInstance().SubItemCountCash(csCashItemInfoManager.CashStateType.CashStateType_GOLD, mPrice);
             
-			csGameInfoController.GetGameInfoController().SubEtcInfo("Mat_R_" + mTypeIndex, mNeedChipCount);
+			if (mGoldType == false)
+			{
+				csGameInfoController.GetGameInfoController().SubEtcInfo("Mat_R_" + mTypeIndex, mNeedChipCount);
+			}
 		}
 		
 		else if (_tag == "WhiteFlashEnd")
