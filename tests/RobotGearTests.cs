@@ -207,4 +207,120 @@ public class RobotGearTests : GameTest
 		Assert.Equal("2", manager.mRobotFluInfo.mRobotLevel.text);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	// ---------------------------------------------------------------- P-25 tuning, P-26 reinforce
+
+	static csPopupRobotTuning Tuning() { return (csPopupRobotTuning)Start.Find("csPopupRobotTuning"); }
+
+	[Fact]
+	public void P25_TuningRaisesTheGradeForMaterialsChipsAndGold()
+	{
+		Play();
+		for (int i = 1; i <= 3; i++) Info.AddMaterialInfo("Mat_B_0" + i, i == 3 ? 99 : 100);
+		Info.AddEtcMaterialInfo("Mat_R_1", 30);
+		csPopupRobotGearManager manager = Manager();
+		Run("press csPopupRobotInfoManager.ButtonActionTuning", "press csPopupRobotTuning.ButtonActionTuning");
+		Assert.Equal(Label("Text1448"), SystemText);
+		Assert.Equal("C", Info.GetRobotInfo("Robo_01", "Grade"));
+
+		Info.AddMaterialInfo("Mat_B_03", 1);
+		Run("press csPopupRobotTuning.ButtonActionClose", "press csPopupRobotInfoManager.ButtonActionTuning", "press csPopupRobotTuning.ButtonActionTuning");
+		Assert.Equal("B", Info.GetRobotInfo("Robo_01", "Grade"));
+		Assert.Equal("0", Info.GetRobotInfo("Robo_01", "Level"));
+		Assert.Equal(0, Info.GetMaterialCount("Mat_B_02"));
+		Assert.Equal(0, Info.GetEtcMaterialCount("Mat_R_1"));
+		Assert.Equal(0, Gold);
+
+		Run("press csPopupRobotTuning.Listener ScanEnd");
+		Assert.Null(Tuning());
+		Assert.True(manager.mRobotTuningDone.gameObject.activeSelf);
+		Assert.True(manager.mRobotTuningDone.mRare.activeSelf);
+		Assert.StartsWith("<color=#1cbdff>RARE</color>", manager.mRobotTuningDone.mGradeName.text);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P25_TuningACRobotAfterABRobotNeedsAHundredOfEach()
+	{
+		Play();
+		AddRobot("Robo_04", "B", 0, 0);
+		Manager();
+		Select(1);
+		Run("press csPopupRobotInfoManager.ButtonActionTuning");
+		Assert.Equal("x200(0)", Tuning().mMatCount[0].text);
+		Run("press csPopupRobotTuning.ButtonActionClose");
+
+		Select(0);
+		Run("press csPopupRobotInfoManager.ButtonActionTuning");
+
+		Assert.Equal("x100(0)", Tuning().mMatCount[0].text);
+	}
+
+	/// <summary>The gear tab's reinforce button on gear _pid, then the reinforce button and the scan's end.</summary>
+	static csPopupRobotGearManager Reinforce(string _pid)
+	{
+		csPopupRobotGearManager manager = Manager("Gear");
+		Select(int.Parse(_pid) - 1);
+		Run("press csPopupGearInfoManager.ButtonActionReinforce", "press csPopupRobotTuning.ButtonActionTuning", "press csPopupRobotTuning.Listener ScanEnd");
+		return manager;
+	}
+
+	[Fact]
+	public void P26_ReinforceAddsALevelForGold()
+	{
+		Play();
+
+		csPopupRobotGearManager manager = Reinforce("2");
+
+		Assert.Equal("1", Info.GetGearInfo("2", "Level"));
+		Assert.Equal(2900, Gold);
+		Assert.Null(Tuning());
+		Assert.True(manager.mRobotInfoMgr.mTuningPopup.mUpgradeDone.activeInHierarchy);
+		Assert.Equal(Label("Text393"), manager.mRobotInfoMgr.mTuningPopup.mUpTitle.text);
+
+		// Closing the result offers the next level at once.
+		Run("key Escape");
+		Assert.False(manager.mRobotInfoMgr.mTuningPopup.mUpgradeDone.activeSelf);
+		Assert.Equal("Sensor C-2 (+1)", manager.mGearInfoMgr.mNameText.text);
+		Assert.Equal("Sensor C-2<color=#1AAFECFF>(+1)</color>", Tuning().mCurrName.text);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P26_FailedReinforceKeepsTheLevelButStillCostsChipsAndGold()
+	{
+		Play();
+		// A B gear at +30 fails 99 times in 100 and costs 5 + 2 x 30 gear chips and 31 times its price.
+		SetGear("2", "Key", "Gear_B_2");
+		SetGear("2", "Grade", "B");
+		SetGear("2", "Level", "30");
+		Info.AddEtcMaterialInfo("Mat_C_100", 65);
+		int price = int.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Gear, "Gear_B_2", "UpgradePrice"));
+		SetGold(price * 31);
+
+		csPopupRobotGearManager manager = Reinforce("2");
+
+		Assert.Equal("30", Info.GetGearInfo("2", "Level"));
+		Assert.Equal(0, Info.GetEtcMaterialCount("Mat_C_100"));
+		Assert.Equal(0, Gold);
+		Assert.Equal(Label("Text1324"), manager.mRobotInfoMgr.mTuningPopup.mUpTitle.text);
+	}
+
+	[Theory]
+	[InlineData(6, 10000, "Text1450")]
+	[InlineData(7, 0, "Text1265")]
+	public void P26_ReinforceShortOfChipsOrGoldIsRefused(int _chips, int _gold, string _text)
+	{
+		Play();
+		SetGear("2", "Grade", "B");
+		SetGear("2", "Level", "1");
+		Info.AddEtcMaterialInfo("Mat_C_100", _chips);
+		SetGold(_gold);
+
+		Reinforce("2");
+
+		Assert.Equal(Label(_text), SystemText);
+		Assert.Equal("1", Info.GetGearInfo("2", "Level"));
+		Assert.Equal(_chips, Info.GetEtcMaterialCount("Mat_C_100"));
+	}
 }

@@ -282,7 +282,8 @@ public class csPopupRobotTuning : csEventListener
         mGrade = mInfo["Grade"];
         mNextGrade = NextGrade(mGrade);
 
-        // A B-grade robot needs 200 of each material.
+        // A B-grade robot needs 200 of each material, a C-grade one 100.
+        mNeedCount = 100;
         if (mGrade == "B")
         {
             mNeedCount = 200;

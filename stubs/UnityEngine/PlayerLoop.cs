@@ -581,6 +581,15 @@ namespace UnityEngine
 			object current = f.GetValue(target);
 			int count;
 			bool isCount = int.TryParse(value, out count);
+			if (value != null && value.StartsWith("="))
+			{
+				// `=Type.field`: the object already filling that field of the built Type (one object the scene named twice).
+				int dot = value.LastIndexOf('.');
+				Type other = FindType(value.Substring(1, dot - 1));
+				Component source = FindAll<Component>(false).First(c => other.IsInstanceOfType(c));
+				f.SetValue(target, other.GetField(value.Substring(dot + 1)).GetValue(source));
+				return;
+			}
 			if (value != null && value.StartsWith("@"))
 			{
 				f.SetValue(target, Resources.Load(value.Substring(1), type == typeof(Object) ? typeof(GameObject) : type));
