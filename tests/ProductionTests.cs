@@ -109,15 +109,18 @@ public class ProductionTests : GameTest
 		Play("ProduceSelectIndex", "3");
 		Run("press csPlayGameController.ButtonActionShowProduct");
 		Assert.Equal(Label("Text460"), Produce().mInfoText.text);
+		// A swipe to the right brings the slot before, blueprints.
+		Swipe("csPopupProduce", 300);
+		Assert.Equal(Label("Text461"), Produce().mInfoText.text);
 
 		Run("press csPopupProduce.ButtonActionOperate");
 		Assert.Null(Produce());
-		Assert.Equal(Label("Text538"), Craft().mTitleText.text);
-		Assert.Equal("3", PlayerPrefs.GetString("ProduceSelectIndex"));
+		Assert.Equal(Label("Text539"), Craft().mTitleText.text);
+		Assert.Equal("2", PlayerPrefs.GetString("ProduceSelectIndex"));
 
 		Run("press csPopupMakeItem.ButtonActionBack");
 		Assert.Null(Craft());
-		Assert.Equal(Label("Text460"), Produce().mInfoText.text);
+		Assert.Equal(Label("Text461"), Produce().mInfoText.text);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 

@@ -323,4 +323,182 @@ public class RobotGearTests : GameTest
 		Assert.Equal("1", Info.GetGearInfo("2", "Level"));
 		Assert.Equal(_chips, Info.GetEtcMaterialCount("Mat_C_100"));
 	}
+
+	// ---------------------------------------------------------------- P-27 gear list and equipping, P-28 skills
+
+	static void AddGear(string _key, string _grade, string _type)
+	{
+		Info.AddGearInfo(new Dictionary<string, string>() { { "PidKey", Info.CreateGearPrivateKey() }, { "Key", _key }, { "Grade", _grade }, { "Level", "0" },
+			{ "Equip", "N" }, { "EquipRobotKey", "N" }, { "SkillType", "NULL" }, { "GearType", _type } });
+	}
+
+	[Fact]
+	public void P27_EmptySlotListsTheGearOfItsTypeByGrade()
+	{
+		Play();
+		AddGear("Gear_B_3", "B", "1");
+		AddGear("Gear_A_3", "A", "1");
+		csPopupRobotGearManager manager = Manager();
+
+		// Slot 0 takes gear type 1 (drills): Gear_C_3 (pid 3) and the two above.
+		Run("press csPopupRobotInfoManager.ButtonActionGear 0");
+		csPopupGearPopupList list = manager.mRobotInfoMgr.mGearListPopup;
+		Assert.True(list.gameObject.activeInHierarchy);
+		Assert.Equal(Label("Text442"), list.mTitleText.text);
+		Assert.Equal("3", list.GetGearInfo(0)["PidKey"]);
+		Assert.Null(list.GetGearInfo(3));
+		Run("press csPopupGearPopupList.TapUni");
+		Assert.Equal("Gear_A_3", list.GetGearInfo(0)["Key"]);
+		Assert.Null(list.GetGearInfo(1));
+		Run("press csPopupGearPopupList.TapRare");
+		Assert.Equal("Gear_B_3", list.GetGearInfo(0)["Key"]);
+		Run("press csPopupGearPopupList.TapNor");
+		Assert.Equal("Gear_C_3", list.GetGearInfo(0)["Key"]);
+		Assert.False(list.mDisableCover[3].activeSelf);
+		Assert.True(list.mDisableCover[0].activeSelf);
+
+		Run("press csPopupGearPopupList.ButtonActionClose");
+		Assert.False(list.gameObject.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P27_EquippedGearIsChangedOrTakenOff()
+	{
+		Play();
+		SetRobot("Robo_01", "Equip_1", "3");
+		SetGear("3", "Equip", "Robo_01");
+		SetGear("3", "EquipRobotKey", "Robo_01");
+		csPopupRobotGearManager manager = Manager();
+		Assert.Equal("Gear_03", manager.mRobotInfoMgr.mGearImage[0].sprite.name);
+
+		Run("press csPopupRobotInfoManager.ButtonActionGear 0");
+		csPopupGearEquipSetting equip = manager.mGearEquipSetting;
+		Assert.True(equip.gameObject.activeInHierarchy);
+		Assert.True(equip.mEquipedButtons.activeSelf);
+		Assert.Equal("Drill C-3 (+0)", equip.mNameText.text);
+		// Change lists the drills; closing the list comes back to the equipped gear.
+		Run("press csPopupGearEquipSetting.ButtonActionChange");
+		Assert.False(equip.gameObject.activeSelf);
+		Run("press csPopupGearPopupList.ButtonActionClose");
+		Assert.True(equip.gameObject.activeSelf);
+
+		Run("press csPopupGearEquipSetting.ButtonActionUnEquip");
+
+		Assert.Equal("N", Info.GetRobotInfo("Robo_01", "Equip_1"));
+		Assert.Equal("N", Info.GetGearInfo("3", "Equip"));
+		Assert.False(equip.gameObject.activeSelf);
+		Assert.Equal("Ui_Icon_Plus2", manager.mRobotInfoMgr.mGearImage[0].sprite.name);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void P28_GearAndRobotSkillsAreAddedAndRerolled()
+	{
+		Play();
+		csPopupRobotGearManager manager = Manager();
+		Run("press csPopupRobotInfoManager.ButtonActionSkill");
+		Assert.True(manager.mRobotSkillInfo.mAddObj.activeSelf);
+		Run("press csPopupRobotGearManager.Listener AddClose");
+		Assert.False(manager.mRobotSkillInfo.mAddObj.activeSelf);
+		Assert.Equal("None", Info.GetRobotInfo("Robo_01", "AddSkillKey"));
+		Run("press csPopupRobotInfoManager.ButtonActionSkill", "press csPopupRobotGearManager.Listener AddOk");
+		Assert.StartsWith("Skill_", Info.GetRobotInfo("Robo_01", "AddSkillKey"));
+		Run("press csPopupRobotInfoManager.ButtonActionSkill");
+		Assert.True(manager.mRobotSkillInfo.mInfoObj.activeSelf);
+		Run("press csPopupRobotGearManager.Listener InfoClose");
+		Assert.False(manager.mRobotSkillInfo.mInfoObj.activeSelf);
+
+		Run("press csPopupRobotGearManager.ButtonActionTapGear", "press csPopupGearInfoManager.ButtonActionSkill");
+		Assert.True(manager.mGearInfoMgr.mAddObj.activeSelf);
+		Run("press csPopupRobotGearManager.Listener AddOk");
+		string skill = Info.GetGearInfo("1", "SkillType");
+		Assert.StartsWith("Skill_", skill);
+		Assert.Equal(skill, manager.mGearInfoMgr.mSkillText.text);
+		Run("press csPopupGearInfoManager.ButtonActionSkill");
+		Assert.True(manager.mGearInfoMgr.mInfoObj.activeSelf);
+		Run("press csPopupRobotGearManager.Listener InfoOk");
+		Assert.False(manager.mGearInfoMgr.mInfoObj.activeSelf);
+		Assert.StartsWith("Skill_", Info.GetGearInfo("1", "SkillType"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---------------------------------------------------------------- P-29 selling the gold robot
+
+	[Fact]
+	public void P29_SellingTheGoldRobotPaysItsPriceAndDropsIt()
+	{
+		Play();
+		AddRobot("Robo_101", "A", 3, 0);
+		Manager();
+		Select(1);
+
+		Run("press csPopupRobotFluInfo.Listener BuyAccept");
+
+		Assert.Null(Info.GetRobotInfo("Robo_101"));
+		Assert.Equal(8000, Gold);
+		Assert.Equal("", ((csPopupManagerItemListSlot)Start.Find("csPopupManagerItemListSlot#1")).mSelectKey);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---------------------------------------------------------------- P-30 robot info, P-31 dictionary
+
+	[Fact]
+	public void P30_RobotInfoFromTheFieldShowsTheOwnedGrade()
+	{
+		Play();
+		SetRobot("Robo_01", "Grade", "B");
+
+		Run("press csPlayGameController.ButtonActionRobotInfo Robo_01");
+
+		csDictionaryRobotInfo info = (csDictionaryRobotInfo)Start.Find("csDictionaryRobotInfo");
+		Assert.Equal("Huez", info.mNameText.text);
+		Assert.Equal("Ui_Box_Chara2", info.mBgImage.sprite.name);
+		Assert.Equal("50 G", info.mLoadageText.text);
+		Run("key Escape");
+		Assert.Null(Start.Find("csDictionaryRobotInfo"));
+	}
+
+	[Fact]
+	public void P31_DictionaryListsRobotsAndMaterialsByGrade()
+	{
+		Play();
+		Run("press csPlayGameController.ButtonActionDictionary");
+		csDictionaryRobot dictionary = (csDictionaryRobot)Start.Find("csDictionaryRobot");
+		csDictionaryRobotList row = (csDictionaryRobotList)Start.Find("csDictionaryRobotList");
+		Assert.Equal("Huez", row.mItemName[0].text);
+
+		// Table order: Robo_C_01, Robo_B_01, Robo_A_01, Robo_C_02 ...
+		Run("press csDictionaryRobotList.ButtonActionSelect 1");
+		csDictionaryRobotInfo info = (csDictionaryRobotInfo)Start.Find("csDictionaryRobotInfo");
+		Assert.Equal("Ui_Box_Chara2", info.mBgImage.sprite.name);
+		Run("key Escape");
+
+		Run("press csDictionaryRobot.ButtonActionTap C");
+		Assert.Equal("Bolt", ((csDictionaryRobotList)Start.Find("csDictionaryRobotList")).mItemName[1].text);
+		Run("press csDictionaryRobot.ButtonActionType Mat", "press csDictionaryRobot.ButtonActionTap S", "press csDictionaryRobotList.ButtonActionSelect 0");
+		Assert.True(dictionary.mMatInfo.gameObject.activeSelf);
+		Assert.Equal("Core 1", dictionary.mMatInfo.mNameText.text);
+		Assert.Equal("Core", dictionary.mMatInfo.mTypeText.text);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---------------------------------------------------------------- the device upgrade at its top level (P-54, slip 29)
+
+	[Fact]
+	public void DeviceAtMaxLevelSaysSoWhateverElseIsShort()
+	{
+		// Auto Unloader at its max level 10; a next level would need 50 of each material, 40 owned.
+		Play();
+		PlayerPrefs.SetString("Device_1_1", "Play");
+		PlayerPrefs.SetString("Device_1_1_Level", "Level_10");
+		((csShelfController)Start.Find("csShelfController")).Listener("DeviceClick", new Dictionary<string, string>() { { "INFO", "1" } });
+		Run("press csDeviceInfo.ButtonActionDevelopPoupp");
+
+		Run("press csDeviceInfo.ButtonActionDevelop");
+
+		Assert.Equal(Label("Text1451"), SystemText);
+		Assert.False(((csDeviceInfo)Start.Find("csDeviceInfo")).mPopupMatBuy.gameObject.activeSelf);
+		Assert.Equal("Level_10", PlayerPrefs.GetString("Device_1_1_Level"));
+	}
 }

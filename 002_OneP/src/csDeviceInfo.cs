@@ -131,8 +131,8 @@ public class csDeviceInfo : csPopupBase {
 		// entries as mDevMatList.
 		string[] needMatKey = tableInfo["Material"].Split('-');	//필요한 소재 키값 받은다음 소재 업데이트 시키기
 		int itemMaxLevel = int.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Device, mDeviceKey, "MaxLevel"));
-		// Later checks can overwrite mShortageState, so the state left is from the last failing
-		// check, in the order level, materials, gold.
+		// The material and gold checks below overwrite mShortageState, in that order; a max level
+		// sets "Level" again after them.
 		if(currentLevel == itemMaxLevel){	//현재 레벨이 최대치와 같다면
 			mShortageState = "Level";
 			mDevelopState = false;
@@ -190,6 +190,9 @@ public class csDeviceInfo : csPopupBase {
 				mDevelopState = false;
 				mShortageState = "Gold";
 			}
+		}
+		if(currentLevel == itemMaxLevel){
+			mShortageState = "Level";
 		}
 	}
 	
