@@ -79,12 +79,18 @@ public class ProductionTests : GameTest
 		// 600 s left: four started blocks of 180 s at the robot row's GemPrice 2.
 		Assert.Equal("8", produce.mGemPriceText.text);
 
-		Run("wait 300");
-		Assert.Equal("Y", PlayerPrefs.GetString("ProductRobotState"));
-		Assert.InRange(int.Parse(produce.mProceedingPerText.text.TrimEnd('%')), 48, 50);
-		Assert.Equal("4", produce.mGemPriceText.text);
+		// Ten minutes in half-second frames (the countdown ticks on whole seconds).
+		PlayerLoop.FrameTime = 0.5f;
+		try
+		{
+			Run("wait 300");
+			Assert.Equal("Y", PlayerPrefs.GetString("ProductRobotState"));
+			Assert.InRange(int.Parse(produce.mProceedingPerText.text.TrimEnd('%')), 48, 50);
+			Assert.Equal("4", produce.mGemPriceText.text);
 
-		Run("wait 310");
+			Run("wait 310");
+		}
+		finally { PlayerLoop.FrameTime = 1f / 30f; }
 		Assert.Equal("Complete", PlayerPrefs.GetString("ProductRobotState"));
 		Assert.True(produce.mCompleteButton.activeSelf);
 		Assert.False(produce.mIngOperateButton.activeSelf);
