@@ -636,9 +636,11 @@ namespace UnityEngine
 				}
 				return;
 			}
-			if (value != null && type == typeof(GameObject) && owner != null)
+			if (value != null && owner != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
 			{
-				f.SetValue(target, WithComponents(owner, f.Name, value, nested, depth));
+				// A component field named with component types gets a child of its own, not a shared instance.
+				GameObject child = WithComponents(owner, f.Name, value, nested, depth);
+				f.SetValue(target, type == typeof(GameObject) ? (object)child : child.GetComponent(type));
 				return;
 			}
 			if (value != null && !IsObjectType(type)) { f.SetValue(target, Convert(value, type)); return; }
