@@ -464,6 +464,13 @@ public class ShopTests : PopupSceneTest
 		Assert.Equal("Level_1", Save("Device_1_2_Level"));
 		Run("press csPopupController.ButtonActionDeviceGetClose");
 
+		// What a robot brought home.
+		popups.ShowPopupMatReward(new List<Dictionary<string, string>>() { new Dictionary<string, string>() { { "Key", "Mat_C_02" }, { "Count", "3" } } }, "Robo_C_01");
+		Assert.Equal("x3", popups.mMatRewardPopup.mItemCount[0].text);
+		Assert.False(popups.mMatRewardPopup.mItemObj[1].activeSelf);
+		Run("press csPopupMaterialReward.ButtonActionClose");
+		Assert.False(popups.mMatRewardPopup.gameObject.activeSelf);
+
 		// A notice answers its listener's tag, or "Cancel".
 		Run("press csPlayGameController.ButtonActionCCTV", "press csPopupController.ButtonActionNoticeCancel");
 		Assert.Null(Find<csShopController>());
@@ -497,7 +504,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void DungeonClearPaysChipsAndOpensTheNextStage()
+	public void DungeonClearPaysChipsAndOpensTheNextStageAndFailDoesNot()
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionMap", "press csMapPopup.Listener AnimEnd",
@@ -510,6 +517,16 @@ public class ShopTests : PopupSceneTest
 		Assert.Equal("2", Save("Dun_2_OpenLevel"));
 		Assert.Equal("N", Save("DungeonState"));
 		Assert.Equal("Map01", csGameInfoController.GetGameInfoController().GetCurrentMapKey());
+
+		// A failed stage pays nothing and opens nothing.
+		Run("press csPlayGameController.ButtonActionMap", "press csMapPopup.Listener AnimEnd",
+			"press csMapPopup.ButtonActionTap Dun", "press csMapPopup.Listener AnimEnd",
+			"press csMapDungeon.ShowPoup 2", "press csMapDungeon.ButtonActionMoveMap 2");
+		Find<csPopupController>().ShowPopupDungeonFail();
+		Run("press csPopupController.ButtonActionDungeonFailOk");
+		Assert.Equal(1, csGameInfoController.GetGameInfoController().GetEtcMaterialCount("Mat_R_2"));
+		Assert.Equal("2", Save("Dun_2_OpenLevel"));
+		Assert.Equal("N", Save("DungeonState"));
 	}
 
 	[Fact]
