@@ -104,6 +104,19 @@ public class csGameInfoController
 		csPlayerSecure.GetInstance().SetString(_kind + "NewIconState", "Y");
 	}
 
+	/// <summary>
+	/// The play screen's bottom list shows one row per owned robot; it is redrawn when one is added
+	/// or removed.
+	/// </summary>
+	static void RefreshRobotList()
+	{
+		csPlayGameController _play = csPlayGameController.GetPlayGameController();
+		if (_play != null)
+		{
+			_play.mBottomRobotListController.RefreshList();
+		}
+	}
+
 	#endregion
 
 	#region Robot
@@ -131,6 +144,10 @@ public class csGameInfoController
 		}
 		_record[_field] = _value;
 		Save(ROBOT, _sort ? SortByState(_list) : _list, _flush);
+		if (_sort)
+		{
+			RefreshRobotList();
+		}
 	}
 
 	public void SetRobotInfo(string _robotKey, Dictionary<string, string> _info, bool _flush = true)
@@ -163,6 +180,7 @@ public class csGameInfoController
 		}
 		Save(ROBOT, SortByState(_list), _flush);
 		NewIcon("Robot");
+		RefreshRobotList();
 	}
 
 	public void RemoveRobotInfo(string _robotKey)
@@ -170,6 +188,7 @@ public class csGameInfoController
 		List<Dictionary<string, string>> _list = Load(ROBOT);
 		_list.RemoveAll(r => r["Key"] == _robotKey);
 		Save(ROBOT, _list);
+		RefreshRobotList();
 	}
 
 	/// <summary>
@@ -178,6 +197,7 @@ public class csGameInfoController
 	public void RobotInfoSort(bool _flush)
 	{
 		Save(ROBOT, SortByState(Load(ROBOT)), _flush);
+		RefreshRobotList();
 	}
 
 	static List<Dictionary<string, string>> SortByState(List<Dictionary<string, string>> _list)

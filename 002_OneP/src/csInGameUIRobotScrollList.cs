@@ -11,11 +11,12 @@ public class csInGameUIRobotScrollList : InfinityScrollView
 	}
 
 	/// <summary>
-	/// Sizes the list to the owned robots and redraws every row (after a robot is added, removed or
-	/// changes state).
+	/// Rebuilds one row per owned robot (after a robot is added, removed or changes state): fresh
+	/// rows, so no row keeps a countdown of the robot it showed before the slot order changed.
 	/// </summary>
 	public void RefreshList()
 	{
+		ResetList();
 		Setup(csGameInfoController.GetGameInfoController().GetRobotCount());
 		InternalReload();
 	}
