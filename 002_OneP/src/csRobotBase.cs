@@ -754,7 +754,7 @@ public class csRobotBase : csEventListener
 		{
 			if(mIsScaType)
 			{
-				if(_target.tag != "Junk" || _target.tag != "Robot")
+				if(_target.tag != "Junk" && _target.tag != "Robot")
 				{
 					_target.GetComponent<csMatarialSetting>().ButtonActionGetItem();
 					DefaultWaitIdle();
