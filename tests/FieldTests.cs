@@ -29,11 +29,11 @@ public class FieldTests : GameTest
 	}
 
 	/// <summary>Owns another robot (grade C unless given), as production or the mail would add it.</summary>
-	static void Own(string _key, string _grade = "C", string _skill = "None")
+	static void Own(string _key, string _grade = "C", string _skill = "None", string _gearPid = "N")
 	{
 		Info.SaveCreateRobotInfo(new Dictionary<string, string>() { { "Key", _key }, { "Level", "0" }, { "AddSkillKey", _skill }, { "Grade", _grade },
 			{ "Origin", _grade }, { "BattleState", "N" }, { "RefresehTime", "0" }, { "BrokenState", "N" }, { "Count", "0" },
-			{ "Equip_1", "N" }, { "Equip_2", "N" }, { "Equip_3", "N" }, { "Equip_4", "N" }, { "Equip_5", "N" } }, true);
+			{ "Equip_1", _gearPid }, { "Equip_2", "N" }, { "Equip_3", "N" }, { "Equip_4", "N" }, { "Equip_5", "N" } }, true);
 	}
 
 	/// <summary>
@@ -68,12 +68,30 @@ public class FieldTests : GameTest
 	static void DragRobot(csRobotBase _robot, Vector3 _to)
 	{
 		Camera camera = Play.mCameraController.GetComponent<Camera>();
-		PlayerLoop.Drag(camera.WorldToScreenPoint(_robot.transform.position), camera.WorldToScreenPoint(_to));
+		PlayerLoop.Drag(camera.WorldToScreenPoint(_robot.transform.position), camera.WorldToScreenPoint(_to), 1);
 		PlayerLoop.Frame();
 		_robot.Listener("InGameTouchBegan");
 		PlayerLoop.Frame();
 		_robot.Listener("InGameTouchMoved");
-		Run("wait 0.3");
+		Run("wait 0.1");
+	}
+
+	/// <summary>A tap on the working robot: the finger goes down and lifts on it.</summary>
+	static void TapRobot(csRobotBase _robot)
+	{
+		DragRobot(_robot, _robot.transform.position);
+	}
+
+	/// <summary>Sets the random numbers so that the next roll of 0..100 comes out under the chance.</summary>
+	static void NextRollUnder(float _percent)
+	{
+		int seed = 0;
+		do
+		{
+			UnityEngine.Random.InitState(++seed);
+		}
+		while (UnityEngine.Random.Range(0f, 100f) >= _percent);
+		UnityEngine.Random.InitState(seed);
 	}
 
 	/// <summary>Waits until the robot stands at its target and swings.</summary>
@@ -224,6 +242,20 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
+	public void G3_ReloadedRobotCountsItsCapacityBonusOnce()
+	{
+		Own("Robo_02", "C", "Skill_5");
+		OpenField();
+		csRobotBase robot = Deploy("Robo_02");
+		Assert.Equal(30 + 6, robot.mLoadageValue);
+
+		// As the tuning and upgrade popups reload a robot on the field.
+		robot.RefreshRobotInfo(true);
+
+		Assert.Equal(30 + 6, robot.mLoadageValue);
+	}
+
+	[Fact]
 	public void G3_WithNoStorageRoomTheLoadIsDropped()
 	{
 		// The seed fills the 120 storage places this save allows.
@@ -303,5 +335,273 @@ public class FieldTests : GameTest
 		// It reached the junk and, with no material there, looks for one again.
 		Assert.NotEqual(csRobotBase.RobotStatus.RobotStatus_Attacking, scavenger.mCurrentRobotStatus);
 		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ------------------------------------------------------------------ G-5 robot state button
+
+	[Fact]
+	public void G5_StateButtonSendsTheRobotBackToItsSlot()
+	{
+		OpenField();
+		csRobotBase robot = Deploy();
+		Begin(robot);
+		TapRobot(robot);
+		Assert.NotNull(robot.mStateButton);
+
+		Run("press csRobotStateButton.ButtonActionToSlot");
+
+		Assert.Empty(Robots);
+		Assert.Equal("T", Info.GetRobotInfo("Robo_01", "BattleState"));
+		csBottomRobotList slot = Play.mBottomRobotListController.GetItemList()[0].GetComponent<csBottomRobotList>();
+		Assert.True(slot.mCompleteObj.activeSelf);
+		Assert.Equal("0", csRobotController.GetRobotController().mRobotBattelCountText.text);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void G5_RobotWithoutBatteryComesBackReady()
+	{
+		Own("Robo_101", "A");
+		OpenField();
+		csRobotBase robot = Deploy("Robo_101");
+		Run("press csPopupController.ButtonActionGuideClose");
+		Begin(robot);
+		TapRobot(robot);
+
+		Run("press csRobotStateButton.ButtonActionToSlot");
+
+		Assert.Equal("T", Info.GetRobotInfo("Robo_101", "BattleState"));
+	}
+
+	[Theory]
+	[InlineData("Robo_02", "C", "Skill_2", csRobotSkillController.SkillValueType.AllAtt)]
+	[InlineData("Robo_02", "C", "Skill_6", csRobotSkillController.SkillValueType.Loadage)]
+	[InlineData("Robo_02", "C", "Skill_9", csRobotSkillController.SkillValueType.HitDamage)]
+	[InlineData("Robo_02", "C", "Skill_7", csRobotSkillController.SkillValueType.TimeAttSpeed)]
+	[InlineData("Robo_02", "C", "Skill_8", csRobotSkillController.SkillValueType.TimeAttAdd)]
+	[InlineData("Robo_05", "A", "None", csRobotSkillController.SkillValueType.BuffAllAtt)]
+	[InlineData("Robo_10", "B", "Skill_1", csRobotSkillController.SkillValueType.HitDamage)]
+	[InlineData("Robo_10", "B", "None", csRobotSkillController.SkillValueType.HitDamage)]
+	public void G5_ReturnedRobotWithdrawsTheSharedValueItAdded(string _key, string _grade, string _skill, csRobotSkillController.SkillValueType _type)
+	{
+		Own(_key, _grade, _skill);
+		OpenField();
+		csRobotBase robot = Deploy(_key);
+		Begin(robot);
+		TapRobot(robot);
+
+		Run("press csRobotStateButton.ButtonActionToSlot");
+
+		Assert.Equal(0f, csRobotSkillController.GetSkillController().GetSkillValue(_type), 4);
+	}
+
+	// ------------------------------------------------------------------ G-6 return a stopped robot
+
+	/// <summary>Lets the robot run out of battery (it starts working with one second left).</summary>
+	static void RunFlat(csRobotBase _robot)
+	{
+		Begin(_robot);
+		_robot.mWorkingTime = 0.5f;
+		Run("wait 1");
+	}
+
+	[Fact]
+	public void G6_TappedFlatRobotGoesBackToRecharge()
+	{
+		OpenField();
+		csRobotBase robot = Deploy();
+		RunFlat(robot);
+		Assert.Equal(csRobotBase.RobotStatus.RobotStatus_DeadBattery, robot.mCurrentRobotStatus);
+
+		TapRobot(robot);
+
+		Assert.Empty(Robots);
+		Assert.Equal("R", Info.GetRobotInfo("Robo_01", "BattleState"));
+		Assert.True(Play.mBottomRobotListController.GetItemList()[0].GetComponent<csBottomRobotList>().mRechangingObj.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void G6_TappedBackRobotWithdrawsItsSharedSkill()
+	{
+		Own("Robo_02", "C", "Skill_2");
+		OpenField();
+		csRobotBase robot = Deploy("Robo_02");
+		RunFlat(robot);
+
+		TapRobot(robot);
+
+		Assert.Equal("R", Info.GetRobotInfo("Robo_02", "BattleState"));
+		Assert.Equal(0f, csRobotSkillController.GetSkillController().GetSkillValue(csRobotSkillController.SkillValueType.AllAtt), 4);
+	}
+
+	// ------------------------------------------------------------------ G-7 battery drain
+
+	[Fact]
+	public void G7_WorkingRobotDrainsItsBatteryUntilItSwitchesOff()
+	{
+		OpenField();
+		csRobotBase robot = Deploy();
+		Begin(robot);
+
+		Run("wait 10");
+
+		// Ten seconds at 0.7 a second by day, 1.2 at night.
+		float drawn = csTimerCheckedUtill.GetTimerUtill().GetDayState() ? 7f : 12f;
+		Assert.Equal(180f - drawn, robot.mWorkingTime, 0);
+		RunFlat(robot);
+		Assert.Equal(csRobotBase.RobotStatus.RobotStatus_DeadBattery, robot.mCurrentRobotStatus);
+		Assert.Equal("Robot_State_Empty", robot.mRobotEnergyProgress.mStateObj.sprite.name);
+		Assert.True(AudioController.IsPlaying("MachineOff00"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ------------------------------------------------------------------ G-8 breakdown and CCTV
+
+	[Fact]
+	public void G8_UnluckyHitBreaksTheRobotDown()
+	{
+		OpenField();
+		FieldJunk();
+		csRobotBase robot = Deploy();
+		Begin(robot);
+		WaitForAttack(robot);
+
+		NextRollUnder(1f);
+		robot.Listener("AttackTiming");
+
+		Assert.Equal(csRobotBase.RobotStatus.RobotStatus_Breakdown, robot.mCurrentRobotStatus);
+		Assert.Equal("Y", Info.GetRobotInfo("Robo_01", "BrokenState"));
+		Assert.Equal("Robot_State_Broken", robot.mRobotEnergyProgress.mStateObj.sprite.name);
+		// Broken, it goes back for repair when tapped.
+		TapRobot(robot);
+		Assert.Equal("B", Info.GetRobotInfo("Robo_01", "BattleState"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void G8_CctvCatchesTheBreakdownAndShowsTheRescue()
+	{
+		Save.SetString("ShopDevice_1", "Y");
+		OpenField();
+		FieldJunk();
+		csRobotBase robot = Deploy();
+		Begin(robot);
+		WaitForAttack(robot);
+
+		NextRollUnder(1f);
+		robot.Listener("AttackTiming");
+
+		csCctvPopup cctv = Play.mCctvPopup;
+		Assert.True(cctv.gameObject.activeSelf);
+		Assert.Equal(LO.UILabelString("Text1340"), cctv.mStateText.text);
+		Assert.False(robot.mBrokenState);
+		Run("press csCctvPopup.StartAnimationEnd", "press csCctvPopup.Listener AimEnd", "press csCctvPopup.FindAnimationEnd");
+		Assert.Equal(LO.UILabelString("Text1341"), cctv.mStateText.text);
+		Run("press csCctvPopup.EndAnimationEnd");
+		Assert.False(cctv.gameObject.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void G8_CctvSeenFromTheRailDoesNotBlockTheNextRescue()
+	{
+		Save.SetString("ShopDevice_1", "Y");
+		OpenField();
+		FieldJunk();
+		csRobotBase robot = Deploy();
+		Begin(robot);
+		WaitForAttack(robot);
+
+		Run("press csPlayGameController.ButotnActionCameraViewRight");
+		NextRollUnder(1f);
+		robot.Listener("AttackTiming");
+		Run("press csPlayGameController.ButtonActionCameraViewCenter", "press csPlayGameController.Listener RailMove");
+		NextRollUnder(1f);
+		robot.Listener("AttackTiming");
+
+		Assert.True(Play.mCctvPopup.gameObject.activeSelf);
+	}
+
+	// ------------------------------------------------------------------ G-9 recharge and repair in the slot
+
+	[Fact]
+	public void G9_RechargedRobotIsReadyAfterATouch()
+	{
+		OpenField();
+		csRobotBase robot = Deploy();
+		RunFlat(robot);
+		TapRobot(robot);
+
+		Run("wait 31");
+		Assert.Equal("T", Info.GetRobotInfo("Robo_01", "BattleState"));
+		Run("press csBottomRobotList.ButtonActionRefreshTouch");
+
+		Assert.Equal("N", Info.GetRobotInfo("Robo_01", "BattleState"));
+		Assert.NotNull(Deploy());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void G9_EnergyRechargesARobotAtOnce()
+	{
+		OpenField();
+		csRobotBase robot = Deploy();
+		RunFlat(robot);
+		TapRobot(robot);
+		int energy = Energy;
+
+		Run("press csBottomRobotList.ButtonActionImmediately", "press csPopupController.ButtonActionRobotRefreshOk");
+
+		Assert.Equal(energy - 10, Energy);
+		Assert.Equal("N", Info.GetRobotInfo("Robo_01", "BattleState"));
+		Assert.NotNull(Deploy());
+	}
+
+	// ------------------------------------------------------------------ G-10 shared skills and buff robots
+
+	[Fact]
+	public void G10_Robot10OnTheFieldRaisesEveryHit()
+	{
+		Own("Robo_10", "B");
+		OpenField();
+		GameObject junk = FieldJunk()[0];
+
+		Deploy("Robo_10");
+		csJunkBase target = junk.GetComponent<csJunkBase>();
+		target.HitDamage(null, 50);
+
+		// 50 and 3 % of it, rounded up.
+		Assert.Equal((float)(target.mMaxHP - 52) / target.mMaxHP, target.mJunkEnergyProgress.GetComponentInChildren<UnityEngine.UI.Image>().fillAmount, 4);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void G10_Robot05SharesAPartOfItsPower()
+	{
+		Own("Robo_05", "A");
+		OpenField();
+
+		Deploy("Robo_05");
+
+		// 3 % of its power 40, as a whole number.
+		Assert.Equal(1f, csRobotSkillController.GetSkillController().GetSkillValue(csRobotSkillController.SkillValueType.BuffAllAtt));
+	}
+
+	[Fact]
+	public void G10_ReloadedRobotCountsItsGearSetOnce()
+	{
+		Own("Robo_02", "C", "None", "1");
+		OpenField();
+		Dictionary<string, string> gear = Info.GetGearInfo("1");
+		gear["SkillType"] = "Set_8";
+		Info.SetGearInfo(gear);
+		csRobotBase robot = Deploy("Robo_02");
+
+		robot.RefreshRobotInfo(true);
+		robot.RefreshRobotInfo(true);
+
+		// The repair set's 5 % chance to shrug a breakdown off.
+		Assert.Equal(5, typeof(csRobotBase).GetField("mGearRepair", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(robot));
 	}
 }

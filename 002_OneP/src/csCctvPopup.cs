@@ -24,15 +24,17 @@ public class csCctvPopup : csEventListener
 
     public void ShowCCTV(GameObject _obj)
     {
+        // The panel plays only in camera state "C", and its end animation is what frees the target,
+        // so nothing is taken while the camera is elsewhere.
+        if (!csPlayGameController.GetPlayGameController().mCameraPosState.Equals("C"))
+        {
+            return;
+        }
+
         if (mTargetObj == null)
         {
             mTargetObj = _obj;
-
-            // The panel turns on only in camera state "C", but the target is recorded either way.
-            if (csPlayGameController.GetPlayGameController().mCameraPosState.Equals("C"))
-            {
-                gameObject.SetActive(true);
-            }
+            gameObject.SetActive(true);
 
             RectTransform _rootTransform = csPlayGameController.GetPlayGameController().mInGameoUiObj.GetComponent<RectTransform>();
             Camera _mainCamera = csPlayGameController.GetPlayGameController().mCameraController.GetComponent<Camera>();

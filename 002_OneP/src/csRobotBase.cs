@@ -445,6 +445,7 @@ public class csRobotBase : csEventListener
 			csGameInfoController.GetGameInfoController().SetRobotInfo(this.mRobotKey,"BattleState","T");
 		}
 		csGameInfoController.GetGameInfoController().RobotInfoSort(true);
+		AllStatusReset();
 
 		// UI pieces are removed before the robot leaves the controller.
 		csRobotController.GetRobotController().RemoveRobot(this.gameObject);
@@ -1327,12 +1328,6 @@ public class csRobotBase : csEventListener
 		{
 			mIsBuffType = true;
 			mBufferIndex = 1;
-			mBuffValue = mPower*0.03f;
-			if(mBuffValue < 0)
-			{
-				mBuffValue = 1;
-			}
-			csRobotSkillController.GetSkillController().SetSkillValue(csRobotSkillController.SkillValueType.BuffAllAtt, mBuffValue, null, 3);
 		}
 		else if(_robotNumber == "10")
 		{
@@ -1361,6 +1356,16 @@ public class csRobotBase : csEventListener
 
 		mPower = int.Parse(_tableInfo[mRobotXmlKey]["Att"]);
 		mPower += (int)LevelValueAdd (_level, mPower);
+		// Robot 05's shared buff is a share of its power, so it is taken once the power is loaded.
+		if(mBufferIndex == 1)
+		{
+			mBuffValue = mPower*0.03f;
+			if(mBuffValue < 0)
+			{
+				mBuffValue = 1;
+			}
+			csRobotSkillController.GetSkillController().SetSkillValue(csRobotSkillController.SkillValueType.BuffAllAtt, mBuffValue, null, 3);
+		}
 
 		mAttackDelay = float.Parse(_tableInfo[mRobotXmlKey]["AttSpeed"]);
 
@@ -1395,9 +1400,6 @@ public class csRobotBase : csEventListener
 		// base 100 with 10% device and 15% skill gives 125.
 		mBasicLoadage = mLoadageValue;
 
-		if(_reload)
-			LoadageAllRefresh();
-
 		mGrade = _info["Grade"];
 
 		mRange = float.Parse(_tableInfo[mRobotXmlKey]["Range"]);
@@ -1423,6 +1425,11 @@ public class csRobotBase : csEventListener
 		DeviceSetting(_info);
 		SkillSetting(_info);
 		GearSetting(_info);
+
+		// A reload rebuilds the capacity from its base once every bonus is known, so each counts
+		// once.
+		if(_reload)
+			LoadageAllRefresh();
 	}
 
 	private void DeviceSetting(Dictionary<string,string> _info)
@@ -1622,6 +1629,14 @@ public class csRobotBase : csEventListener
 		mSetBroken = 0f;
 		mSetLoadage = 0f;
 		mSetWorking = 0f;
+		mGear_B_Add = 0f;
+		mGear_E_Add = 0f;
+		mGear_C_Add = 0f;
+		mGear_D_Add = 0f;
+		mGear_I_Add = 0f;
+		mGearRepair = 0;
+		mGearRecoveryPer = 0;
+		mGearRecoveryValue = 0;
 	}
 
 	private void GearSetting(Dictionary<string,string> _info)
@@ -1969,7 +1984,7 @@ public class csRobotBase : csEventListener
 	        mCurrentRobotStatus = RobotStatus.RobotStatus_DeadBattery;
 			AnimationSetting("off");
 
-			AudioController.IsPlaying("MachineOff00");
+			csSoundDelegater.PlayEffect("MachineOff00");
 		}
 
 		
@@ -2746,11 +2761,13 @@ public class csRobotBase : csEventListener
 	public void AllStatusReset()
 	{
 		Dictionary<string,string> _info = csGameInfoController.GetGameInfoController().GetRobotInfo(mRobotKey);
+		// Each value is withdrawn as it was added. Skill_7 and Skill_8 add only for a few seconds and
+		// the skill controller clears them itself, so nothing is withdrawn for them.
 		if(_info["AddSkillKey"] != "None")
 		{
 			if(_info["AddSkillKey"].Equals("Skill_2"))
 			{
-				csRobotSkillController.GetSkillController().SubSkillValue(csRobotSkillController.SkillValueType.AllAtt,Mathf.Ceil(float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Skill, "Skill_2", "Value1"))*0.01f));
+				csRobotSkillController.GetSkillController().SubSkillValue(csRobotSkillController.SkillValueType.AllAtt,float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Skill, "Skill_2", "Value1"))*0.01f);
 			}
 			else if(_info["AddSkillKey"].Equals("Skill_4"))
 			{
@@ -2758,28 +2775,21 @@ public class csRobotBase : csEventListener
 			}
 			else if(_info["AddSkillKey"].Equals("Skill_6"))
 			{
-				csRobotSkillController.GetSkillController().SubSkillValue(csRobotSkillController.SkillValueType.Loadage,Mathf.Ceil(float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Skill, "Skill_6", "Value1"))*0.01f));
-			}
-			else if(_info["AddSkillKey"].Equals("Skill_7"))
-			{
-				csRobotSkillController.GetSkillController().SubSkillValue(csRobotSkillController.SkillValueType.TimeAttSpeed,Mathf.Ceil(float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Skill, "Skill_7", "Value1"))*0.01f));
-			}
-			else if(_info["AddSkillKey"].Equals("Skill_8"))
-			{
-				csRobotSkillController.GetSkillController().SubSkillValue(csRobotSkillController.SkillValueType.TimeAttAdd,Mathf.Ceil(float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Skill, "Skill_8", "Value1"))*0.01f));
+				csRobotSkillController.GetSkillController().SubSkillValue(csRobotSkillController.SkillValueType.Loadage,float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Skill, "Skill_6", "Value1"))*0.01f);
 			}
 			else if(_info["AddSkillKey"].Equals("Skill_9"))
 			{
-				csRobotSkillController.GetSkillController().SubSkillValue(csRobotSkillController.SkillValueType.HitDamage,Mathf.Ceil(float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Skill, "Skill_9", "Value1"))*0.01f));
+				csRobotSkillController.GetSkillController().SubSkillValue(csRobotSkillController.SkillValueType.HitDamage,float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Skill, "Skill_9", "Value1"))*0.01f);
 			}
-			else if(this.mBufferIndex == 1)
-			{
-				csRobotSkillController.GetSkillController().SubSkillValue(csRobotSkillController.SkillValueType.BuffAllAtt,mBuffValue);
-			}
-			else if(this.mBufferIndex == 2)
-			{
-				csRobotSkillController.GetSkillController().SubSkillValue(csRobotSkillController.SkillValueType.HitDamage,0.07f);
-			}
+		}
+		// Buff robots withdraw what they registered, whatever their add-skill.
+		if(this.mBufferIndex == 1)
+		{
+			csRobotSkillController.GetSkillController().SubSkillValue(csRobotSkillController.SkillValueType.BuffAllAtt,mBuffValue);
+		}
+		else if(this.mBufferIndex == 2)
+		{
+			csRobotSkillController.GetSkillController().SubSkillValue(csRobotSkillController.SkillValueType.HitDamage,0.03f);
 		}
 	}
 

@@ -44,9 +44,9 @@ public class csRobotStateButton : MonoBehaviour
             // saved, and the robot is removed only after the robot info is sorted.
             mTargetRobot.mRobotEnergyProgress.DeleteProgress();
             mTargetRobot.AllStatusReset();
-            // Saved state is "R" when working time has run out, otherwise "B" if the robot is
-            // broken and "T" if not; an exactly zero working time counts as run out.
-            if (mTargetRobot.mWorkingTime <= 0.0f)
+            // Saved state is "R" when a robot with a battery has run out of working time, otherwise
+            // "B" if the robot is broken and "T" if not; an exactly zero working time counts as run out.
+            if (mTargetRobot.mWorkingTime <= 0.0f && mTargetRobot.mMaxWorkingTime > 0.0f)
             {
                 csGameInfoController.GetGameInfoController().SetRobotInfo(mTargetRobot.mRobotKey, "BattleState", "R", false, true);
             }
