@@ -82,16 +82,22 @@ public class FieldTests : GameTest
 		DragRobot(_robot, _robot.transform.position);
 	}
 
-	/// <summary>Sets the random numbers so that the next roll of 0..100 comes out under the chance.</summary>
-	static void NextRollUnder(float _percent)
+	/// <summary>Seeds the random numbers so that the coming rolls, drawn as the given code draws them, go its way.</summary>
+	static void Seed(System.Func<bool> _rolls)
 	{
 		int seed = 0;
 		do
 		{
 			UnityEngine.Random.InitState(++seed);
 		}
-		while (UnityEngine.Random.Range(0f, 100f) >= _percent);
+		while (!_rolls());
 		UnityEngine.Random.InitState(seed);
+	}
+
+	/// <summary>The next breakdown roll (0..100) comes out under the robot's 1 % trouble chance.</summary>
+	static void UnluckyRoll()
+	{
+		Seed(() => UnityEngine.Random.Range(0f, 100f) < 1f);
 	}
 
 	/// <summary>Waits until the robot stands at its target and swings.</summary>
@@ -467,7 +473,7 @@ public class FieldTests : GameTest
 		Begin(robot);
 		WaitForAttack(robot);
 
-		NextRollUnder(1f);
+		UnluckyRoll();
 		robot.Listener("AttackTiming");
 
 		Assert.Equal(csRobotBase.RobotStatus.RobotStatus_Breakdown, robot.mCurrentRobotStatus);
@@ -489,7 +495,7 @@ public class FieldTests : GameTest
 		Begin(robot);
 		WaitForAttack(robot);
 
-		NextRollUnder(1f);
+		UnluckyRoll();
 		robot.Listener("AttackTiming");
 
 		csCctvPopup cctv = Play.mCctvPopup;
@@ -514,10 +520,10 @@ public class FieldTests : GameTest
 		WaitForAttack(robot);
 
 		Run("press csPlayGameController.ButotnActionCameraViewRight");
-		NextRollUnder(1f);
+		UnluckyRoll();
 		robot.Listener("AttackTiming");
 		Run("press csPlayGameController.ButtonActionCameraViewCenter", "press csPlayGameController.Listener RailMove");
-		NextRollUnder(1f);
+		UnluckyRoll();
 		robot.Listener("AttackTiming");
 
 		Assert.True(Play.mCctvPopup.gameObject.activeSelf);
@@ -603,5 +609,296 @@ public class FieldTests : GameTest
 
 		// The repair set's 5 % chance to shrug a breakdown off.
 		Assert.Equal(5, typeof(csRobotBase).GetField("mGearRepair", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(robot));
+	}
+
+	// ------------------------------------------------------------------ G-11 junk spawning
+
+	[Fact]
+	public void G11_RailBringsJunkThatTheTongsLiftOntoTheField()
+	{
+		OpenField();
+
+		Run("wait 20");
+
+		List<csJunkBase> junk = Junk.mJunkContainer.Select(j => j.GetComponent<csJunkBase>()).ToList();
+		Assert.True(junk.Count >= 9);
+		Assert.Contains(junk, j => j.mRailMove);
+		Assert.Contains(junk, j => j.mBasketState);
+		Assert.Equal(5, junk.Count(j => j.mJunkPlayState));
+		Assert.All(junk, j => Assert.StartsWith("Junk", j.name));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void G11_StoppedRailBringsNoJunk()
+	{
+		OpenField();
+		Run("wait 3");
+		int count = Junk.mJunkContainer.Count;
+
+		// As a full wait basket stops it.
+		Play.mRailController.RailStop();
+		Run("wait 10");
+
+		Assert.Equal(count, Junk.mJunkContainer.Count);
+	}
+
+	// ------------------------------------------------------------------ G-12 boss and ounce
+
+	/// <summary>Breaks junk on the field one after another (as robots, the turret or machines would).</summary>
+	static void BreakJunk(int _count)
+	{
+		for (int i = 0; i < _count; i++)
+		{
+			FieldJunk()[0].GetComponent<csJunkBase>().HitDamage(null, 100000);
+		}
+	}
+
+	/// <summary>Waits until the boss has come down the rail onto the field.</summary>
+	static csJunkBase FieldBoss()
+	{
+		for (int i = 0; i < 60 && !Junk.mBossObj.GetComponent<csJunkBase>().mJunkPlayState; i++)
+		{
+			Run("wait 1");
+		}
+		return Junk.mBossObj.GetComponent<csJunkBase>();
+	}
+
+	[Fact]
+	public void G12_TenthBrokenJunkBringsTheBossWhoseFallRaisesTheOunce()
+	{
+		OpenField();
+		BreakJunk(9);
+		Assert.Null(Junk.mBossObj);
+
+		BreakJunk(1);
+		csJunkBase boss = FieldBoss();
+
+		Assert.True(boss.mIsBoss);
+		Assert.True(Junk.mBossHpObj.activeSelf);
+		Assert.Equal(10 * Junk.GetJunkList().Where(j => j != boss.gameObject).Select(j => j.GetComponent<csJunkBase>().mMaxHP).DefaultIfEmpty(boss.mMaxHP / 10).First(), boss.mMaxHP);
+		boss.HitDamage(null, 100000);
+		Assert.Equal("2", Info.GetCurrentOunce());
+		Assert.Equal("2 Ounce", Junk.mOunceText.text);
+		Assert.False(Junk.mBossHpObj.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void G12_LockedOunceStaysAfterTheBoss()
+	{
+		Save.SetString("OunceUpLockState", "Y");
+		OpenField();
+		BreakJunk(10);
+
+		FieldBoss().HitDamage(null, 100000);
+
+		Assert.Equal("1", Info.GetCurrentOunce());
+	}
+
+	[Fact]
+	public void G12_BossLeavesAfterSixtySecondsWithoutRaisingTheOunce()
+	{
+		OpenField();
+		BreakJunk(10);
+		FieldBoss();
+
+		Run("wait 62");
+
+		Assert.True(Junk.mBossObj == null);
+		Assert.Equal("1", Info.GetCurrentOunce());
+		// Junk comes again.
+		Run("wait 10");
+		Assert.NotEmpty(Junk.GetJunkList());
+	}
+
+	// ------------------------------------------------------------------ G-13 pick up a device drop
+
+	[Fact]
+	public void G13_TappedDeviceDropGoesIntoPlay()
+	{
+		OpenField();
+		BreakJunk(10);
+		csJunkBase boss = FieldBoss();
+		// The boss's reward draws its material, a second one and a core, then the 30 % device roll.
+		Seed(() =>
+		{
+			UnityEngine.Random.Range(0, 3);
+			UnityEngine.Random.Range(0f, 100f);
+			UnityEngine.Random.Range(0f, 100f);
+			return UnityEngine.Random.Range(0, 100) < 30;
+		});
+		boss.HitDamage(null, 100000);
+		csDeviceItem drop = (csDeviceItem)Start.Find("csDeviceItem");
+		Assert.NotNull(drop);
+
+		Vector3 screen = Play.mCameraController.GetComponent<Camera>().WorldToScreenPoint(drop.transform.position);
+		Run("tap " + screen.x + " " + screen.y);
+
+		Assert.True(drop == null);
+		Assert.Equal("Play", Save.GetString("Device_1_1"));
+		Assert.Equal("Level_1", Save.GetString("Device_1_1_Level"));
+		Assert.True(Play.mPopupController.mDeviceGetObj.activeSelf);
+		Assert.Equal(LO.UILabelString("Text1292"), Play.mPopupController.mDeviceGetText.text);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ------------------------------------------------------------------ G-14 ounce controls
+
+	[Fact]
+	public void G14_OunceButtonsMoveWithinTheReachedOuncesAndLock()
+	{
+		OpenField();
+		Info.SetCurrentOunce(3, true);
+
+		Run("press csUiRightController.ButtonActionOunceDown", "press csUiRightController.ButtonActionOunceDown", "press csUiRightController.ButtonActionOunceDown");
+		Assert.Equal("1", Info.GetCurrentOunce());
+		Assert.Equal("1 Ounce", Play.mUiRightController.mOunceText.text);
+		Run("press csUiRightController.ButtonActionOunceUp", "press csUiRightController.ButtonActionOunceUp", "press csUiRightController.ButtonActionOunceUp");
+		Assert.Equal("3", Info.GetCurrentOunce());
+		Assert.Equal("3 Ounce", Junk.mOunceText.text);
+
+		Run("press csUiRightController.ButtonActionOunceLock");
+		Assert.Equal("Y", Save.GetString("OunceUpLockState"));
+		Assert.Equal("Ui_Icon_Lock3", Play.mUiRightController.mOunceLockImage.sprite.name);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ------------------------------------------------------------------ G-15 rail speed
+
+	[Fact]
+	public void G15_RailSpeedDeviceSpeedsTheRailUp()
+	{
+		Save.SetString("ShopDevice_0", "Y");
+		OpenField();
+
+		Run("press csUiRightController.ButtonActionRailSpeedUp", "press csUiRightController.ButtonActionRailSpeedUp");
+
+		Assert.Equal("6", Save.GetString("RailSpeed"));
+		Assert.Equal("x6", Play.mUiRightController.mRailSpeedText.text);
+		Assert.Equal(6f, Play.mRailController.mSpeed);
+		Assert.Equal(1f, Junk.mCreateTime);
+		Run("press csUiRightController.ButtonActionRailSpeedDown");
+		Assert.Equal(4f, Play.mRailController.mSpeed);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void G15_WithoutTheDeviceTheButtonOpensTheShop()
+	{
+		OpenField();
+
+		Run("press csUiRightController.ButtonActionRailSpeedUp");
+
+		Assert.Equal("2", Save.GetString("RailSpeed"));
+		Assert.Equal(2f, Play.mRailController.mSpeed);
+		Assert.NotNull(Play.mPopupController.mCurrentPopup.GetComponent<csShopController>());
+	}
+
+	// ------------------------------------------------------------------ G-16 rail machines
+
+	/// <summary>A machine saved as switched on (nothing in the game switches one on), at a later start.</summary>
+	static void MachineOn(int _index)
+	{
+		OpenField();
+		Save.SetString("Machine_" + _index + "_State", "Y");
+		Run("scene ScenePlay", "wait 0.2", "press csMapObjController.MainUiOn", "press csMapObjController.TimeScale");
+	}
+
+	[Fact]
+	public void G16_SwitchedOnMachinePaysAndWorksOnPassingJunk()
+	{
+		MachineOn(1);
+		csRailMachineItme machine = Play.mRailMachineController.mItemList[0];
+		Assert.Equal(195, Energy);
+		Assert.True(machine.mIsPlay);
+		Assert.False(Play.mRailMachineController.mItemList[1].mIsPlay);
+		// The scene sets the machine over the rail with its trigger.
+		machine.transform.position = new Vector3(15f, -0.65f, 0f);
+		machine.GetComponent<BoxCollider>();
+
+		Run("wait 8");
+
+		Assert.Contains(Junk.mJunkContainer, j => j.GetComponent<csJunkBase>().mMatCountAddValue > 0f);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void G16_MachineWithoutEnergyStopsAndOffersEnergy()
+	{
+		OpenField();
+		Save.SetString("CurrentEnergy", "Energy_3");
+		MachineOn(2);
+
+		Assert.False(Play.mRailMachineController.mItemList[1].mIsPlay);
+		Assert.Equal("N", Save.GetString("Machine_2_State"));
+		Assert.True(Play.mPopupController.mEnergyObj.activeSelf);
+		Assert.Equal("10", Play.mPopupController.mEnergyText.text);
+	}
+
+	// ------------------------------------------------------------------ G-17 turret
+
+	[Fact]
+	public void G17_EquippedTurretShootsJunkOnItsOwn()
+	{
+		// Nothing in the game writes the equipped turret.
+		Save.SetString("CurrentTurret", "1");
+		OpenField();
+		FieldJunk(5);
+
+		Run("press csMapObjController.Listener AnimEnd", "wait 2.1");
+
+		Assert.Contains(Junk.GetJunkList(), j => j.GetComponent<csJunkBase>().mJunkEnergyProgress.GetComponentInChildren<UnityEngine.UI.Image>().fillAmount < 1f);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ------------------------------------------------------------------ G-18 device passives
+
+	[Fact]
+	public void G18_DispatcherSendsAnIdleRobotOut()
+	{
+		Save.SetString("Device_1_2", "Play");
+		OpenField();
+
+		Run("wait 61");
+
+		Assert.Equal("Robo_01", Robots.Single().GetComponent<csRobotBase>().mRobotKey);
+		Assert.Equal("Y", Info.GetRobotInfo("Robo_01", "BattleState"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void G18_PartLevelRaisesItsValue()
+	{
+		Save.SetString("Device_1_3", "Play");
+		Save.SetString("Device_1_3_Level", "Level_3");
+		OpenField();
+
+		csRobotBase robot = Deploy();
+
+		// Cargo rack 10 % + 2 % for each level above the first: 14 % of 30, rounded up.
+		Assert.Equal(30 + 5, robot.mLoadageValue);
+	}
+
+	// ------------------------------------------------------------------ G-19 device skills
+
+	[Fact]
+	public void G19_SatelliteSkillHitsEveryJunkOnTheField()
+	{
+		Save.SetString("Device_6_4", "Play");
+		OpenField();
+		Deploy();
+		List<GameObject> junk = FieldJunk(3).ToList();
+		int energy = Energy;
+
+		Run("press csUiBottomSkillSlot#3.ButtonActionSkill", "wait 2");
+
+		Assert.Equal(energy - 2, Energy);
+		Assert.Equal("Y", Save.GetString("Device_24_CoolTimeState"));
+		// A tenth of the robots' attack, rounded up, on each.
+		Assert.All(junk.Where(j => j != null), j => Assert.True(j.GetComponent<csJunkBase>().mJunkEnergyProgress.GetComponentInChildren<UnityEngine.UI.Image>().fillAmount < 1f));
+		Run("wait 6");
+		Assert.Equal("N", Save.GetString("Device_24_CoolTimeState"));
+		Assert.Empty(PlayerLoop.Exceptions);
 	}
 }

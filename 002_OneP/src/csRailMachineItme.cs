@@ -248,13 +248,16 @@ public class csRailMachineItme : MonoBehaviour
             CancelInvoke("EnergyUse");
         }
 
+        // Taken before MachineStart, which refreshes this machine again and clears it.
+        bool shortage = mShortageEnergy;
+
         if (_refresh)
         {
             csPlayerSecure.GetInstance().SetString("Machine_" + mIndex + "_State", "N");
             mController.MachineStart();
         }
         
-        if (mShortageEnergy)
+        if (shortage)
         {
             // Rounds the shortage up to the next multiple of 10. For example, 23 becomes 30, and
             // 40 stays 40.

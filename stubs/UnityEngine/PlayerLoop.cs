@@ -578,7 +578,13 @@ namespace UnityEngine
 				else if (value != null || IsObjectType(element))
 				{
 					int n = value != null ? count : DefaultListLength;
-					for (int i = 0; i < n; i++) items.Add(NewValue(element, owner, f.Name + i, nested, depth, true));
+					for (int i = 0; i < n; i++)
+					{
+						// `Type.list.N.x = v` sets x for entry N only (a scene's list entries differ).
+						Dictionary<string, string> entry = nested.Where(kv => !char.IsDigit(kv.Key[0])).ToDictionary(kv => kv.Key, kv => kv.Value);
+						foreach (KeyValuePair<string, string> kv in Nested(nested, i + ".")) entry[kv.Key] = kv.Value;
+						items.Add(NewValue(element, owner, f.Name + i, entry, depth, true));
+					}
 				}
 				if (type.IsArray)
 				{
