@@ -109,6 +109,12 @@ public class FieldTests : GameTest
 		}
 	}
 
+	/// <summary>The junk's HP bar: its HP left as a share of its maximum.</summary>
+	static float Health(csJunkBase _junk)
+	{
+		return _junk.mJunkEnergyProgress.GetComponentInChildren<UnityEngine.UI.Image>().fillAmount;
+	}
+
 	/// <summary>Waits until the rail and tongs have put junk on the field.</summary>
 	static List<GameObject> FieldJunk(int _count = 1)
 	{
@@ -135,6 +141,43 @@ public class FieldTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	[Fact]
+	public void G1_WithoutEnoughEnergyTheRobotStaysAndEnergyIsOffered()
+	{
+		OpenField();
+		Save.SetString("CurrentEnergy", "Energy_4");
+
+		Assert.Null(Deploy());
+
+		Assert.Equal("N", Info.GetRobotInfo("Robo_01", "BattleState"));
+		Assert.Equal(4, Energy);
+		// The 6 missing, offered as 10.
+		Assert.True(Play.mPopupController.mEnergyObj.activeSelf);
+		Assert.Equal("10", Play.mPopupController.mEnergyText.text);
+	}
+
+	[Fact]
+	public void G1_EachOpenedMapAllowsOneMoreRobotOnTheField()
+	{
+		Save.SetString("MapOpenState_02", "Y");
+		foreach (string key in new[] { "Robo_02", "Robo_07", "Robo_11", "Robo_13" })
+		{
+			Own(key);
+		}
+		OpenField();
+		Assert.Equal("/4", csRobotController.GetRobotController().mRobotMaxBattleCount.text);
+
+		foreach (string key in new[] { "Robo_02", "Robo_07", "Robo_11", "Robo_13" })
+		{
+			Assert.NotNull(Deploy(key));
+		}
+		int energy = Energy;
+
+		Assert.Null(Deploy());
+		Assert.Equal(energy, Energy);
+		Assert.Equal(LO.UILabelString("Text1079"), Play.mPopupController.mSystemText.text);
+	}
+
 	// ------------------------------------------------------------------ G-2 robots work
 
 	[Fact]
@@ -156,6 +199,25 @@ public class FieldTests : GameTest
 		Assert.Equal(1, robot.mCurrentLoadage);
 		Assert.StartsWith("Mat_C_0", robot.mMaterialKeyList.Single());
 		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Theory]
+	[InlineData(false, 10)]
+	[InlineData(true, 13)]
+	public void G2_HitIsThePowerAndThirtyPercentMoreOnACritical(bool _critical, int _damage)
+	{
+		OpenField();
+		FieldJunk();
+		csRobotBase robot = Deploy();
+		Begin(robot);
+		WaitForAttack(robot);
+		csJunkBase junk = robot.mJunkTarget.GetComponent<csJunkBase>();
+
+		// The hit's rolls: the 1 % breakdown, then the critical chance (AI 100 gives 7.9 %).
+		Seed(() => UnityEngine.Random.Range(0f, 100f) >= 1f && UnityEngine.Random.Range(0f, 100f) < 7.9f == _critical);
+		robot.Listener("AttackTiming");
+
+		Assert.Equal((float)(junk.mMaxHP - _damage) / junk.mMaxHP, Health(junk), 4);
 	}
 
 	[Fact]
@@ -578,7 +640,7 @@ public class FieldTests : GameTest
 		target.HitDamage(null, 50);
 
 		// 50 and 3 % of it, rounded up.
-		Assert.Equal((float)(target.mMaxHP - 52) / target.mMaxHP, target.mJunkEnergyProgress.GetComponentInChildren<UnityEngine.UI.Image>().fillAmount, 4);
+		Assert.Equal((float)(target.mMaxHP - 52) / target.mMaxHP, Health(target), 4);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
@@ -848,7 +910,7 @@ public class FieldTests : GameTest
 
 		Run("press csMapObjController.Listener AnimEnd", "wait 2.1");
 
-		Assert.Contains(Junk.GetJunkList(), j => j.GetComponent<csJunkBase>().mJunkEnergyProgress.GetComponentInChildren<UnityEngine.UI.Image>().fillAmount < 1f);
+		Assert.Contains(Junk.GetJunkList(), j => Health(j.GetComponent<csJunkBase>()) < 1f);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
@@ -896,9 +958,30 @@ public class FieldTests : GameTest
 		Assert.Equal(energy - 2, Energy);
 		Assert.Equal("Y", Save.GetString("Device_24_CoolTimeState"));
 		// A tenth of the robots' attack, rounded up, on each.
-		Assert.All(junk.Where(j => j != null), j => Assert.True(j.GetComponent<csJunkBase>().mJunkEnergyProgress.GetComponentInChildren<UnityEngine.UI.Image>().fillAmount < 1f));
+		Assert.All(junk.Where(j => j != null), j => Assert.True(Health(j.GetComponent<csJunkBase>()) < 1f));
 		Run("wait 6");
 		Assert.Equal("N", Save.GetString("Device_24_CoolTimeState"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void G19_OverdriveGoesToTheRobotTappedNext()
+	{
+		Save.SetString("Device_1_4", "Play");
+		OpenField();
+		csRobotBase robot = Deploy();
+		Begin(robot);
+		Assert.False(robot.mSkill_1_4_Target.activeSelf);
+		int energy = Energy;
+
+		Run("press csUiBottomSkillSlot.ButtonActionSkill");
+		Assert.True(robot.mSkill_1_4_Target.activeSelf);
+		TapRobot(robot);
+
+		Assert.Equal(energy - 2, Energy);
+		Assert.False(robot.mSkill_1_4_Target.activeSelf);
+		Assert.True(robot.mDevice_1_4_State);
+		Assert.Equal(0.1f, csDeviceController.GetDeviceController().GetDeviceValue("Device_1_4"), 4);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 }
