@@ -26,6 +26,11 @@ public class FieldTests : GameTest
 		Save.SetString("TutorialState", "Y");
 		Save.SetString("FirstGuideState", "Y");
 		Run("scene ScenePlay", "wait 0.2", "press csMapObjController.MainUiOn", "press csMapObjController.TimeScale");
+		// The back key closes the popup the map entry may open (the day's attendance, once stamped).
+		if (Play.mPopupController.mCurrentPopup != null)
+		{
+			Run("wait 2", "key Escape");
+		}
 	}
 
 	/// <summary>Owns another robot (grade C unless given), as production or the mail would add it.</summary>
