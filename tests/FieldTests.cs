@@ -420,6 +420,9 @@ public class FieldTests : GameTest
 		Begin(robot);
 		TapRobot(robot);
 		Assert.NotNull(robot.mStateButton);
+		Run("press csRobotStateButton.ButtonActionInfo");
+		Assert.Same(Play.mRobotInfo.gameObject, Play.mPopupController.mCurrentPopup);
+		Run("key Escape");
 
 		Run("press csRobotStateButton.ButtonActionToSlot");
 
@@ -605,6 +608,10 @@ public class FieldTests : GameTest
 		csRobotBase robot = Deploy();
 		RunFlat(robot);
 		TapRobot(robot);
+		// The slot's shop button opens the shop's robot tab.
+		Run("press csBottomRobotList.ButtonActionShop");
+		Assert.True(Play.mPopupController.mCurrentPopup.GetComponent<csShopController>().mBaseObj[2].activeSelf);
+		Run("key Escape");
 
 		Run("wait 31");
 		Assert.Equal("T", Info.GetRobotInfo("Robo_01", "BattleState"));
@@ -859,7 +866,7 @@ public class FieldTests : GameTest
 
 		Assert.Equal("2", Save.GetString("RailSpeed"));
 		Assert.Equal(2f, Play.mRailController.mSpeed);
-		Assert.NotNull(Play.mPopupController.mCurrentPopup.GetComponent<csShopController>());
+		Assert.True(Play.mPopupController.mCurrentPopup.GetComponent<csShopController>().mBaseObj[3].activeSelf);
 	}
 
 	// ------------------------------------------------------------------ G-16 rail machines
@@ -869,7 +876,7 @@ public class FieldTests : GameTest
 	{
 		OpenField();
 		Save.SetString("Machine_" + _index + "_State", "Y");
-		Run("scene ScenePlay", "wait 0.2", "press csMapObjController.MainUiOn", "press csMapObjController.TimeScale");
+		OpenField();
 	}
 
 	[Fact]
