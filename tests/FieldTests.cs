@@ -750,7 +750,8 @@ public class FieldTests : GameTest
 
 		Assert.True(boss.mIsBoss);
 		Assert.True(Junk.mBossHpObj.activeSelf);
-		Assert.Equal(10 * Junk.GetJunkList().Where(j => j != boss.gameObject).Select(j => j.GetComponent<csJunkBase>().mMaxHP).DefaultIfEmpty(boss.mMaxHP / 10).First(), boss.mMaxHP);
+		// Ten times the 73 HP of junk at ounce 1.
+		Assert.Equal(730, boss.mMaxHP);
 		boss.HitDamage(null, 100000);
 		Assert.Equal("2", Info.GetCurrentOunce());
 		Assert.Equal("2 Ounce", Junk.mOunceText.text);
