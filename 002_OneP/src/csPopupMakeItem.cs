@@ -386,7 +386,7 @@ public class csPopupMakeItem : csPopupBase {
                         _key = "Gear_A";
                     }
 
-                    string _titleKey = _key + "_" + mCurrentIndex.ToString();
+                    string _titleKey = _key + "_" + _baseIndex.ToString();
                     mMatListNameText[_i].text = LO.UILabelString(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Gear, _titleKey, "Name")) + "<color=#608394FF>" + LO.UILabelString("Text431") + "</color>";
 
                     string _listKey = _key + "_" + _baseIndex.ToString();
@@ -870,8 +870,8 @@ public class csPopupMakeItem : csPopupBase {
             csPlayerSecure.GetInstance().SetString("Operate_Robot_Add_Count_" + mSelectPlusIndex.ToString(), string.Empty);
         }
 
-        // Normal is the base normal share minus the current rare and unique totals.
-        float _nor = mGradeNor - (mCurrRare + mCurrUni);
+        // Normal is what the current rare and unique totals leave of 100.
+        float _nor = 100 - (mCurrRare + mCurrUni);
 
 
         GradeImageSetting(_nor, mCurrRare, mCurrUni);
