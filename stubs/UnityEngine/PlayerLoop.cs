@@ -575,14 +575,6 @@ namespace UnityEngine
 			return settings.Where(kv => kv.Key.StartsWith(prefix)).ToDictionary(kv => kv.Key.Substring(prefix.Length), kv => kv.Value);
 		}
 
-		/// <summary>The settings of list entry i: the list's own (`field.x`), then the entry's (`field.i.x`).</summary>
-		static Dictionary<string, string> Entry(Dictionary<string, string> nested, int i)
-		{
-			Dictionary<string, string> entry = nested.Where(kv => !char.IsDigit(kv.Key[0])).ToDictionary(kv => kv.Key, kv => kv.Value);
-			foreach (KeyValuePair<string, string> kv in Nested(nested, i + ".")) entry[kv.Key] = kv.Value;
-			return entry;
-		}
-
 		static void FillField(object target, Component owner, FieldInfo f, string value, Dictionary<string, string> nested, int depth)
 		{
 			Type type = f.FieldType;
@@ -616,10 +608,14 @@ namespace UnityEngine
 					int n = value != null ? count : DefaultListLength;
 					for (int i = 0; i < n; i++)
 					{
+						// `Type.list.N.x = v` sets x for entry N only (a scene's list entries differ); `Type.list.N = csX`
+						// gives entry N those components.
+						Dictionary<string, string> entry = nested.Where(kv => !char.IsDigit(kv.Key[0])).ToDictionary(kv => kv.Key, kv => kv.Value);
+						foreach (KeyValuePair<string, string> kv in Nested(nested, i + ".")) entry[kv.Key] = kv.Value;
 						string components;
 						items.Add(element == typeof(GameObject) && owner != null && nested.TryGetValue(i.ToString(), out components)
-							? WithComponents(owner, f.Name + i, components, Entry(nested, i), depth)
-							: NewValue(element, owner, f.Name + i, Entry(nested, i), depth, true));
+							? WithComponents(owner, f.Name + i, components, entry, depth)
+							: NewValue(element, owner, f.Name + i, entry, depth, true));
 					}
 				}
 				if (type.IsArray)
