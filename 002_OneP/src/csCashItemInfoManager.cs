@@ -29,7 +29,7 @@ public class csCashItemInfoManager
 
 	public void AddItemCountCash(CashStateType _type, int _amount)
 	{
-		SetItemCount(_type.ToString(), GetItemCountCash(_type) + _amount);
+		SetCash(_type, GetItemCountCash(_type) + _amount);
 	}
 
 	/// <summary>
@@ -40,12 +40,26 @@ public class csCashItemInfoManager
 		int _have = GetItemCountCash(_type);
 		if (_amount <= _have)
 		{
-			SetItemCount(_type.ToString(), _have - _amount);
+			SetCash(_type, _have - _amount);
 		}
 	}
 
 	public void SetItemCount(string _key, int _value)
 	{
 		csPlayerSecure.GetInstance().SetString(_key, _value.ToString(), csDataReadWriteManager.FlushState.FlushState_Default);
+	}
+
+	/// <summary>
+	/// Saves the balance and updates the play screen's cash labels when that screen is up.
+	/// </summary>
+	void SetCash(CashStateType _type, int _value)
+	{
+		SetItemCount(_type.ToString(), _value);
+		csPlayGameController _play = csPlayGameController.GetPlayGameController();
+		if (_play != null)
+		{
+			if (_type == CashStateType.CashStateType_GOLD) _play.RefreshGold();
+			else _play.RefreshSoline();
+		}
 	}
 }

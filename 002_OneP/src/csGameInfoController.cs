@@ -97,11 +97,32 @@ public class csGameInfoController
 
 	/// <summary>
 	/// Lights a "new" badge (RobotNewIconState, GearNewIconState, StorageNewIconState,
-	/// MapNewIconState); csNewIconController shows it from the save.
+	/// MapNewIconState): on the play screen through its badge controller, elsewhere in the save.
 	/// </summary>
 	void NewIcon(string _kind)
 	{
-		csPlayerSecure.GetInstance().SetString(_kind + "NewIconState", "Y");
+		csNewIconController _icon = csNewIconController.GetNewIconController();
+		if (_icon == null)
+		{
+			csPlayerSecure.GetInstance().SetString(_kind + "NewIconState", "Y");
+		}
+		else if (_kind == "Robot") _icon.RobotNewIconState(true);
+		else if (_kind == "Gear") _icon.GearNewIconState(true);
+		else if (_kind == "Storage") _icon.StorageNewIconState(true);
+		else _icon.MapNewIconState(true);
+	}
+
+	/// <summary>
+	/// The play screen's bottom list shows one row per owned robot; it is redrawn when one is added
+	/// or removed.
+	/// </summary>
+	static void RefreshRobotList()
+	{
+		csPlayGameController _play = csPlayGameController.GetPlayGameController();
+		if (_play != null)
+		{
+			_play.mBottomRobotListController.RefreshList();
+		}
 	}
 
 	#endregion
@@ -163,6 +184,7 @@ public class csGameInfoController
 		}
 		Save(ROBOT, SortByState(_list), _flush);
 		NewIcon("Robot");
+		RefreshRobotList();
 	}
 
 	public void RemoveRobotInfo(string _robotKey)
@@ -170,6 +192,7 @@ public class csGameInfoController
 		List<Dictionary<string, string>> _list = Load(ROBOT);
 		_list.RemoveAll(r => r["Key"] == _robotKey);
 		Save(ROBOT, _list);
+		RefreshRobotList();
 	}
 
 	/// <summary>

@@ -1,0 +1,228 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The play scene: start of play, the HUD and its buttons (P-1..P-9), and the field's timed and
+/// scene-wide jobs (G-20..G-34).
+/// </summary>
+public class PlayTests : GameTest
+{
+	static csPlayerSecure Save { get { return csPlayerSecure.GetInstance(); } }
+	static csPlayGameController Play { get { return (csPlayGameController)Start.Find("csPlayGameController"); } }
+	static csPopupController Popups { get { return Play.mPopupController; } }
+	static int Gold { get { return csCashItemInfoManager.GetInstance().GetItemCountCash(csCashItemInfoManager.CashStateType.CashStateType_GOLD); } }
+
+	/// <summary>A player past the first-play tutorial opens the play scene.</summary>
+	static void OpenPlay(bool _tutorialDone = true)
+	{
+		if (_tutorialDone)
+		{
+			Save.SetString("TutorialState", "Y");
+		}
+		Run("scene ScenePlay", "wait 0.2");
+	}
+
+	/// <summary>The map background's intro animation: its events, as the clip sends them.</summary>
+	static void MapIntro()
+	{
+		Run("press csMapObjController.MapNameObjOn", "press csMapObjController.TimeScale", "press csMapObjController.MainUiOn");
+	}
+
+	// ------------------------------------------------------------------ P-1 start of play
+
+	[Fact]
+	public void FirstStartSeedsThePlayerOnce()
+	{
+		OpenPlay(false);
+
+		Assert.Equal(3000, Gold);
+		Assert.Equal("Energy_200", Save.GetString("CurrentEnergy"));
+		Assert.Equal("Y", Save.GetString("MapOpenState_01"));
+		Assert.Equal(5, csGameInfoController.GetGameInfoController().GetGearCount());
+		Assert.Equal(40, csGameInfoController.GetGameInfoController().GetMaterialCount("Mat_C_01"));
+		Assert.Equal("3000", Play.mGoldText.text);
+		// The seeded robot stands in the bottom list.
+		Assert.Equal("Robo_01", Play.mBottomRobotListController.GetItemList().Single().GetComponent<csBottomRobotList>().mRobotKey);
+
+		// A later start seeds nothing again.
+		Run("scene ScenePlay", "wait 0.2");
+		Assert.Equal(3000, Gold);
+		Assert.Equal(1, csGameInfoController.GetGameInfoController().GetRobotCount());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ------------------------------------------------------------------ P-3 quit
+
+	[Fact]
+	public void BackKeyAsksBeforeQuitting()
+	{
+		OpenPlay();
+		MapIntro();
+		Popups.ButtonActionGuideClose();
+
+		Run("key Escape");
+		Assert.True(Popups.mNoticeObj.activeSelf);
+		Assert.Equal(LO.UILabelString("Text1452"), Popups.mNoticeDec.text);
+
+		// Cancel closes the notice and arms the back key again.
+		Run("press csPopupController.ButtonActionNoticeCancel", "key Escape");
+		Assert.True(Popups.mNoticeObj.activeSelf);
+		Assert.False(PlayerLoop.QuitRequested);
+
+		Run("press csPopupController.ButtonActionNoticeOk");
+		Assert.True(PlayerLoop.QuitRequested);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ------------------------------------------------------------------ P-4 footer
+
+	[Fact]
+	public void FooterCyclesRobotsMenuSkills()
+	{
+		OpenPlay();
+
+		Run("press csPlayGameController.ButtonActionFooterButtonChange");
+		Assert.True(Play.mMenuButtonListObj.activeSelf);
+		Assert.False(Play.mRobotListObj.activeSelf);
+		Run("press csPlayGameController.ButtonActionFooterButtonChange");
+		Assert.True(Play.mSkillButtonListObj.activeSelf);
+		Assert.False(Play.mMenuButtonListObj.activeSelf);
+		Run("press csPlayGameController.ButtonActionFooterButtonChange");
+		Assert.True(Play.mRobotListObj.activeSelf);
+		Assert.False(Play.mSkillButtonListObj.activeSelf);
+		Assert.Equal("Robot", Play.mBottomListState);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ------------------------------------------------------------------ P-5 camera views
+
+	[Fact]
+	public void CameraMovesToRailHouseAndBack()
+	{
+		OpenPlay();
+		MapIntro();
+		csCameraController camera = Play.mCameraController;
+
+		Run("press csPlayGameController.ButotnActionCameraViewRight", "press csPlayGameController.Listener RailMove");
+		Assert.True(Play.mRightUiObj.activeSelf);
+		Assert.Equal(csCameraController.CameraViewStatus.CameraViewStatus_Right, camera.GetCameraViewStatus());
+		Assert.Equal("Y", Save.GetString("RailTutoTip"));
+
+		Run("wait 2", "press csPlayGameController.ButtonActionCameraViewCenter", "press csPlayGameController.Listener RailMove",
+			"wait 2", "press csPlayGameController.ButtonActionCameraViewLeft", "press csPlayGameController.Listener HouseMove");
+		// The house pauses the field.
+		Assert.True(Play.mLeftUiObj.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal("Y", Save.GetString("HouseTutoTip"));
+
+		Run("press csPlayGameController.ButtonActionCameraViewCenter", "press csPlayGameController.Listener HouseMove");
+		Assert.True(Play.mCenterUiObj.activeSelf);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(csCameraController.CameraViewStatus.CameraViewStatus_Center, camera.GetCameraViewStatus());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ------------------------------------------------------------------ P-6 house scroll
+
+	[Fact]
+	public void HouseShortcutsScrollAndOpen()
+	{
+		OpenPlay();
+
+		Run("press csPlayGameController.ButtonActionDictionary");
+		Assert.Equal(new Vector2(-195, 0), Play.mLeftScrollObj.anchoredPosition);
+		Assert.NotNull(Popups.mCurrentPopup.GetComponent<csDictionaryRobot>());
+
+		Run("press csPlayGameController.ButtonActionStoryPopup");
+		Assert.Equal(new Vector2(-483, 0), Play.mLeftScrollObj.anchoredPosition);
+		Assert.NotNull(Popups.mCurrentPopup.GetComponent<csStoryPopup>());
+
+		Run("press csPlayGameController.ButtonActionMachine");
+		Assert.Equal(new Vector2(480, 0), Play.mLeftScrollObj.anchoredPosition);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ------------------------------------------------------------------ P-7 cash and energy display
+
+	[Fact]
+	public void EnergyShownAgainstItsCap()
+	{
+		OpenPlay();
+		MapIntro();
+		Popups.ButtonActionGuideClose();
+
+		Run("press csPlayGameController.ButtonActionEnergyPower");
+		Assert.Equal(LO.UILabelString("Text1078"), Popups.mSystemText.text);
+		Assert.True(Play.mFullEnergyEffect.activeSelf);
+
+		Play.SubEnergy(50);
+		Assert.Equal("<color=#47E992FF>150</color><color=#BAD0C3FF>/200</color>", Play.mEnergyText.text);
+		Assert.False(Play.mFullEnergyEffect.activeSelf);
+		Run("wait 4", "press csPlayGameController.ButtonActionEnergyPower");
+		Assert.False(Popups.mSystemObj.activeSelf);
+
+		// Above the cap the count turns red.
+		Play.AddEnergy(100, true);
+		Play.AddEnergy(10);
+		Assert.Equal("<color=#FF4B21FF>250</color><color=#BAD0C3FF>/200</color>", Play.mRightEnergyText.text);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void EnergyBelowTheCapMayOvershootAndAShortfallSpendsNothing()
+	{
+		OpenPlay();
+		Play.SubEnergy(5);
+
+		Play.AddEnergy(10);
+		Assert.Equal("205", Play.GetCurrentEnergy());
+
+		Assert.Equal(95, Play.SubEnergy(300));
+		Assert.Equal("205", Play.GetCurrentEnergy());
+	}
+
+	// ------------------------------------------------------------------ P-8 info buttons
+
+	[Fact]
+	public void InfoButtonsShowRaDayAndNextStory()
+	{
+		OpenPlay();
+		MapIntro();
+		Popups.ButtonActionGuideClose();
+
+		Run("press csPlayGameController.ButtonActionRA");
+		Assert.Equal(LO.UILabelString("Text1492"), Popups.mSystemText.text);
+
+		Run("press csPlayGameController.ButtonActionDayPopup");
+		Assert.True(Play.mDayPopupObj.activeSelf);
+
+		// Story 1-1 is seen on the first start, so the next one is at ounce 2 of map 1.
+		Run("press csPlayGameController.ButtonActionNextStoryIndex");
+		Assert.Equal("NEXTSTORY\n1 - 2 <color=#0CC4E1FF>Ounce</color>", Play.mNextStoryText.text);
+		Assert.True(Play.mNextStoryPopup.activeSelf);
+		Run("wait 3.1");
+		Assert.False(Play.mNextStoryPopup.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ------------------------------------------------------------------ P-9 debug buttons
+
+	[Fact]
+	public void DebugButtonsAddCashAndShowTheTestPopup()
+	{
+		OpenPlay();
+
+		Run("press csPlayGameController.ButtonActionTestGold", "press csPlayGameController.ButtonActionTestSoline");
+		Assert.Equal(103000, Gold);
+		Assert.Equal("103000", Play.mGoldText.text);
+		Assert.Equal("1020", Play.mLeftSolineText.text);
+
+		Run("press csPlayGameController.ButtonActionShowPopup", "press csPlayGameController.ButtonActionTest1");
+		Assert.Equal("TEST", Popups.mTestText.text);
+		Assert.True(Popups.mTestObj.activeSelf);
+		Assert.Contains("ButtonActionTest1", PlayerLoop.Log);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+}
