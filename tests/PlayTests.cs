@@ -53,6 +53,61 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	// ------------------------------------------------------------------ P-2 map entry
+
+	[Fact]
+	public void MapIntroNamesTheMapThenShowsTheGuideOnce()
+	{
+		OpenPlay();
+		Assert.Equal(0f, Time.timeScale);
+
+		Run("press csMapObjController.MapNameObjOn");
+		Assert.True(Play.mMapNameObj.activeSelf);
+		Assert.Equal("Junkyard", Play.mMapNameText.text);
+
+		Run("press csMapObjController.TimeScale", "press csMapObjController.MainUiOn", "press csMapObjController.Listener AnimEnd");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(Play.mMapNameObj.activeSelf);
+		Assert.True(Popups.mMainUiCanvas.activeSelf);
+		Assert.True(Popups.mGuideObj.activeSelf);
+		Assert.Equal("Y", Save.GetString("FirstGuideState"));
+
+		// The next entry goes on to the next popup in line.
+		Popups.ButtonActionGuideClose();
+		Save.SetString("MapOpenMsgState", "Y");
+		Save.SetString("MapOpenNameKey", "Text517");
+		Run("press csMapObjController.MainUiOn");
+		Assert.False(Popups.mGuideObj.activeSelf);
+		Assert.Equal(LO.UILabelString("Text1076").Replace("[VALUE]", "Old Factory"), Popups.mSystemText.text);
+		Assert.Equal("N", Save.GetString("MapOpenMsgState"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	/// <summary>After the guide, one popup at most, the first whose save flag is up.</summary>
+	[Theory]
+	[InlineData("LoginRewardState", "Y", "csAttendPopup")]
+	[InlineData("AreaRewardState", "Y", "csShopAreaReward")]
+	[InlineData("MapOpenMsgState", "W", "Text1289")]
+	public void MapEntryShowsTheFirstPendingNotice(string _key, string _value, string _shown)
+	{
+		Save.SetString("FirstGuideState", "Y");
+		Save.SetString("MapOpenMsgState", "Y");
+		Save.SetString(_key, _value);
+		OpenPlay();
+		MapIntro();
+
+		if (_shown.StartsWith("Text"))
+		{
+			Assert.Equal(LO.UILabelString(_shown).Replace("[VALUE]", ""), Popups.mSystemText.text);
+		}
+		else
+		{
+			Assert.NotNull(Start.Find(_shown));
+			Assert.False(Popups.mSystemObj.activeSelf);
+		}
+		Assert.False(Popups.mGuideObj.activeSelf);
+	}
+
 	// ------------------------------------------------------------------ P-3 quit
 
 	[Fact]
