@@ -262,6 +262,130 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	// ------------------------------------------------------------------ G-20 map change
+
+	static Dictionary<string, string> Info(string _value)
+	{
+		return new Dictionary<string, string>() { { "INFO", _value } };
+	}
+
+	static csJunkController Junk { get { return csJunkController.GetJunkController(); } }
+
+	[Fact]
+	public void MovingMapSwapsTheFieldAndReplaysTheIntro()
+	{
+		Save.SetString("FirstMapEventState", "Y");
+		Save.SetString("MapOpenState_02", "Y");
+		OpenPlay();
+		MapIntro();
+		Popups.ButtonActionGuideClose();
+
+		Run("press csPlayGameController.ButtonActionMap");
+		((csMapPopup)Start.Find("csMapPopup")).Listener("ButtonAction", Info("1"));
+		Run("wait 0.1");
+
+		Assert.Equal("Map02", csGameInfoController.GetGameInfoController().GetCurrentMapKey());
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal("Old Factory", Junk.mMapName.text);
+		Assert.Equal("Map02", csSoundDelegater.mCurrentBGM);
+		csMapObjController background = (csMapObjController)Start.Find("csMapObjController");
+		Assert.Equal("Text517", background.mMapName);
+		Assert.Same(background.mTurretTransform, csTurretController.GetTurretController().mCreateTransform);
+		Assert.False(Play.mCenterUiObj.activeSelf);
+
+		MapIntro();
+		Assert.Equal("Old Factory", Play.mMapNameText.text);
+		Assert.True(Play.mCenterUiObj.activeSelf);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ------------------------------------------------------------------ G-21 dungeon run
+
+	/// <summary>Enters stage 1 of dungeon 1 from the map popup, on a day all dungeons are open.</summary>
+	static void EnterDungeon()
+	{
+		Save.SetString("FirstMapEventState", "Y");
+		Save.SetString("DailyDungeonType", "ALL");
+		OpenPlay();
+		MapIntro();
+		Popups.ButtonActionGuideClose();
+		Run("press csPlayGameController.ButtonActionMap", "press csMapPopup.Listener AnimEnd", "press csMapPopup.ButtonActionTap Dun",
+			"press csMapDungeon.ShowPoup 1", "press csMapDungeon.ButtonActionMoveMap 1");
+		MapIntro();
+	}
+
+	[Fact]
+	public void DungeonBossBreaksIntoEightAndTheirEndClearsTheStage()
+	{
+		EnterDungeon();
+		Assert.Equal("Y", Save.GetString("DungeonState"));
+		Assert.Equal("Dun_1_1", Save.GetString("DungeonKey"));
+		Assert.Equal("190", Play.GetCurrentEnergy());
+		GameObject boss = Junk.GetJunkList().Single();
+		Assert.Equal("Jun31", boss.name);
+		Run("wait 1.1");
+		Assert.Equal("00:59", Junk.mDungeonTime.text);
+
+		boss.GetComponent<csJunkBase>().HitDamage(null, 1000000);
+		Assert.Equal(8, Junk.GetJunkList().Count);
+		foreach (GameObject little in Junk.GetJunkList())
+		{
+			little.GetComponent<csJunkBase>().HitDamage(null, 1000000);
+		}
+		Assert.True(Popups.mDungeonClearObj.activeSelf);
+
+		Run("press csPopupController.ButtonActionDungeonClearOk");
+		Assert.Equal("N", Save.GetString("DungeonState"));
+		Assert.Equal("2", Save.GetString("Dun_1_OpenLevel"));
+		Assert.Equal(1, csGameInfoController.GetGameInfoController().GetEtcMaterialCount("Mat_R_1"));
+		Assert.Equal("Map01", csGameInfoController.GetGameInfoController().GetCurrentMapKey());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void DungeonTimeOutFailsTheRun()
+	{
+		EnterDungeon();
+
+		Run("wait 62");
+		Assert.True(Popups.mDungeonFailObj.activeSelf);
+		Assert.Empty(Junk.GetJunkList());
+
+		Run("press csPopupController.ButtonActionDungeonFailOk");
+		Assert.Equal("N", Save.GetString("DungeonState"));
+		Assert.Equal("1", Save.GetString("Dun_1_OpenLevel"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void MenuInADungeonLeavesIt()
+	{
+		EnterDungeon();
+
+		Run("press csPlayGameController.ButtonActionMenu");
+		Assert.Equal(LO.UILabelString("Text1223"), Popups.mNoticeDec.text);
+		Run("press csPopupController.ButtonActionNoticeOk");
+
+		Assert.Equal("N", Save.GetString("DungeonState"));
+		Assert.Empty(Junk.GetJunkList());
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void StartAfterAnUnfinishedDungeonReturnsToTheMapBefore()
+	{
+		Save.SetString("DungeonState", "Y");
+		Save.SetString("DungeonAgoMapKey", "2");
+		csGameInfoController.GetGameInfoController().SetCurrentMapKey(4, "1");
+
+		OpenPlay();
+
+		Assert.Equal("Map02", csGameInfoController.GetGameInfoController().GetCurrentMapKey());
+		Assert.Equal("N", Save.GetString("DungeonState"));
+	}
+
 	// ------------------------------------------------------------------ P-9 debug buttons
 
 	[Fact]
