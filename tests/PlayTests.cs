@@ -386,6 +386,67 @@ public class PlayTests : GameTest
 		Assert.Equal("N", Save.GetString("DungeonState"));
 	}
 
+	// ------------------------------------------------------------------ G-22 radioactivity
+
+	[Fact]
+	public void RadioactivityFollowsTheOunceOfTheMap()
+	{
+		csGameInfoController.GetGameInfoController().SetCurrentMapKey(2, "30");
+		OpenPlay();
+
+		// 30^0.9 = 21.4, cut to 21, plus 5 on map 2.
+		Assert.Equal(26, Junk.mRAvalue);
+		Assert.Equal("26", Junk.mRAText.text);
+		Assert.Equal("26", Junk.mRARightText.text);
+	}
+
+	// ------------------------------------------------------------------ G-33 tongs and wait basket
+
+	[Fact]
+	public void TongsFillTheFieldAndAFullBasketStopsTheRail()
+	{
+		OpenPlay();
+		MapIntro();
+		Popups.ButtonActionGuideClose();
+		csTongsController tongs = Play.mTongsController;
+		csRailController rail = Play.mRailController;
+
+		// Junk rides in every 2 s; the tongs lift one a second while fewer than five are in play.
+		Run("wait 9");
+		Assert.NotEmpty(Junk.GetJunkList());
+		Run("wait 40");
+		Assert.Equal(5, Junk.GetJunkList().Count);
+		Assert.Equal(5, tongs.mWaitJunk.Count);
+		Assert.Equal(0f, rail.mSpeed);
+		Assert.Equal(LO.UILabelString("Text1088"), rail.mWarningText.text);
+
+		// Breaking one makes room: the tongs lift the next and the rail runs again.
+		Junk.GetJunkList()[0].GetComponent<csJunkBase>().HitDamage(null, 1000000);
+		Assert.Equal(2f, rail.mSpeed);
+		Assert.Equal(4, tongs.mWaitJunk.Count);
+		Run("wait 1.1");
+		Assert.Equal(5, Junk.GetJunkList().Count);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ------------------------------------------------------------------ G-34 effects
+
+	[Fact]
+	public void DeployedRobotArrivesInAnEffect()
+	{
+		OpenPlay();
+		MapIntro();
+		Popups.ButtonActionGuideClose();
+
+		// The end of a drag from the robot's slot onto the field.
+		csBottomRobotList slot = Play.mBottomRobotListController.GetItemList()[0].GetComponent<csBottomRobotList>();
+		slot.RobotBattle(new Vector3(-2, -1, -1));
+
+		Transform effect = csEffectCreateController.GetEffectController().mFieldTransform.Cast<Transform>().Single(t => t.name == "FX_idle_Regen");
+		Assert.Equal(Vector3.one, effect.localScale);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
 	// ------------------------------------------------------------------ P-9 debug buttons
 
 	[Fact]
