@@ -24,6 +24,13 @@ public class PlayTests : GameTest
 		Run("scene ScenePlay", "wait 0.2");
 	}
 
+	/// <summary>The day the intro's login saw, so the clock opens no new day.</summary>
+	static void LoggedInToday()
+	{
+		Save.SetString("ServerDate", System.DateTime.Now.ToString("yyyy-MM-dd"));
+		Save.SetString("LoginRewardState", "N");
+	}
+
 	/// <summary>The map background's intro animation: its events, as the clip sends them.</summary>
 	static void MapIntro()
 	{
@@ -58,6 +65,7 @@ public class PlayTests : GameTest
 	[Fact]
 	public void MapIntroNamesTheMapThenShowsTheGuideOnce()
 	{
+		LoggedInToday();
 		OpenPlay();
 		Assert.Equal(0f, Time.timeScale);
 
@@ -91,6 +99,7 @@ public class PlayTests : GameTest
 	public void MapEntryShowsTheFirstPendingNotice(string _key, string _value, string _shown)
 	{
 		Save.SetString("FirstGuideState", "Y");
+		LoggedInToday();
 		Save.SetString("MapOpenMsgState", "Y");
 		Save.SetString(_key, _value);
 		OpenPlay();
@@ -444,6 +453,250 @@ public class PlayTests : GameTest
 
 		Transform effect = csEffectCreateController.GetEffectController().mFieldTransform.Cast<Transform>().Single(t => t.name == "FX_idle_Regen");
 		Assert.Equal(Vector3.one, effect.localScale);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ------------------------------------------------------------------ the clock (G-23..G-28)
+
+	static csTimerCheckedUtill Timer { get { return csTimerCheckedUtill.GetTimerUtill(); } }
+
+	static int SavedTime(string _key)
+	{
+		return int.Parse(Save.GetString(_key).Replace("Time_", string.Empty));
+	}
+
+	/// <summary>
+	/// The intro's guest login: the session token, and the clock's first day phase as the login's
+	/// date check sets it (csLoginController.OneDayDataSetting → DaySetting).
+	/// </summary>
+	static void LogIn(bool _day = true, int _phase = 1800)
+	{
+		Run("scene SceneIntro", "wait 0.1", "press csLoginController.ButtonActoinLoginGuest", "wait 0.5");
+		Timer.DaySetting(_day, _phase);
+		Run("wait 0.1");
+	}
+
+	/// <summary>Runs long waits in coarser frames.</summary>
+	static void WaitLong(float _seconds)
+	{
+		float frame = PlayerLoop.FrameTime;
+		PlayerLoop.FrameTime = 10f;
+		try
+		{
+			PlayerLoop.Run(_seconds);
+		}
+		finally
+		{
+			PlayerLoop.FrameTime = frame;
+		}
+	}
+
+	/// <summary>Logged in, on the field past the map intro.</summary>
+	static void OnTheField()
+	{
+		LogIn();
+		OpenPlay();
+		MapIntro();
+		Popups.ButtonActionGuideClose();
+	}
+
+	[Fact]
+	public void EnergyRefillsOneEvery120Seconds()
+	{
+		OnTheField();
+
+		Play.SubEnergy(10);
+		Assert.Equal(Timer.GetTime() + 120, SavedTime("EnergyEndTime"));
+		Run("wait 110");
+		Assert.Equal("190", Play.GetCurrentEnergy());
+		Assert.True(Play.mEnergyTime.gameObject.activeSelf);
+		Assert.StartsWith("00:", Play.mEnergyTime.text);
+
+		Run("wait 15");
+		Assert.Equal("191", Play.GetCurrentEnergy());
+		Assert.InRange(SavedTime("EnergyEndTime") - Timer.GetTime(), 115, 120);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	/// <summary>Slip 37: the energy due while away comes in full and the next keeps its place.</summary>
+	[Fact]
+	public void EnergyDueWhileAwayComesOnReturn()
+	{
+		OnTheField();
+		// Left with 100 energy; the next refill was due 250 s ago.
+		Save.SetString("CurrentEnergy", "Energy_100");
+		Save.SetString("EnergyEndTime", "Time_" + (Timer.GetTime() - 250));
+
+		Run("scene ScenePlay", "wait 0.2");
+		// Due at -250, -130 and -10; the next at +110.
+		Assert.Equal("103", Play.GetCurrentEnergy());
+		Assert.InRange(SavedTime("EnergyEndTime") - Timer.GetTime(), 105, 112);
+		Run("wait 115");
+		Assert.Equal("104", Play.GetCurrentEnergy());
+	}
+
+	[Fact]
+	public void ClockTicksIntoTheSaveAndRetriesAnUnansweredRequest()
+	{
+		string host = PlayerLoop.HostMap["gamedb1.example"];
+		PlayerLoop.HostMap["gamedb1.example"] = "127.0.0.1:9";
+		Timer.GetTime();
+		Run("wait 1");
+		Assert.Equal(0, Timer.GetTime());
+
+		// The request is asked again every 30 s.
+		PlayerLoop.HostMap["gamedb1.example"] = host;
+		Run("wait 30");
+		Assert.True(Timer.GetTime() > 1000000000);
+		int start = Timer.GetTime();
+
+		Run("wait 5");
+		Assert.InRange(SavedTime("ServerTime") - start, 4, 5);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	/// <summary>G-25 with slip 36: a running buff survives a return to the field.</summary>
+	[Fact]
+	public void BuffDoublesTheRefillAndOutlastsAReturn()
+	{
+		OnTheField();
+
+		Run("press csPlayGameController.ButtonActionBuff 0");
+		Assert.Equal("180:00", Popups.mBuffText.text);
+		Run("press csPopupController.ButtonActionBuffStart");
+		Assert.Equal("Ui_Icon_Buff2_On", Play.mBuff_0_Image.sprite.name);
+		Assert.Equal("Y", Save.GetString("Buff_0"));
+
+		Run("wait 10", "scene ScenePlay", "wait 2");
+		Assert.True(Timer.GetBuffState("0"));
+		Assert.Equal("Y", Save.GetString("Buff_0"));
+		Assert.Equal("Ui_Icon_Buff2_On", Play.mBuff_0_Image.sprite.name);
+		MapIntro();
+
+		Play.SubEnergy(10);
+		Run("wait 125");
+		Assert.Equal("192", Play.GetCurrentEnergy());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void BuffEndsAfterAnHourAndCoolsDownHalfAnHourMore()
+	{
+		OnTheField();
+		Run("press csPlayGameController.ButtonActionBuff 1", "press csPopupController.ButtonActionBuffStart");
+
+		WaitLong(3610);
+		Assert.False(Timer.GetBuffState("1"));
+		Assert.Equal("N", Save.GetString("Buff_1"));
+		Assert.Equal("Ui_Icon_Buff1_Off", Play.mBuff_1_Image.sprite.name);
+		Assert.Equal("Y", Save.GetString("Buff_1_CoolState"));
+		Assert.StartsWith("29:", Timer.BuffTimeTextGet("1"));
+
+		WaitLong(1810);
+		Assert.Equal("N", Save.GetString("Buff_1_CoolState"));
+	}
+
+	[Fact]
+	public void DayTurnsToNightAndBackEvery1800Seconds()
+	{
+		LogIn(true, 5);
+		OpenPlay();
+		MapIntro();
+		Popups.ButtonActionGuideClose();
+		Assert.Equal("Ui_Icon_Day_On", Play.mDayIcon.sprite.name);
+
+		Run("wait 6");
+		Assert.False(Timer.GetDayState());
+		Assert.Equal("Ui_Icon_Night_On", Play.mDayIcon.sprite.name);
+		Assert.Equal("Ui_Icon_Night_On", Play.mRightDayIcon.sprite.name);
+		Assert.True(Play.mDayPopupObj.activeSelf);
+
+		// With a popup open the panel waits for the player.
+		Play.mDayPopupObj.SetActive(false);
+		Run("press csPlayGameController.ButtonActionShop 0");
+		WaitLong(1810);
+		Assert.True(Timer.GetDayState());
+		Assert.Equal("Ui_Icon_Day_On", Play.mDayIcon.sprite.name);
+		Assert.False(Play.mDayPopupObj.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ZoneCountdownEndOpensANewDay()
+	{
+		LogIn();
+		string today = System.DateTime.Now.ToString("yyyy-MM-dd");
+		// The clock's first answer starts the zone countdown: open now, or waiting for 12:00 / 18:00.
+		Assert.Contains(Timer.EnergyZoneState(), new[] { "Y", "W" });
+		OpenPlay();
+		Save.SetString("ServerDate", "2000-01-01");
+		Save.SetString("LoginRewardState", "N");
+
+		Timer.EnergyZoneWaitStart(2);
+		Run("wait 3");
+
+		Assert.Equal(today, Save.GetString("ServerDate"));
+		Assert.Equal("Y", Save.GetString("LoginRewardState"));
+		Assert.Contains(Timer.EnergyZoneState(), new[] { "Y", "W" });
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void RobotsStandInTheEnergyZoneOnlyOnItsMapAndOunce()
+	{
+		LogIn();
+		OpenPlay();
+		Save.SetString("EnergyZoneMap", "1");
+		Save.SetString("EnergyZoneOunce", "1");
+
+		Timer.EnergyZoneStart(60);
+		Assert.True(Timer.EnergyZoneMapState());
+		csGameInfoController.GetGameInfoController().SetCurrentOunce(2);
+		Assert.False(Timer.EnergyZoneMapState());
+	}
+
+	/// <summary>A trial device mail: the CCTV for 30 minutes on the clock, robot 24 for a day on the server.</summary>
+	[Fact]
+	public void TrialDevicesRunOutOnTheirClocks()
+	{
+		OnTheField();
+		foreach (string[] trial in new[] { new[] { "1", "1" }, new[] { "2", "24" } })
+		{
+			Dictionary<string, string> mail = new Dictionary<string, string>() { { "Type", "Machine" }, { "Bonus", "N" }, { "Key", trial[0] },
+				{ "Count", "1" }, { "Grade", "A" }, { "Type2", trial[1] } };
+			csMailController.GetMailController().SendLocalMail(mail, "Text1331", "Text1496");
+		}
+		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonActionMail", "wait 1", "press csMailPopupController.ButtonActionAllRead", "wait 1");
+
+		Assert.Equal("Y", Save.GetString("ShopDevice_1_TimeState"));
+		Assert.Equal("Ui_CCTV", Play.mCctvImage.sprite.name);
+		Assert.Equal("Y", Save.GetString("ShopDevice_2"));
+		Assert.Contains(Play.mBottomRobotListController.GetItemList(), r => r.GetComponent<csBottomRobotList>().mRobotKey == "Robo_24");
+
+		// The server still runs robot 24 at its minute checks; the CCTV trial ends at 1800 s.
+		WaitLong(1810);
+		Assert.Equal("N", Save.GetString("ShopDevice_1"));
+		Assert.Equal("N", Save.GetString("ShopDevice_1_TimeState"));
+		Assert.NotNull(csGameInfoController.GetGameInfoController().GetRobotInfo("Robo_24"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void EndedServerTrialsAreTakenBackAtStart()
+	{
+		LogIn();
+		OpenPlay();
+		Save.SetString("ShopDeviceServerState", "Y");
+		Save.SetString("ShopDevice_2", "Y");
+		Timer.ShopDeviceServerStart(2);
+		Assert.NotNull(csGameInfoController.GetGameInfoController().GetRobotInfo("Robo_24"));
+
+		// The server has no running term for it.
+		Run("scene ScenePlay", "wait 0.5");
+		Assert.Equal("N", Save.GetString("ShopDevice_2"));
+		Assert.Null(csGameInfoController.GetGameInfoController().GetRobotInfo("Robo_24"));
+		Assert.Equal("N", Save.GetString("ShopDeviceServerState"));
+		Assert.DoesNotContain(Play.mBottomRobotListController.GetItemList(), r => r.GetComponent<csBottomRobotList>().mRobotKey == "Robo_24");
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 

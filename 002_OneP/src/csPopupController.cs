@@ -440,7 +440,8 @@ public class csPopupController : csEventListener
 	}
 
 	/// <summary>
-	/// Buff "0" or "1": shows its cooldown and starts it when it is not running.
+	/// Buff "0" or "1": shows its cooldown and starts it when it is not running; the clock restores a
+	/// buff saved as running (Buff_N, Buff_N_CoolState) on the next start.
 	/// </summary>
 	public void ShowBuffPopup(string _type)
 	{
@@ -456,6 +457,8 @@ public class csPopupController : csEventListener
 		if (!csTimerCheckedUtill.GetTimerUtill().GetBuffState(mBuffType))
 		{
 			csTimerCheckedUtill.GetTimerUtill().SetBuffState(mBuffType);
+			csPlayerSecure.GetInstance().SetString("Buff_" + mBuffType, "Y", csDataReadWriteManager.FlushState.FlushState_Default);
+			csPlayerSecure.GetInstance().SetString("Buff_" + mBuffType + "_CoolState", "Y", csDataReadWriteManager.FlushState.FlushState_Default);
 		}
 	}
 

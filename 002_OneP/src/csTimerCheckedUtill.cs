@@ -122,23 +122,16 @@ public class csTimerCheckedUtill : MonoBehaviour {
 
 					if (maxEnergy > currentEnergy)
 					{
-						// Grants one energy per full mEnergyEndValue (120 s) elapsed past the
-						// saved end time. For example, 500 s elapsed gives addCount 4 and leaves
-						// 20 s.
+						// Grants the energy due at the saved end time and one more per full
+						// mEnergyEndValue (120 s) elapsed past it; the next is due the rest of the
+						// interval from now. For example, 500 s elapsed gives addCount 5 and the
+						// next in 100 s.
 						currentTme = this.mServerTime - this.mEnergyEndTime;
-						addCount = currentTme / this.mEnergyEndValue;
-						currentTme -= this.mEnergyEndValue * addCount;
+						addCount = currentTme / this.mEnergyEndValue + 1;
+						currentTme -= this.mEnergyEndValue * (addCount - 1);
 
-						if (currentTme <= 0)
-						{
-							this.mEnergyEndTime = 0;
-							this.mEnergyRefreshState = false;
-						}
-						else
-						{
-							this.mEnergyEndTime = currentTme;
-							this.mEnergyRefreshState = true;
-						}
+						this.mEnergyEndTime = this.mServerTime + this.mEnergyEndValue - currentTme;
+						this.mEnergyRefreshState = true;
 						
 						refreshTime = currentEnergy + addCount;
 						// Clamps the grant so energy never passes max. With max 10, current 8 and
@@ -229,7 +222,7 @@ public class csTimerCheckedUtill : MonoBehaviour {
 					}
 					else
 					{
-						this.mBuff_0_CoolITimeIng = this.mServerTime - this.mBuff_0_CoolTime;
+						this.mBuff_0_CoolITimeIng = this.mServerTime - value;
 					}
 				}
 				
@@ -247,7 +240,7 @@ public class csTimerCheckedUtill : MonoBehaviour {
 				}
 				else
 				{
-					this.mBuff_0_IngTime = this.mServerTime - this.mBuff_0_EndTime;
+					this.mBuff_0_IngTime = this.mServerTime - value1;
 				}
 
 				csPlayGameController.GetPlayGameController().BuffImageChange("0", true);
@@ -280,7 +273,7 @@ public class csTimerCheckedUtill : MonoBehaviour {
 					}
 					else
 					{
-						this.mBuff_1_CoolITimeIng = this.mServerTime - this.mBuff_1_CoolTime;
+						this.mBuff_1_CoolITimeIng = this.mServerTime - value;
 					}
 				}
 				
@@ -298,7 +291,7 @@ public class csTimerCheckedUtill : MonoBehaviour {
 				}
 				else
 				{
-					this.mBuff_1_IngTime = this.mServerTime - this.mBuff_1_EndTime;
+					this.mBuff_1_IngTime = this.mServerTime - value1;
 				}
 				
 				csPlayGameController.GetPlayGameController().BuffImageChange("1", true);
@@ -762,6 +755,8 @@ public class csTimerCheckedUtill : MonoBehaviour {
 			Debug.Log("ServerTimeGet ======= " + result);
 			this.mServerTime = int.Parse(result);
 			this.mUpdate = true;
+			// With the clock known, the day's energy zone countdown starts.
+			OneDayDataSetting();
 
 			// InitData clears mInitData only when the play controller exists. Without it, saved
 			// state is not restored, and the next accepted server time tries again.
