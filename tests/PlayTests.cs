@@ -700,6 +700,40 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	// ------------------------------------------------------------------ G-31 robots back after a story
+
+	/// <summary>With slip 38: entering a story notes the robots on the field.</summary>
+	[Fact]
+	public void RobotsOnTheFieldComeBackAfterAStory()
+	{
+		Save.SetString("PrologueState", "Y");
+		OpenPlay();
+		MapIntro();
+		Popups.ButtonActionGuideClose();
+		csBottomRobotList slot = Play.mBottomRobotListController.GetItemList()[0].GetComponent<csBottomRobotList>();
+		slot.RobotBattle(new Vector3(-2, -1, -1));
+		string energy = Play.GetCurrentEnergy();
+
+		Run("press csPlayGameController.ButtonActionStoryPopup");
+		csStoryPopup story = (csStoryPopup)Start.Find("csStoryPopup");
+		story.Listener("ButtonAction", Info("1"));
+		story.Listener("Enter", Info("1"));
+		Run("wait 0.5");
+		Assert.Equal("SceneStorymode", PlayerLoop.SceneName);
+		Assert.Equal("Robo_01", Save.GetString("StoryModeRobotKey_0"));
+
+		// The episode's end goes through the loading scene back to the field.
+		Run("scene SceneLoading", "wait 3.5");
+		Assert.Equal("ScenePlay", PlayerLoop.SceneName);
+		MapIntro();
+
+		GameObject robot = csRobotController.GetRobotController().mRobotContainer.Single();
+		Assert.Equal("Robo_01", robot.GetComponent<csRobotBase>().mRobotKey);
+		Assert.Equal(energy, Play.GetCurrentEnergy());
+		Assert.Equal("N", Save.GetString("StoryModeEndRobotRefresh"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
 	// ------------------------------------------------------------------ P-9 debug buttons
 
 	[Fact]

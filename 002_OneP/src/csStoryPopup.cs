@@ -114,6 +114,7 @@ public class csStoryPopup : csPopupBase
 			Time.timeScale = 1f;
 			
 			csPlayerSecure.GetInstance().SetString("StoryModeMoveState", "Manual");
+			CheckBattleRobot();
 			
 			string index = _info["INFO"];
 			int intIndex = int.Parse(index);
@@ -244,6 +245,7 @@ public class csStoryPopup : csPopupBase
 		if(_map == "00")
 		{
 			Time.timeScale = 1f;
+			CheckBattleRobot();
 			
 			csPlayerSecure.GetInstance().SetString("StoryType", "Scene0");
 			csPlayerSecure.GetInstance().SetString("StoryIndex", "1");
@@ -252,6 +254,7 @@ public class csStoryPopup : csPopupBase
 		else if(_map == "07")
 		{
 			Time.timeScale = 1f;
+			CheckBattleRobot();
 			
 			csPlayerSecure.GetInstance().SetString("StoryType", "Scene7");
 			csPlayerSecure.GetInstance().SetString("StoryIndex", "1");
