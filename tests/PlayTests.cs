@@ -734,6 +734,44 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	// ------------------------------------------------------------------ G-32 badges
+
+	[Fact]
+	public void BadgesShowWhatIsNewUntilItsScreenIsSeen()
+	{
+		Save.SetString("FirstMapEventState", "Y");
+		csGameInfoController.GetGameInfoController().SetCurrentOunce(9);
+		OpenPlay();
+		MapIntro();
+		Popups.ButtonActionGuideClose();
+		csNewIconController badges = csNewIconController.GetNewIconController();
+		// The first start brought a robot, gear and materials.
+		Assert.True(badges.mRobotIcon.activeSelf && badges.mGearIcon.activeSelf && badges.mStorageIcon.activeSelf);
+		Assert.False(badges.mMapIcon.activeSelf || badges.mLogIcon.activeSelf);
+
+		Run("press csPlayGameController.ButtonActionShowStorage");
+		Assert.False(badges.mStorageIcon.activeSelf);
+		Assert.Equal("N", Save.GetString("StorageNewIconState"));
+		Popups.mCurrentPopup.GetComponent<csPopupBase>().ButtonActionClose(false);
+
+		// Ten breaks bring the boss; breaking it reaches ounce 10, which opens map 2.
+		for (int i = 0; i < 60 && csGameInfoController.GetGameInfoController().GetCurrentOunce() == "9"; i++)
+		{
+			Run("wait 1");
+			foreach (GameObject junk in Junk.GetJunkList())
+			{
+				junk.GetComponent<csJunkBase>().HitDamage(null, 100000000);
+			}
+		}
+		Assert.Equal("Y", Save.GetString("MapOpenState_02"));
+		Assert.True(badges.mMapIcon.activeSelf);
+
+		Run("press csPlayGameController.ButtonActionMap");
+		Assert.False(badges.mMapIcon.activeSelf);
+		Assert.Equal("N", Save.GetString("MapNewIconState"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
 	// ------------------------------------------------------------------ P-9 debug buttons
 
 	[Fact]
