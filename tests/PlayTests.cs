@@ -772,6 +772,96 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	// ------------------------------------------------------------------ G-29 first-play tutorial
+
+	static csTutorialController Tutorial { get { return Play.mTutorialController; } }
+
+	/// <summary>Taps the dialogue's next button until the tutorial reaches an action step.</summary>
+	static void ReadOn(string _until)
+	{
+		for (int i = 0; i < 30 && Tutorial.mTutorialIndex != _until; i++)
+		{
+			if (Tutorial.mDialogueObj.activeSelf)
+			{
+				Run("press csTutorialController.ButtonActionNext");
+			}
+			else
+			{
+				Run("wait 0.5");
+			}
+		}
+		Assert.Equal(_until, Tutorial.mTutorialIndex);
+	}
+
+	/// <summary>The tutorial robot's two swings on its target, as its attack clip reports them.</summary>
+	static void TwoSwings()
+	{
+		Run("wait 3", "press csRobotTutorial.Listener AttackTiming", "press csRobotTutorial.Listener AttackEnd",
+			"wait 1.1", "press csRobotTutorial.Listener AttackTiming", "press csRobotTutorial.Listener AttackEnd");
+	}
+
+	static string ScreenPoint(Camera _camera, Vector3 _world)
+	{
+		Vector3 p = _camera.WorldToScreenPoint(_world);
+		return ((int)p.x).ToString() + " " + ((int)p.y).ToString();
+	}
+
+	[Fact]
+	public void FirstPlayTutorialWalksThroughTheField()
+	{
+		OpenPlay(false);
+		MapIntro();
+		Assert.Equal("T_1_1", Tutorial.mTutorialIndex);
+		Assert.Equal("Welcome to the junkyard!", Tutorial.mDiaText.text);
+		Assert.False(Popups.mGuideObj.activeSelf);
+
+		ReadOn("T_1_9");
+		Assert.Equal(2, Tutorial.mJunkContainer.Count);
+		// The robot is dragged from its slot onto the field.
+		Run("drag 640 360 640 500");
+		Assert.Equal("T_1_10", Tutorial.mTutorialIndex);
+		TwoSwings();
+		ReadOn("T_1_13");
+
+		// The robot is dragged onto the second monster.
+		Camera field = Play.mCameraController.GetComponent<Camera>();
+		Run("tap " + ScreenPoint(field, Tutorial.mJunkContainer[1].transform.position),
+			"press csRobotTutorial.Listener InGameTouchBegan", "press csRobotTutorial.Listener InGameTouchMoved");
+		Assert.Equal("T_1_14", Tutorial.mTutorialIndex);
+		TwoSwings();
+		ReadOn("T_1_16");
+		TwoSwings();
+		// The third round fills the robot; the tutorial's own button, unlocked now, goes on.
+		Run("press csTutorialController.ButtonActionNext");
+		ReadOn("T_1_19");
+		// Tapping the materials the arrow points at.
+		Run("press csTutorialController.TouchEnd");
+		ReadOn("T_1_23");
+		// The robot's full-cargo icon unloads it.
+		Run("press csRobotEnergyProgress.ButtonActionState");
+		Assert.Equal("T_1_25", Tutorial.mTutorialIndex);
+		Assert.True(Popups.mMatRewardPopup.gameObject.activeSelf);
+
+		ReadOn("T_1_28");
+		Assert.False(Popups.mMatRewardPopup.gameObject.activeSelf);
+		// Pressing the robot and letting go on open ground brings up its state button.
+		Run("tap 50 650", "press csRobotTutorial.Listener InGameTouchBegan", "press csRobotTutorial.Listener InGameTouchMoved");
+		ReadOn("T_1_33");
+		GameObject robot = Tutorial.mRobotObj;
+
+		Run("press csTutorialController.ButtonActionNext");
+		Assert.Equal("Y", Save.GetString("TutorialState"));
+		Assert.False(Play.GetTutorialState());
+		Assert.True(robot == null);
+		Assert.True(Tutorial.mTopRightObj.activeSelf);
+		// The field starts over with its intro, now with junk on the rail.
+		MapIntro();
+		Assert.True(Popups.mGuideObj.activeSelf);
+		Run("wait 3");
+		Assert.NotEmpty(Junk.mJunkContainer);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
 	// ------------------------------------------------------------------ P-9 debug buttons
 
 	[Fact]
