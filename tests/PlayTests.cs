@@ -60,6 +60,24 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	[Fact]
+	public void OldSaveIsMigratedOnce()
+	{
+		Save.SetString("IsFirst_Inited_Ver_1", "Y");
+		Save.SetString("StorageSlotBuyCount", "Count_3");
+		Save.SetString("Achieve_ALl_Level", "4");
+		Save.SetString("MAX_PLAYER_OUNCE_Map02", "26");
+
+		OpenPlay();
+		Run("scene ScenePlay", "wait 0.2");
+
+		// 500 + 200 per bought slot; 35 SS chips at level 4; each map's record is its best ounce less one.
+		Assert.Equal("Count_1100", Save.GetString("StorageSlotMaxCount"));
+		Assert.Equal(35, csGameInfoController.GetGameInfoController().GetEtcMaterialCount("Mat_SS_01"));
+		Assert.Equal("25", Save.GetString("Achieve_2_1_Value"));
+		Assert.Equal(0, Gold);
+	}
+
 	// ------------------------------------------------------------------ P-2 map entry
 
 	[Fact]
@@ -859,6 +877,42 @@ public class PlayTests : GameTest
 		Assert.True(Popups.mGuideObj.activeSelf);
 		Run("wait 3");
 		Assert.NotEmpty(Junk.mJunkContainer);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ------------------------------------------------------------------ G-30 production tutorial
+
+	[Fact]
+	public void ProductionTutorialBuildsAFreeRobot()
+	{
+		OnTheField();
+
+		Run("press csPlayGameController.ButtonActionShowProduct");
+		Assert.Equal("T_2_1", Tutorial.mTutorialIndex);
+		Assert.True(Play.GetTutorialState());
+		ReadOn("T_2_4");
+		Run("press csPopupProduce.ButtonActionOperate");
+		ReadOn("T_2_7");
+		Run("press csPopupMakeItem.ButtonActionPlusFirst");
+		ReadOn("T_2_13");
+		// The first robot job starts free.
+		Run("press csPopupMakeItem.ButtonActionOperate");
+		Assert.Equal("Y", Save.GetString("ProductRobotState"));
+		ReadOn("T_2_23");
+		// ... and finishes at once without gems.
+		Run("press csPopupProduce.ButtonActionGemDone");
+		Assert.NotNull(csGameInfoController.GetGameInfoController().GetRobotInfo("Robo_21"));
+		ReadOn("T_2_28");
+		Run("press csPopupProduceDone.ButtonActionTouch");
+		ReadOn("T_2_39");
+
+		Run("press csTutorialController.ButtonActionNext");
+		Assert.Equal("Y", Save.GetString("ProduceTuto"));
+		Assert.False(Play.GetTutorialState());
+		Assert.Null(Start.Find("csPopupMakeItem"));
+		Assert.Equal(3000, Gold);
+		Assert.Equal(40, csGameInfoController.GetGameInfoController().GetMaterialCount("Mat_C_01"));
+		Assert.Equal(20, csCashItemInfoManager.GetInstance().GetItemCountCash(csCashItemInfoManager.CashStateType.CashStateType_GEM));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
