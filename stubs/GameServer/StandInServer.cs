@@ -160,6 +160,8 @@ namespace GameServer
 			switch (path)
 			{
 				case "/check/version.json":
+					// The newest app build; "android" in the state file, 1 unless set there.
+					return "{\"android\":\"" + ((string)mState["android"] ?? "1") + "\"}";
 				case "/check/server.json":
 					return "{\"android\":\"1\"}";
 				case "/util/time":
@@ -193,6 +195,8 @@ namespace GameServer
 					reply["END_DT"] = monthEnd;
 					return reply.ToJsonString(JsonOptions);
 			}
+			if (path == "/becomeCoupon/init/excuteGenerateUser.ctv")
+				return "{\"code\":\"Y\",\"desc\":\"" + Guid.NewGuid().ToString("N") + "\"}";
 			if (path.StartsWith("/becomeCoupon/"))
 				return "{\"code\":\"N\",\"desc\":\"unknown coupon\"}";
 
@@ -335,11 +339,13 @@ namespace GameServer
 			return reply.ToJsonString(JsonOptions);
 		}
 
-		// Finds the account by authType + authId, creating it on first login.
+		// Finds the account by authType + authId, creating it on first login (without a nickname: the prologue asks for one).
 		JsonObject Login(Dictionary<string, string> form)
 		{
 			string authType = form.GetValueOrDefault("authType", "guest");
 			string authId = form.GetValueOrDefault("authId", string.Empty);
+			if (authId == string.Empty)
+				return Status("-3", "no auth id");
 			JsonObject users = mState["users"].AsObject();
 			JsonObject user = users.Select(p => p.Value.AsObject()).FirstOrDefault(u => (string)u["AUTH_TYPE"] == authType && (string)u["AUTH_ID"] == authId);
 			if (user == null)
@@ -349,7 +355,7 @@ namespace GameServer
 				user = new JsonObject
 				{
 					["USER_ID"] = id.ToString(), ["AUTH_TYPE"] = authType, ["AUTH_ID"] = authId, ["ACCESSTOKEN"] = Guid.NewGuid().ToString("N"),
-					["NICK"] = "Player" + id, ["DATA_VERSION"] = "0", ["userdata"] = new JsonObject(), ["mail"] = new JsonArray(),
+					["NICK"] = string.Empty, ["DATA_VERSION"] = "0", ["userdata"] = new JsonObject(), ["mail"] = new JsonArray(),
 					["connect"] = new JsonObject { ["LAST"] = string.Empty, ["CNT"] = 0, ["CNT_TOTAL"] = 0 },
 					["hunt"] = new JsonObject(), ["products"] = new JsonObject()
 				};
