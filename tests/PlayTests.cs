@@ -67,14 +67,20 @@ public class PlayTests : GameTest
 		Save.SetString("StorageSlotBuyCount", "Count_3");
 		Save.SetString("Achieve_ALl_Level", "4");
 		Save.SetString("MAX_PLAYER_OUNCE_Map02", "26");
+		Save.SetString("StoryScene_02_11", "Y");
+		csGameInfoController.GetGameInfoController().SaveCreateRobotInfo(new Dictionary<string, string>() { { "Key", "Robo_01" },
+			{ "Level", "0" }, { "Grade", "C" }, { "BattleState", "N" }, { "Count", "2" } }, true);
 
 		OpenPlay();
 		Run("scene ScenePlay", "wait 0.2");
 
-		// 500 + 200 per bought slot; 35 SS chips at level 4; each map's record is its best ounce less one.
+		// Twice started, once applied: 500 + 200 per bought slot; 35 SS chips at level 4; each map's
+		// record is its best ounce less one.
 		Assert.Equal("Count_1100", Save.GetString("StorageSlotMaxCount"));
 		Assert.Equal(35, csGameInfoController.GetGameInfoController().GetEtcMaterialCount("Mat_SS_01"));
 		Assert.Equal("25", Save.GetString("Achieve_2_1_Value"));
+		// Story 2-11 seen: five more copies of the first robot.
+		Assert.Equal("7", csGameInfoController.GetGameInfoController().GetRobotInfo("Robo_01", "Count"));
 		Assert.Equal(0, Gold);
 	}
 
@@ -714,6 +720,7 @@ public class PlayTests : GameTest
 		Assert.Equal("N", Save.GetString("ShopDevice_2"));
 		Assert.Null(csGameInfoController.GetGameInfoController().GetRobotInfo("Robo_24"));
 		Assert.Equal("N", Save.GetString("ShopDeviceServerState"));
+		Assert.Equal("Ui_CCTV2", Play.mCctvImage.sprite.name);
 		Assert.DoesNotContain(Play.mBottomRobotListController.GetItemList(), r => r.GetComponent<csBottomRobotList>().mRobotKey == "Robo_24");
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
