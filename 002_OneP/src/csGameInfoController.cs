@@ -113,8 +113,8 @@ public class csGameInfoController
 	}
 
 	/// <summary>
-	/// The play screen's bottom list shows one row per owned robot; it is redrawn when one is added
-	/// or removed.
+	/// The play screen's bottom list shows one row per owned robot; it is redrawn when one is added,
+	/// removed or re-sorted.
 	/// </summary>
 	static void RefreshRobotList()
 	{
@@ -152,6 +152,10 @@ public class csGameInfoController
 		}
 		_record[_field] = _value;
 		Save(ROBOT, _sort ? SortByState(_list) : _list, _flush);
+		if (_sort)
+		{
+			RefreshRobotList();
+		}
 	}
 
 	public void SetRobotInfo(string _robotKey, Dictionary<string, string> _info, bool _flush = true)
@@ -201,6 +205,7 @@ public class csGameInfoController
 	public void RobotInfoSort(bool _flush)
 	{
 		Save(ROBOT, SortByState(Load(ROBOT)), _flush);
+		RefreshRobotList();
 	}
 
 	static List<Dictionary<string, string>> SortByState(List<Dictionary<string, string>> _list)
