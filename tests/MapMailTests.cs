@@ -6,21 +6,24 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The play scene as a returning player finds it: tutorial and first guide done, the map unlocked, signed
-/// in to the stand-in server; saves given as key, value pairs go in first.
+/// The play scene as a returning player finds it: tutorial and first guide done, the map unlocked, already
+/// here today, signed in to the stand-in server; saves given as key, value pairs go in first.
 /// </summary>
 public abstract class PopupSceneTest : GameTest
 {
 	protected static void Play(params string[] saves)
 	{
-		string[] start = { "TutorialState", "Y", "FirstGuideState", "Y", "FirstMapEventState", "Y", "DailyDungeonType", "ALL" };
+		// ServerDate: already here today, so no attendance board on the way in.
+		string[] start = { "TutorialState", "Y", "FirstGuideState", "Y", "FirstMapEventState", "Y", "DailyDungeonType", "ALL",
+			"ServerDate", DateTime.Now.ToString("yyyy-MM-dd") };
 		for (int i = 0; i < start.Length; i += 2) PlayerPrefs.SetString(start[i], start[i + 1]);
 		for (int i = 0; i < saves.Length; i += 2) PlayerPrefs.SetString(saves[i], saves[i + 1]);
 		// The sign-in the intro scene makes (csLoginController.LoginDoneListener keeps the token).
 		csSolrofenHttpManager.GetInstance().CheckPlayerLogin((result, status) =>
 			csSolrofenHttpManager.GetInstance().SetPlayerAccessToken(result.GetField("result").GetField("ACCESSTOKEN").str));
-		// The map's animation events end the map change that opens the scene.
-		Run("wait 0.1", "scene ScenePlay", "wait 1", "press csMapObjController.MainUiOn", "press csMapObjController.TimeScale");
+		// The map intro's animation events end the map change that opens the scene.
+		Run("wait 0.1", "scene ScenePlay", "wait 0.5", "press csMapObjController.MapNameObjOn", "press csMapObjController.TimeScale",
+			"press csMapObjController.MainUiOn");
 	}
 
 	protected static T Find<T>() where T : MonoBehaviour
@@ -430,7 +433,7 @@ public class MapMailTests : PopupSceneTest
 		Assert.False(attend.mCheckObjList[9].activeSelf);
 		Assert.False(attend.mContinuityCheckList[0].activeSelf);
 
-		Run("wait 1.5");
+		Run("wait 1.6");
 
 		Assert.True(attend.mCheckObjList[9].activeSelf);
 		Assert.True(attend.mContinuityCheckList[0].activeSelf);
