@@ -84,6 +84,7 @@ public class GameInfoControllerTests : GameTest
 		Assert.Equal("Y", csPlayerSecure.GetInstance().GetString("MapOpenState_02"));
 		Assert.Equal("Map02", info.GetMaxMapKey());
 		Assert.Equal("Y", csPlayerSecure.GetInstance().GetString("MapOpenMsgState"));
+		Assert.Equal("Y", csPlayerSecure.GetInstance().GetString("FirstMapEventState"));
 	}
 }
 

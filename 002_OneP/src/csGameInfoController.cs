@@ -557,7 +557,8 @@ public class csGameInfoController
 
 	/// <summary>
 	/// Stores the ounce. A new best for the current map is kept, and reaching MAP_OPEN_OUNCE opens
-	/// the next map (with its toast, badge and area reward when that pack was bought).
+	/// the next map (with its toast, badge, the first map event and the area reward when that pack
+	/// was bought).
 	/// </summary>
 	public void SetCurrentOunce(int _ounce, bool _flush = false)
 	{
@@ -590,6 +591,12 @@ public class csGameInfoController
 		}
 		_save.SetString("MapOpenNameKey", csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Map, "Map" + _next, "Name"));
 		_save.SetString("MapOpenMsgState", "Y");
+		// The first map that opens is the first map event: the map and reset buttons are uncovered.
+		_save.SetString("FirstMapEventState", "Y");
+		if (csPlayGameController.GetPlayGameController())
+		{
+			csPlayGameController.GetPlayGameController().FirstMapEventRefresh();
+		}
 		if (_save.GetString("AreaRewardPack") == "Y")
 		{
 			_save.SetString("AreaRewardState", "Y");
