@@ -245,6 +245,23 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
+	public void G2_TowerRobotAttacksJunkInRangeFromWhereItStands()
+	{
+		Own("Robo_09", "A");
+		OpenField();
+		FieldJunk();
+		csRobotBase tower = Deploy("Robo_09");
+		Vector3 stand = tower.transform.localPosition;
+		Begin(tower);
+		Run("wait 2");
+
+		Assert.True(tower.mIsTowerType);
+		Assert.Equal(csRobotBase.RobotStatus.RobotStatus_Attacking, tower.mCurrentRobotStatus);
+		Assert.Equal(stand, tower.transform.localPosition);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void G2_ScavengerPicksUpMaterialLeftOnTheField()
 	{
 		Own("Robo_22", "A");
