@@ -120,7 +120,7 @@ public static class Start
 		ParameterInfo[] ps = m.GetParameters();
 		object[] values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
 		try { return m.Invoke(b, values); }
-		catch (TargetInvocationException e) { throw e.InnerException; }
+		catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); return null; }
 	}
 
 	static object Convert(string value, Type type)

@@ -25,16 +25,17 @@ public class ServicesTests : GameTest
 		Assert.Equal(new[] { "UnityAdsEnd" }, listener.tags);
 	}
 
-	[Fact(Skip = "blocked: csInappItemController needs csCashItemInfoManager, csGameInfoController, csPlayGameController, csMailController, csShopController, csTimerCheckedUtill")]
+	[Fact]
 	public void A2_PurchasedGemPackGrantsItsBonus()
 	{
-		Run("scene ScenePlay", "wait 1", "press csInappItemController.InappItemReward quaretra_inapp_3000_bonus");
+		// Purchases are made in the shop, which is open when the product is granted.
+		Run("scene ScenePlay", "wait 1", "press csPlayGameController.ButtonActionShop 1", "press csInappItemController.InappItemReward quaretra_inapp_3000_bonus");
 
 		Assert.Equal("Y", PlayerPrefs.GetString("Soline_Bonus_State_4"));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	[Fact(Skip = "blocked: csBecomeInappVerifyDelegater needs csSolrofenInAppManager → csInappItemController (see A2)")]
+	[Fact]
 	public void A3_RefusedVerificationConsumesAndGrantsNothing()
 	{
 		PlayerLoop.Create("InappVerify", "csBecomeInappVerifyDelegater");
