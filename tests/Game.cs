@@ -23,6 +23,12 @@ public abstract class GameTest : IDisposable
 		return output;
 	}
 
+	/// <summary>Signs in as a guest on the intro, as a player does; the daily data then open the loading scene.</summary>
+	protected static void SignIn()
+	{
+		Run("scene SceneIntro", "wait 0.1", "press csLoginController.ButtonActoinLoginGuest", "wait 1");
+	}
+
 	public void Dispose()
 	{
 		Start.Stop();

@@ -282,7 +282,7 @@ public class ProductionTests : GameTest
 	[Fact]
 	public void P15_WithStorageFullTheResultGoesToTheMail()
 	{
-		Run("scene SceneIntro", "wait 1", "press csLoginController.ButtonActoinLoginGuest", "wait 1");
+		SignIn();
 		csPopupProduceDone done = Collect(3, "ProductMaterialState", "Complete", "ProductMaterialKey", "Mat_B_02", "ProductMaterialCount", "Count_400",
 			"StorageSlotMaxCount", "Count_500");
 

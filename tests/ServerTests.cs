@@ -11,12 +11,6 @@ public class ServerTests : GameTest
 {
 	static csSolrofenHttpManager Http { get { return csSolrofenHttpManager.GetInstance(); } }
 
-	/// <summary>Signs in as a guest on the intro, as a player does; the daily data then open the loading scene.</summary>
-	static void SignIn()
-	{
-		Run("scene SceneIntro", "wait 0.1", "press csLoginController.ButtonActoinLoginGuest", "wait 1");
-	}
-
 	[Fact]
 	public void N1_SignedInRequestsCarryTheTokenAndSucceed()
 	{

@@ -32,11 +32,6 @@ public class StoryTests : GameTest
 		return box == null ? null : box.mText.text;
 	}
 
-	static void SignIn()
-	{
-		Run("scene SceneIntro", "wait 0.1", "press csLoginController.ButtonActoinLoginGuest", "wait 1");
-	}
-
 	[Fact]
 	public void S1_FirstRunGoesFromTheLogoThroughTheIntroAndLoadingToThePrologue()
 	{
