@@ -139,7 +139,7 @@ namespace UnityEngine
 			c.owner = go;
 			go.components.Add(c);
 			MonoBehaviour b = c as MonoBehaviour;
-			if (b == null || go.description != null && !objects.Contains(go)) return c;
+			if (b == null) return c;
 			behaviours.Add(b);
 			if (building != null) building.Add(b);
 			else if (awakeNow) Wake(b);
