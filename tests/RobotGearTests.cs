@@ -333,7 +333,7 @@ public class RobotGearTests : GameTest
 	}
 
 	[Fact]
-	public void P27_EmptySlotListsTheGearOfItsTypeByGrade()
+	public void P27_EmptySlotListsTheGearOfItsTypeByGradeAndEquipsThePick()
 	{
 		Play();
 		AddGear("Gear_B_3", "B", "1");
@@ -359,6 +359,17 @@ public class RobotGearTests : GameTest
 
 		Run("press csPopupGearPopupList.ButtonActionClose");
 		Assert.False(list.gameObject.activeSelf);
+
+		// Picking the unique drill (the Uni tab's only cell) and equipping it.
+		Run("press csPopupRobotInfoManager.ButtonActionGear 0", "press csPopupGearPopupList.TapUni");
+		string pid = list.GetGearInfo(0)["PidKey"];
+		Run("press csPopupGearItemListSlot.ButtonActionSelect");
+		Assert.False(list.gameObject.activeSelf);
+		Assert.True(manager.mGearEquipSetting.mEquipButton.activeInHierarchy);
+		Run("press csPopupGearEquipSetting.ButtonActionEquip");
+		Assert.Equal(pid, Info.GetRobotInfo("Robo_01", "Equip_1"));
+		Assert.Equal("Robo_01", Info.GetGearInfo(pid, "Equip"));
+		Assert.Equal("Robo_01", Info.GetGearInfo(pid, "EquipRobotKey"));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
