@@ -26,6 +26,18 @@ public class StoryTests : GameTest
 		return Story;
 	}
 
+	/// <summary>Enters an episode from the story chooser of the play scene, as a player does.</summary>
+	static csStorySceneController Choose(string map, string episode)
+	{
+		csPlayerSecure.GetInstance().SetString("PrologueState", "Y");
+		Run("scene ScenePlay", "wait 0.5", "press csPlayGameController.ButtonActionStoryPopup");
+		csStoryPopup chooser = (csStoryPopup)Start.Find("csStoryPopup");
+		chooser.Listener("ButtonAction", new Dictionary<string, string> { { "INFO", map } });
+		chooser.Listener("Enter", new Dictionary<string, string> { { "INFO", episode } });
+		Run("wait 0.1");
+		return Story;
+	}
+
 	static string TextBox()
 	{
 		csStoryTextBox box = Object.FindObjectOfType<csStoryTextBox>();
@@ -52,14 +64,7 @@ public class StoryTests : GameTest
 	[Fact]
 	public void S1_EnterInTheStoryChooserSetsUpThatEpisode()
 	{
-		csPlayerSecure.GetInstance().SetString("PrologueState", "Y");
-		Run("scene ScenePlay", "wait 0.5", "press csPlayGameController.ButtonActionStoryPopup");
-		csStoryPopup chooser = (csStoryPopup)Start.Find("csStoryPopup");
-		chooser.Listener("ButtonAction", new Dictionary<string, string> { { "INFO", "3" } });
-		chooser.Listener("Enter", new Dictionary<string, string> { { "INFO", "4" } });
-		Run("wait 0.1");
-
-		csStorySceneController story = Story;
+		csStorySceneController story = Choose("3", "4");
 		Assert.Equal("SceneStorymode", PlayerLoop.SceneName);
 		Assert.Equal("Manual", PlayerPrefs.GetString("StoryModeMoveState"));
 		Assert.Equal("Episode 3-4", story.mTitleText.text);
@@ -224,7 +229,7 @@ public class StoryTests : GameTest
 		Assert.False(story.mEndObj.activeSelf);
 
 		Run("wait 0.2");
-		Assert.True(story.mEndObj.activeSelf);
+		Assert.Equal("Got it.", TextBox());
 	}
 
 	[Fact]
@@ -243,11 +248,18 @@ public class StoryTests : GameTest
 		Assert.True(story.mEndObj.activeSelf);
 	}
 
+	/// <summary>Episode 6-1 from the chooser: the attack, two lines and Light's walk lead to the emoticon step (6_1_5).</summary>
 	[Fact]
 	public void S5_EmoticonsShowOverTheCharactersForTwoSeconds()
 	{
-		csStorySceneController story = Begin("Scene6", "1");
-		story.mMiniTextMode.ShowInGameStory("6", "1", "5");
+		csStorySceneController story = Choose("6", "1");
+		Run("press csStorySceneController.Listener Start");
+		csStoryCharacterController huez = story.mRobotContainer["S_Huez"].GetComponent<csStoryCharacterController>();
+		huez.Listener("AttackTiming");
+		huez.Listener("AttackEnd");
+		Run("wait 1.1", "press csStoryTextBox.ButtonActionTouch", "wait 0.1");
+		Assert.Equal("Who is there?", TextBox());
+		Run("press csStoryTextBox.ButtonActionTouch", "wait 2.6");
 		csEmoticonController emoticon = Object.FindObjectsOfType<csEmoticonController>().Single(e => e.transform.parent == story.mMiniTextMode.mUiCanvas);
 
 		Assert.Equal(1, emoticon.mEmoticonList.FindIndex(e => e.activeSelf));
@@ -255,7 +267,48 @@ public class StoryTests : GameTest
 		Run("wait 2.1");
 
 		Assert.True(emoticon == null);
-		Assert.True(story.mEndObj.activeSelf);
+		Assert.Equal("Hello?", TextBox());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	/// <summary>The rows the code scripts by key: the steps of csMiniTextMode and csMonologueMode, and the rows
+	/// csStorySceneController resumes at after a scene change.</summary>
+	const string Scripted = "0_1_2 0_1_4 0_1_6 0_1_8 0_1_26 0_1_28 0_1_29 0_1_32 0_1_46 0_1_52 1_1_4 1_2_9 1_3_1 1_4_1 1_4_3 1_4_5 " +
+		"1_4_11 1_4_19 1_4_21 2_1_12 2_2_1 2_2_9 2_2_21 2_3_5 2_4_1 3_1_1 3_2_1 3_3_6 3_4_7 3_4_9 3_4_27 4_1_1 4_3_27 4_3_32 4_4_1 " +
+		"4_4_4 4_4_5 4_4_8 4_4_14 5_1_1 5_1_5 5_1_8 5_1_11 5_1_14 5_1_15 5_1_20 5_1_21 5_2_1 5_2_3 5_2_8 5_2_11 5_2_12 5_2_14 5_3_8 " +
+		"5_3_14 5_4_9 6_1_1 6_1_4 6_1_5 6_1_7 6_1_10 6_1_22 6_1_24 6_2_1 6_2_4 6_4_1 6_4_3 6_4_5 6_4_12 6_5_1 6_5_4 6_5_15 6_5_18 " +
+		"6_6_4 6_6_9 6_6_16 6_7_3 6_8_3 6_8_8 6_9_4 6_9_5 6_10_9 6_10_14 6_10_20 6_10_25 6_10_27 6_10_30";
+
+	/// <summary>Each episode followed from its first row by NextType (and across its scene change) reaches every
+	/// scripted row, meets no unscripted silent in-field row (it would stall) and ends.</summary>
+	[Fact]
+	public void S5_EveryScriptedRowIsReachedFromItsEpisodesFirstRow()
+	{
+		csStorySceneController story = Episode("Scene0", "1");
+		var tables = new Dictionary<string, csStorySceneController.TableKey_DicType> { { "Dialog", csStorySceneController.TableKey_DicType.TableKey_Dialog },
+			{ "Monolog", csStorySceneController.TableKey_DicType.TableKey_Monolog }, { "Ingame", csStorySceneController.TableKey_DicType.TableKey_Ingame },
+			{ "ArtCaption", csStorySceneController.TableKey_DicType.TableKey_Item } };
+		var sceneChange = new Dictionary<string, string> { { "0_1_28", "0_1_29" }, { "1_4_19", "1_4_21" }, { "6_4_12", "6_5_1" } };
+		var reached = new HashSet<string>();
+		string[] firstRows = { "0_1", "1_1", "1_2", "1_3", "1_4", "2_1", "2_2", "2_3", "2_4", "3_1", "3_2", "3_3", "3_4", "4_1", "4_2", "4_3", "4_4",
+			"5_1", "5_2", "5_3", "5_4", "6_1", "6_2", "6_3", "6_4", "6_5", "6_6", "6_7", "6_8", "6_9", "6_10" };
+		foreach (string episode in firstRows)
+		{
+			// Listener("Start") opens these episodes with the dialogue, the others with the in-field story.
+			string table = new[] { "0_1", "1_1", "1_2", "3_3", "6_7", "6_8", "6_9" }.Contains(episode) ? "Dialog" : "Ingame";
+			for (string key = episode + "_1"; key != null; )
+			{
+				Dictionary<string, string> row = story.GetDataFromTable(tables[table], key);
+				Assert.True(row != null, key + " is missing in " + table);
+				Assert.False(table == "Ingame" && row["Dialog"] == "None" && !Scripted.Split(' ').Contains(key), key + " stalls");
+				reached.Add(key);
+				int cut = key.LastIndexOf('_');
+				if (sceneChange.ContainsKey(key)) { table = "Ingame"; key = sceneChange[key]; }
+				else if (row["NextType"] == "End") key = null;
+				else { table = row["NextType"]; key = key.Substring(0, cut + 1) + (int.Parse(key.Substring(cut + 1)) + 1); }
+			}
+		}
+		Assert.Empty(Scripted.Split(' ').Except(reached));
 	}
 
 	[Fact]
