@@ -165,7 +165,6 @@ public class IntroTests : GameTest
 		Assert.Equal("1001", PlayerPrefs.GetString("PlayerUID"));
 		Assert.Equal("", PlayerPrefs.GetString("PlayerNickName"));	// a new account has no nickname until the prologue sets one
 		Assert.Equal("guest", PlayerPrefs.GetString("LoginType"));
-		Assert.Equal("0", PlayerPrefs.GetString("UserDataVersion"));
 		Assert.Equal(now.ToString("yyyy-MM-dd"), PlayerPrefs.GetString("ServerDate"));
 		Assert.NotEqual("", PlayerPrefs.GetString("DailyDungeonType"));
 		Assert.Equal("1", PlayerPrefs.GetString("ExEventKey"));
@@ -180,14 +179,21 @@ public class IntroTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	[Fact]
-	public void I8_OutdatedAppShowsTheNoticeAndExitOpensTheStore()
+	/// <summary>Restarts on a server state file holding the given setting, then signs in as a guest on the intro.</summary>
+	csLoginController SignInWithServerState(string _setting)
 	{
 		Directory.CreateDirectory(Path.Combine(DataPath, "server"));
-		File.WriteAllText(Path.Combine(DataPath, "server", "gameserver.json"), "{\"android\":\"2\",\"nextUserId\":1000,\"nextMailNo\":0,\"users\":{}}");
+		File.WriteAllText(Path.Combine(DataPath, "server", "gameserver.json"), "{" + _setting + ",\"nextUserId\":1000,\"nextMailNo\":0,\"users\":{}}");
 		Start.Boot(DataPath);
 		csLoginController login = EnterIntro();
 		Run("press csLoginController.ButtonActoinLoginGuest", "wait 1");
+		return login;
+	}
+
+	[Fact]
+	public void I8_OutdatedAppShowsTheNoticeAndExitOpensTheStore()
+	{
+		csLoginController login = SignInWithServerState("\"android\":\"2\"");
 
 		Assert.Equal("SceneIntro", PlayerLoop.SceneName);
 		Assert.True(login.mNoticePopup.activeSelf);
@@ -197,6 +203,15 @@ public class IntroTests : GameTest
 		Run("press csLoginController.ButtonActionExit");
 		Assert.Contains("MoveOtherProcess https://play.google.com/store/apps/details?id=com.solrofen.irobo", PlayerLoop.Log);
 		Assert.True(PlayerLoop.QuitRequested);
+	}
+
+	[Fact]
+	public void N8_ServerUnderMaintenanceShowsTheNotice()
+	{
+		csLoginController login = SignInWithServerState("\"server\":\"0\"");
+
+		Assert.Equal("SceneIntro", PlayerLoop.SceneName);
+		Assert.Equal("The server is under maintenance.", login.mBodyText.text);
 	}
 
 	[Fact]

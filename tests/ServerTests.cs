@@ -39,20 +39,31 @@ public class ServerTests : GameTest
 		Assert.Equal("99", status);
 	}
 
-	[Fact]
-	public void N2_SaveDataGoesUpWholeOrByElementAndComesBack()
+	/// <summary>The server's copy of the save; its version must be the one the game keeps.</summary>
+	static string ServerSave(string _key)
 	{
-		SignIn();
-		JSONObject all = null, elements = null;
-		Http.SetUserDataAll((r, s) => { }, new JSONObject("{\"Gold\":\"100\",\"Gem\":\"5\"}"));
-		Http.SetUserDataElement((r, s) => { }, new JSONObject("{\"Gold\":\"200\"}"));
-		Http.GetUserDataAll((r, s) => all = r);
-		Http.GetUserDataElement((r, s) => elements = r, new List<string> { "Gold" });
+		JSONObject server = null;
+		Http.GetUserDataAll((r, s) => server = r);
 		Run("wait 0.1");
+		Assert.Equal(server.GetField("DATA_VERSION").str, csDataReadWriteManager.GetCurrentUserDataVersion());
+		return server.GetField("result").GetField(_key).str;
+	}
 
-		Assert.Equal("5", all.GetField("result").GetField("Gem").str);
-		Assert.Equal("2", all.GetField("DATA_VERSION").str);
-		Assert.Equal("200", elements.GetField("result").GetField("Gold").str);
+	[Fact]
+	public void N2_TheSaveGoesUpAtSignInAndOnFlushAndANewerServerCopyComesBack()
+	{
+		csPlayerSecure.GetInstance().SetString("TotalResetCount", "1");
+		SignIn();
+		Assert.Equal("1", ServerSave("TotalResetCount"));
+
+		csPlayerSecure.GetInstance().SetString("TotalResetCount", "2", csDataReadWriteManager.FlushState.FlushState_Default);
+		Assert.Equal("2", ServerSave("TotalResetCount"));
+
+		// Another device's newer copy is taken at the next sign-in.
+		Http.SetUserDataElement((r, s) => { }, new JSONObject("{\"TotalResetCount\":\"7\"}"));
+		SignIn();
+		Assert.Equal("7", csPlayerSecure.GetInstance().GetString("TotalResetCount"));
+		Assert.Equal("7", ServerSave("TotalResetCount"));
 	}
 
 	[Fact]

@@ -147,11 +147,14 @@ public class ShopTests : PopupSceneTest
 		string eventKey = null;
 		csSolrofenHttpManager.GetInstance().ServerGetEventState((result, ok) => eventKey = result.GetField("result").GetField("EVENT_KEY").str);
 		Run("wait 0.1");
-		// Hunting on the field adds to the player's points.
-		csSolrofenHttpManager.GetInstance().ServerSetHuntCount((result, ok) => { }, "150", eventKey);
+		// 99 points hunted before; the junk broken on the field adds the 100th for the key the sign-in saved.
+		csSolrofenHttpManager.GetInstance().ServerSetHuntCount((result, ok) => { }, "99", eventKey);
+		PlayerPrefs.SetString("HuntEventKey", eventKey);
+		for (int i = 0; i < 60 && csJunkController.GetJunkController().GetJunkList().Count == 0; i++) Run("wait 1");
+		csJunkController.GetJunkController().GetJunkList()[0].GetComponent<csJunkBase>().HitDamage(null, 100000);
 		Run("press csPlayGameController.ButtonActionShop 6", "wait 0.1");
 		csShopIncentive hunt = Find<csShopIncentive>();
-		Assert.Equal("150 / 500", hunt.mCountText.text);
+		Assert.Equal("100 / 500", hunt.mCountText.text);
 		Assert.False(hunt.mGetCoverList[0].activeSelf);
 		Assert.True(hunt.mGetCoverList[1].activeSelf);
 		// The first reward is a material: its name comes from the material table.

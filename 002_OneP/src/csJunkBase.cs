@@ -219,6 +219,13 @@ public class csJunkBase : MonoBehaviour
 			JunkReward(_killer);
 
 			csLogController.GetLogController().SetLogValue("2", 1);
+			// Each break counts one point in the hunting event whose key the sign-in saved (every kill,
+			// as the log's count above).
+			string tHuntKey = csPlayerSecure.GetInstance().GetString("HuntEventKey");
+			if (tHuntKey != string.Empty)
+			{
+				csSolrofenHttpManager.GetInstance().ServerSetHuntCount((_result, _isSuccess) => { }, "1", tHuntKey);
+			}
 			if (mIsRare)
 			{
 				csLogController.GetLogController().SetLogValue("6", 1);

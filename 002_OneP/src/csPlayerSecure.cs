@@ -27,14 +27,15 @@ public class csPlayerSecure
     public void SetString(string _key, string _value)
     {
         PlayerPrefs.SetString(_key, _value);
+        csDataReadWriteManager.GetInstance().SetChangedKey(_key);
     }
 
     /// <summary>
-    /// Stores the value and writes the save out at once.
+    /// Stores the value and writes the save out at once (and to the server, when signed in).
     /// </summary>
     public void SetString(string _key, string _value, csDataReadWriteManager.FlushState _flush)
     {
-        PlayerPrefs.SetString(_key, _value);
-        PlayerPrefs.Save();
+        SetString(_key, _value);
+        csDataReadWriteManager.GetInstance().FlushData(null);
     }
 }

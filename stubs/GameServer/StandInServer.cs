@@ -164,7 +164,8 @@ namespace GameServer
 					// The newest app build; "android" in the state file, 1 unless set there.
 					return "{\"android\":\"" + ((string)mState["android"] ?? "1") + "\"}";
 				case "/check/server.json":
-					return "{\"android\":\"1\"}";
+					// The server's state; "server" in the state file, 1 (up) unless set there, 0 is maintenance.
+					return "{\"android\":\"" + ((string)mState["server"] ?? "1") + "\"}";
 				case "/util/time":
 				case "/public/util/time":
 					reply = Status("1");
