@@ -615,9 +615,15 @@ public class PlayTests : GameTest
 		Assert.Equal("Ui_Icon_Buff1_Off", Play.mBuff_1_Image.sprite.name);
 		Assert.Equal("Y", Save.GetString("Buff_1_CoolState"));
 		Assert.StartsWith("29:", Timer.BuffTimeTextGet("1"));
+		// Start refuses while the cooldown runs.
+		Run("press csPlayGameController.ButtonActionBuff 1", "press csPopupController.ButtonActionBuffStart");
+		Assert.False(Timer.GetBuffState("1"));
+		Assert.Equal("N", Save.GetString("Buff_1"));
 
 		WaitLong(1810);
 		Assert.Equal("N", Save.GetString("Buff_1_CoolState"));
+		Run("press csPlayGameController.ButtonActionBuff 1", "press csPopupController.ButtonActionBuffStart");
+		Assert.True(Timer.GetBuffState("1"));
 	}
 
 	[Fact]
@@ -856,7 +862,8 @@ public class PlayTests : GameTest
 		TwoSwings();
 		ReadOn("T_1_16");
 		TwoSwings();
-		// The third round fills the robot; the tutorial's own button, unlocked now, goes on.
+		// The third round breaks the second monster and fills the robot; the tutorial's own button, unlocked now, goes on.
+		Assert.True(Tutorial.mJunkContainer[1] == null);
 		Run("press csTutorialController.ButtonActionNext");
 		ReadOn("T_1_19");
 		// Tapping the materials the arrow points at.
@@ -865,6 +872,7 @@ public class PlayTests : GameTest
 		// The robot's full-cargo icon unloads it.
 		Run("press csRobotEnergyProgress.ButtonActionState");
 		Assert.Equal("T_1_25", Tutorial.mTutorialIndex);
+		Assert.Equal(50, csGameInfoController.GetGameInfoController().GetMaterialCount("Mat_C_01"));
 		Assert.True(Popups.mMatRewardPopup.gameObject.activeSelf);
 
 		ReadOn("T_1_28");
@@ -878,6 +886,7 @@ public class PlayTests : GameTest
 		Assert.Equal("Y", Save.GetString("TutorialState"));
 		Assert.False(Play.GetTutorialState());
 		Assert.True(robot == null);
+		Assert.Empty(Object.FindObjectsOfType<csJunkTutorial>());
 		Assert.True(Tutorial.mTopRightObj.activeSelf);
 		// The field starts over with its intro, now with junk on the rail.
 		MapIntro();

@@ -248,7 +248,7 @@ public class csJunkBase : MonoBehaviour
 	/// that broke the junk (gold robots carry gold only); without a robot it is left on the field for
 	/// a scavenger. The map's core is found with the junk's and the robot's core chance.
 	/// </summary>
-	void JunkReward(GameObject _killer)
+	protected virtual void JunkReward(GameObject _killer)
 	{
 		string tMapKey = csGameInfoController.GetGameInfoController().GetCurrentMapKey();
 		string[] tMatList = csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Map, tMapKey, "Material").Split('-');

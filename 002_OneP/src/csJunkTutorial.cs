@@ -2,19 +2,29 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The scripted monster of the first-play tutorial: it is placed on the field at once, and the
-/// tutorial's hits never break it, since the later steps still use it.
+/// The scripted monster of the first-play tutorial: it is placed on the field at once and breaks as
+/// the tutorial's steps expect. The tutorial robot hits for 10 (csRobotBase's default power; it reads
+/// no table), so with 40 HP the first monster keeps its two hits until T_1_33 clears it, and the
+/// second breaks on its fourth, the last swing of T_1_16.
 /// </summary>
 public class csJunkTutorial : csJunkBase
 {
 	public override void SettingJunkData(Dictionary<string, string> _info, string _type, string _junkKey, float _posY, bool _isBoss, bool _isGold, bool _isDungeonBoss, bool _isDungeonLittle)
 	{
 		base.SettingJunkData(_info, _type, _junkKey, _posY, _isBoss, _isGold, _isDungeonBoss, _isDungeonLittle);
+		mMaxHP = 40;
+		mHP = mMaxHP;
 		FieldIn();
 	}
 
-	public override void HitDamage(GameObject _attacker, int _damage, bool _critical = false, string _robotType = "")
+	/// <summary>
+	/// The robot carries the starter load that T_1_24 shows (10 of Mat_C_01); it unloads into storage
+	/// at T_1_23.
+	/// </summary>
+	protected override void JunkReward(GameObject _killer)
 	{
-		base.HitDamage(_attacker, Mathf.Min(_damage, mHP - 1), _critical, _robotType);
+		csRobotBase tRobot = _killer.GetComponent<csRobotBase>();
+		tRobot.mMaterialKeyList.Add("Mat_C_01");
+		tRobot.mMaterialCountList.Add(10);
 	}
 }

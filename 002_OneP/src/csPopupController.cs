@@ -448,8 +448,8 @@ public class csPopupController : csEventListener
 	}
 
 	/// <summary>
-	/// Buff "0" or "1": shows its cooldown and starts it when it is not running; the clock restores a
-	/// buff saved as running (Buff_N, Buff_N_CoolState) on the next start.
+	/// Buff "0" or "1": shows its cooldown and starts it when neither it nor its cooldown runs; the clock
+	/// restores a buff saved as running (Buff_N, Buff_N_CoolState) on the next start.
 	/// </summary>
 	public void ShowBuffPopup(string _type)
 	{
@@ -462,7 +462,7 @@ public class csPopupController : csEventListener
 	{
 		csSoundDelegater.PlayEffect("Button00");
 		mBuffObj.SetActive(false);
-		if (!csTimerCheckedUtill.GetTimerUtill().GetBuffState(mBuffType))
+		if (!csTimerCheckedUtill.GetTimerUtill().GetBuffState(mBuffType) && !csTimerCheckedUtill.GetTimerUtill().GetBuffCoolState(mBuffType))
 		{
 			csTimerCheckedUtill.GetTimerUtill().SetBuffState(mBuffType);
 			csPlayerSecure.GetInstance().SetString("Buff_" + mBuffType, "Y", csDataReadWriteManager.FlushState.FlushState_Default);

@@ -922,6 +922,11 @@ public class csTimerCheckedUtill : MonoBehaviour {
 		}
 	}
 
+	public bool GetBuffCoolState(string _type)
+	{
+		return _type == "0" ? this.mBuff_0_CoolState : this.mBuff_1_CoolState;
+	}
+
 	/// <summary>
 	/// Starts the active period and the cooldown at the same moment, stamping both start times with
 	/// the current server time.
