@@ -771,6 +771,7 @@ public class PlayTests : GameTest
 	public void BadgesShowWhatIsNewUntilItsScreenIsSeen()
 	{
 		Save.SetString("FirstMapEventState", "Y");
+		Save.SetString("Achieve_1_3_Value", "4");
 		csGameInfoController.GetGameInfoController().SetCurrentOunce(9);
 		OpenPlay();
 		MapIntro();
@@ -785,7 +786,8 @@ public class PlayTests : GameTest
 		Assert.Equal("N", Save.GetString("StorageNewIconState"));
 		Popups.mCurrentPopup.GetComponent<csPopupBase>().ButtonActionClose(false);
 
-		// Ten breaks bring the boss; breaking it reaches ounce 10, which opens map 2.
+		// Ten breaks bring the boss; breaking it reaches ounce 10, which opens map 2, and is the fifth boss
+		// defeated, the goal of the third log row.
 		for (int i = 0; i < 60 && csGameInfoController.GetGameInfoController().GetCurrentOunce() == "9"; i++)
 		{
 			Run("wait 1");
@@ -796,10 +798,14 @@ public class PlayTests : GameTest
 		}
 		Assert.Equal("Y", Save.GetString("MapOpenState_02"));
 		Assert.True(badges.mMapIcon.activeSelf);
+		Assert.True(badges.mLogIcon.activeSelf);
 
 		Run("press csPlayGameController.ButtonActionMap");
 		Assert.False(badges.mMapIcon.activeSelf);
 		Assert.Equal("N", Save.GetString("MapNewIconState"));
+		Popups.mCurrentPopup.GetComponent<csPopupBase>().ButtonActionClose(false);
+		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonActionLog");
+		Assert.False(badges.mLogIcon.activeSelf);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
