@@ -397,6 +397,28 @@ public class MapMailTests : PopupSceneTest
 		Assert.True(attend.mCheckObjList[0].activeSelf);
 		Assert.False(attend.mContinuityCheckList[0].activeSelf);
 		Assert.False(attend.gameObject.activeSelf);
+
+		// A monthly pack from the operator's Inapp mail shows its start and pays on each of the next
+		// 15 days, when that day's attendance board closes.
+		SendMail("Inapp", "quaretra_package_contract", "1");
+		OpenMail().Single(row => row.mMailInfo["Type"] == "Inapp").ButtonActionRead();
+		Run("press csMailPopupController.ButtonActionGetItem", "wait 2");
+		csPopupPayment payment = Find<csPopupPayment>();
+		Assert.True(payment.mStartObj.activeSelf);
+		Assert.Equal("15", payment.mDayText.text);
+		Run("press csPopupPayment.ButtonActionClose", "press csMailPopupController.ButtonActionClose", "wait 0.1");
+		for (int day = 1; day <= 16; day++)
+		{
+			// The new day the intro's sign-in sees.
+			PlayerPrefs.SetString("ServerDate", DateTime.Now.AddDays(day).ToString("yyyy-MM-dd"));
+			PlayerPrefs.SetString("LoginRewardState", "Y");
+			PlayerPrefs.SetString("Month_Pack_State_Get_Today", "Y");
+			Run("press csMapObjController.MainUiOn", "wait 1.6", "press csAttendPopup.ButtonActionClose", "wait 0.1");
+			Assert.Equal(Math.Min(day, 15) * 10 + 20, Cash(GEM));
+			Assert.Equal(day <= 15, Find<csPopupPayment>() != null);
+			if (day <= 15) Run("press csPopupPayment.ButtonActionClose", "wait 0.1");
+		}
+		Assert.Equal("N", Save("Month_Pack_State"));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
