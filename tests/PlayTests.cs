@@ -941,7 +941,7 @@ public class PlayTests : GameTest
 	// ------------------------------------------------------------------ P-9 debug buttons
 
 	[Fact]
-	public void DebugButtonsAddCashAndShowTheTestPopup()
+	public void DebugButtonsAddCashAndLog()
 	{
 		OpenPlay();
 
@@ -950,9 +950,8 @@ public class PlayTests : GameTest
 		Assert.Equal("103000", Play.mGoldText.text);
 		Assert.Equal("1020", Play.mLeftSolineText.text);
 
-		Run("press csPlayGameController.ButtonActionShowPopup", "press csPlayGameController.ButtonActionTest1");
-		Assert.Equal("TEST", Popups.mTestText.text);
-		Assert.True(Popups.mTestObj.activeSelf);
+		// The test popup button: ShopTests.P60.
+		Run("press csPlayGameController.ButtonActionTest1");
 		Assert.Contains("ButtonActionTest1", PlayerLoop.Log);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}

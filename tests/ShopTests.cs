@@ -534,8 +534,10 @@ public class ShopTests : PopupSceneTest
 	{
 		Play();
 		csPopupController popups = Find<csPopupController>();
-		csPopupRobotList list = popups.GetPopup<csPopupRobotList>("PopupRobotList");
-		list.ShowPopup(popups);
+		// The play scene's developer test button opens it.
+		Run("press csPlayGameController.ButtonActionShowPopup");
+		csPopupRobotList list = Find<csPopupRobotList>();
+		Assert.Same(list.gameObject, popups.mCurrentPopup);
 		Assert.Equal(2, list.GetTotalItemCount());
 		Assert.Single(list.mInfinityScrollView.GetItemList());
 

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Opens every screen of the play scene. The big popups are built once from their prefabs in
 /// Resources/popup and kept; the small ones (notice, system message, guide, energy charge, robot
-/// recharge, device found, dungeon result, buff, test) are panels of this object. The open big
+/// recharge, device found, dungeon result, buff) are panels of this object. The open big
 /// popups form a stack whose top is mCurrentPopup.
 /// </summary>
 public class csPopupController : csEventListener
@@ -42,8 +42,6 @@ public class csPopupController : csEventListener
 	public GameObject mBuffObj;
 	public Text mBuffText;
 
-	public GameObject mTestObj;
-	public Text mTestText;
 
 	public csPopupMaterialReward mMatRewardPopup;
 
@@ -61,7 +59,7 @@ public class csPopupController : csEventListener
 
 	GameObject[] SmallPopups()
 	{
-		return new GameObject[] { mNoticeObj, mGuideObj, mEnergyObj, mRobotRefreshObj, mDeviceGetObj, mDungeonClearObj, mDungeonFailObj, mBuffObj, mTestObj };
+		return new GameObject[] { mNoticeObj, mGuideObj, mEnergyObj, mRobotRefreshObj, mDeviceGetObj, mDungeonClearObj, mDungeonFailObj, mBuffObj };
 	}
 
 	void Awake()
@@ -476,14 +474,11 @@ public class csPopupController : csEventListener
 		mBuffObj.SetActive(false);
 	}
 
+	/// <summary>
+	/// The developer test button's popup: the robot list test popup, whose refreshes add test items.
+	/// </summary>
 	public void ShowPopupTest(string _text)
 	{
-		mTestText.text = _text;
-		mTestObj.SetActive(true);
-	}
-
-	public void ButtonActionTestClose()
-	{
-		mTestObj.SetActive(false);
+		GetPopup<csPopupRobotList>("PopupRobotList").ShowPopup(this);
 	}
 }
