@@ -42,7 +42,6 @@ public class csPopupController : csEventListener
 	public GameObject mBuffObj;
 	public Text mBuffText;
 
-
 	public csPopupMaterialReward mMatRewardPopup;
 
 	List<GameObject> mPopupList = new List<GameObject>();
