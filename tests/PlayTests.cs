@@ -615,9 +615,15 @@ public class PlayTests : GameTest
 		Assert.Equal("Ui_Icon_Buff1_Off", Play.mBuff_1_Image.sprite.name);
 		Assert.Equal("Y", Save.GetString("Buff_1_CoolState"));
 		Assert.StartsWith("29:", Timer.BuffTimeTextGet("1"));
+		// Start refuses while the cooldown runs.
+		Run("press csPlayGameController.ButtonActionBuff 1", "press csPopupController.ButtonActionBuffStart");
+		Assert.False(Timer.GetBuffState("1"));
+		Assert.Equal("N", Save.GetString("Buff_1"));
 
 		WaitLong(1810);
 		Assert.Equal("N", Save.GetString("Buff_1_CoolState"));
+		Run("press csPlayGameController.ButtonActionBuff 1", "press csPopupController.ButtonActionBuffStart");
+		Assert.True(Timer.GetBuffState("1"));
 	}
 
 	[Fact]
@@ -765,6 +771,7 @@ public class PlayTests : GameTest
 	public void BadgesShowWhatIsNewUntilItsScreenIsSeen()
 	{
 		Save.SetString("FirstMapEventState", "Y");
+		Save.SetString("Achieve_1_3_Value", "4");
 		csGameInfoController.GetGameInfoController().SetCurrentOunce(9);
 		OpenPlay();
 		MapIntro();
@@ -779,7 +786,8 @@ public class PlayTests : GameTest
 		Assert.Equal("N", Save.GetString("StorageNewIconState"));
 		Popups.mCurrentPopup.GetComponent<csPopupBase>().ButtonActionClose(false);
 
-		// Ten breaks bring the boss; breaking it reaches ounce 10, which opens map 2.
+		// Ten breaks bring the boss; breaking it reaches ounce 10, which opens map 2, and is the fifth boss
+		// defeated, the goal of the third log row.
 		for (int i = 0; i < 60 && csGameInfoController.GetGameInfoController().GetCurrentOunce() == "9"; i++)
 		{
 			Run("wait 1");
@@ -790,10 +798,14 @@ public class PlayTests : GameTest
 		}
 		Assert.Equal("Y", Save.GetString("MapOpenState_02"));
 		Assert.True(badges.mMapIcon.activeSelf);
+		Assert.True(badges.mLogIcon.activeSelf);
 
 		Run("press csPlayGameController.ButtonActionMap");
 		Assert.False(badges.mMapIcon.activeSelf);
 		Assert.Equal("N", Save.GetString("MapNewIconState"));
+		Popups.mCurrentPopup.GetComponent<csPopupBase>().ButtonActionClose(false);
+		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonActionLog");
+		Assert.False(badges.mLogIcon.activeSelf);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
@@ -856,7 +868,8 @@ public class PlayTests : GameTest
 		TwoSwings();
 		ReadOn("T_1_16");
 		TwoSwings();
-		// The third round fills the robot; the tutorial's own button, unlocked now, goes on.
+		// The third round breaks the second monster and fills the robot; the tutorial's own button, unlocked now, goes on.
+		Assert.True(Tutorial.mJunkContainer[1] == null);
 		Run("press csTutorialController.ButtonActionNext");
 		ReadOn("T_1_19");
 		// Tapping the materials the arrow points at.
@@ -865,6 +878,7 @@ public class PlayTests : GameTest
 		// The robot's full-cargo icon unloads it.
 		Run("press csRobotEnergyProgress.ButtonActionState");
 		Assert.Equal("T_1_25", Tutorial.mTutorialIndex);
+		Assert.Equal(50, csGameInfoController.GetGameInfoController().GetMaterialCount("Mat_C_01"));
 		Assert.True(Popups.mMatRewardPopup.gameObject.activeSelf);
 
 		ReadOn("T_1_28");
@@ -878,6 +892,7 @@ public class PlayTests : GameTest
 		Assert.Equal("Y", Save.GetString("TutorialState"));
 		Assert.False(Play.GetTutorialState());
 		Assert.True(robot == null);
+		Assert.Empty(Object.FindObjectsOfType<csJunkTutorial>());
 		Assert.True(Tutorial.mTopRightObj.activeSelf);
 		// The field starts over with its intro, now with junk on the rail.
 		MapIntro();
@@ -926,7 +941,7 @@ public class PlayTests : GameTest
 	// ------------------------------------------------------------------ P-9 debug buttons
 
 	[Fact]
-	public void DebugButtonsAddCashAndShowTheTestPopup()
+	public void DebugButtonsAddCashAndLog()
 	{
 		OpenPlay();
 
@@ -935,9 +950,8 @@ public class PlayTests : GameTest
 		Assert.Equal("103000", Play.mGoldText.text);
 		Assert.Equal("1020", Play.mLeftSolineText.text);
 
-		Run("press csPlayGameController.ButtonActionShowPopup", "press csPlayGameController.ButtonActionTest1");
-		Assert.Equal("TEST", Popups.mTestText.text);
-		Assert.True(Popups.mTestObj.activeSelf);
+		// The test popup button: ShopTests.P60.
+		Run("press csPlayGameController.ButtonActionTest1");
 		Assert.Contains("ButtonActionTest1", PlayerLoop.Log);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}

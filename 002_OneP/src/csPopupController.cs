@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Opens every screen of the play scene. The big popups are built once from their prefabs in
 /// Resources/popup and kept; the small ones (notice, system message, guide, energy charge, robot
-/// recharge, device found, dungeon result, buff, test) are panels of this object. The open big
+/// recharge, device found, dungeon result, buff) are panels of this object. The open big
 /// popups form a stack whose top is mCurrentPopup.
 /// </summary>
 public class csPopupController : csEventListener
@@ -42,9 +42,6 @@ public class csPopupController : csEventListener
 	public GameObject mBuffObj;
 	public Text mBuffText;
 
-	public GameObject mTestObj;
-	public Text mTestText;
-
 	public csPopupMaterialReward mMatRewardPopup;
 
 	List<GameObject> mPopupList = new List<GameObject>();
@@ -61,7 +58,7 @@ public class csPopupController : csEventListener
 
 	GameObject[] SmallPopups()
 	{
-		return new GameObject[] { mNoticeObj, mGuideObj, mEnergyObj, mRobotRefreshObj, mDeviceGetObj, mDungeonClearObj, mDungeonFailObj, mBuffObj, mTestObj };
+		return new GameObject[] { mNoticeObj, mGuideObj, mEnergyObj, mRobotRefreshObj, mDeviceGetObj, mDungeonClearObj, mDungeonFailObj, mBuffObj };
 	}
 
 	void Awake()
@@ -448,8 +445,8 @@ public class csPopupController : csEventListener
 	}
 
 	/// <summary>
-	/// Buff "0" or "1": shows its cooldown and starts it when it is not running; the clock restores a
-	/// buff saved as running (Buff_N, Buff_N_CoolState) on the next start.
+	/// Buff "0" or "1": shows its cooldown and starts it when neither it nor its cooldown runs; the clock
+	/// restores a buff saved as running (Buff_N, Buff_N_CoolState) on the next start.
 	/// </summary>
 	public void ShowBuffPopup(string _type)
 	{
@@ -462,7 +459,7 @@ public class csPopupController : csEventListener
 	{
 		csSoundDelegater.PlayEffect("Button00");
 		mBuffObj.SetActive(false);
-		if (!csTimerCheckedUtill.GetTimerUtill().GetBuffState(mBuffType))
+		if (!csTimerCheckedUtill.GetTimerUtill().GetBuffState(mBuffType) && !csTimerCheckedUtill.GetTimerUtill().GetBuffCoolState(mBuffType))
 		{
 			csTimerCheckedUtill.GetTimerUtill().SetBuffState(mBuffType);
 			csPlayerSecure.GetInstance().SetString("Buff_" + mBuffType, "Y", csDataReadWriteManager.FlushState.FlushState_Default);
@@ -476,14 +473,11 @@ public class csPopupController : csEventListener
 		mBuffObj.SetActive(false);
 	}
 
+	/// <summary>
+	/// The developer test button's popup: the robot list test popup, whose refreshes add test items.
+	/// </summary>
 	public void ShowPopupTest(string _text)
 	{
-		mTestText.text = _text;
-		mTestObj.SetActive(true);
-	}
-
-	public void ButtonActionTestClose()
-	{
-		mTestObj.SetActive(false);
+		GetPopup<csPopupRobotList>("PopupRobotList").ShowPopup(this);
 	}
 }
