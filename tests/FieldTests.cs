@@ -33,6 +33,15 @@ public class FieldTests : GameTest
 		}
 	}
 
+	/// <summary>Signs in and opens the field, then takes a device (0 rail speed, 1 CCTV) from the operator's mail.</summary>
+	static void OpenFieldWithDevice(string _key)
+	{
+		SignIn();
+		OpenField();
+		MailDevice(_key);
+		Run("key Escape");
+	}
+
 	/// <summary>Owns another robot (grade C unless given), as production or the mail would add it.</summary>
 	static void Own(string _key, string _grade = "C", string _skill = "None", string _gearPid = "N")
 	{
@@ -575,8 +584,7 @@ public class FieldTests : GameTest
 	[Fact]
 	public void G8_CctvCatchesTheBreakdownAndShowsTheRescue()
 	{
-		Save.SetString("ShopDevice_1", "Y");
-		OpenField();
+		OpenFieldWithDevice("1");
 		FieldJunk();
 		csRobotBase robot = Deploy();
 		Begin(robot);
@@ -599,8 +607,7 @@ public class FieldTests : GameTest
 	[Fact]
 	public void G8_CctvSeenFromTheRailDoesNotBlockTheNextRescue()
 	{
-		Save.SetString("ShopDevice_1", "Y");
-		OpenField();
+		OpenFieldWithDevice("1");
 		FieldJunk();
 		csRobotBase robot = Deploy();
 		Begin(robot);
@@ -861,8 +868,7 @@ public class FieldTests : GameTest
 	[Fact]
 	public void G15_RailSpeedDeviceSpeedsTheRailUp()
 	{
-		Save.SetString("ShopDevice_0", "Y");
-		OpenField();
+		OpenFieldWithDevice("0");
 
 		Run("press csUiRightController.ButtonActionRailSpeedUp", "press csUiRightController.ButtonActionRailSpeedUp");
 

@@ -29,8 +29,25 @@ public abstract class GameTest : IDisposable
 		Run("scene SceneIntro", "wait 0.1", "press csLoginController.ButtonActoinLoginGuest", "wait 1");
 	}
 
+	/// <summary>For this test only: the store takes payment and the billing server verifies it.</summary>
+	protected static void StorePays(bool _verifies = true)
+	{
+		AndroidInAppPurchaseManager.TestPays = true;
+		GameServer.StandInServer.TestVerifies = _verifies;
+	}
+
+	/// <summary>A device the operator mails, for hours on the server's clock, taken from the open mailbox.</summary>
+	protected static void MailDevice(string _key, string _hours = "720")
+	{
+		csMailController.GetMailController().SendLocalMail(new System.Collections.Generic.Dictionary<string, string>() { { "Type", "Machine" },
+			{ "Bonus", "N" }, { "Key", _key }, { "Count", "1" }, { "Grade", "A" }, { "Type2", _hours } }, "Text1331", "Text1496");
+		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonActionMail", "wait 1", "press csMailPopupController.ButtonActionAllRead", "wait 1");
+	}
+
 	public void Dispose()
 	{
+		AndroidInAppPurchaseManager.TestPays = false;
+		GameServer.StandInServer.TestVerifies = false;
 		Start.Stop();
 		try { Directory.Delete(DataPath, true); } catch (IOException) { }
 	}

@@ -115,10 +115,9 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	/// <summary>After the guide, one popup at most, the first whose save flag is up.</summary>
+	/// <summary>After the guide, one popup at most, the first whose save flag is up (a bought area pack's reward: ShopTests P58).</summary>
 	[Theory]
 	[InlineData("LoginRewardState", "Y", "csAttendPopup")]
-	[InlineData("AreaRewardState", "Y", "csShopAreaReward")]
 	[InlineData("MapOpenMsgState", "W", "Text1289")]
 	public void MapEntryShowsTheFirstPendingNotice(string _key, string _value, string _shown)
 	{

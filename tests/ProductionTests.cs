@@ -548,8 +548,11 @@ public class ProductionTests : GameTest
 	[Fact]
 	public void P21_RobotListUnlocksBoughtAndProducedRobotsOnly()
 	{
-		// Robo_13 bought in the shop, Robo_07 made producible; Robo_02 (a shop robot) only flagged.
-		Play("Shop_Buy_Robot_Index_13_Sate", "Y", "Produce_Robot_Robo_C_07", "Y", "Produce_Robot_Robo_C_02", "Y");
+		// Robo_13 bought in the shop (its package), Robo_07 made producible; Robo_02 (a shop robot) only flagged.
+		Play("Produce_Robot_Robo_C_07", "Y", "Produce_Robot_Robo_C_02", "Y");
+		StorePays();
+		Run("press csPlayGameController.ButtonActionShop 0", "press csShopPackage.ButtonActionBuy quaretra_package_electronic", "wait 0.1",
+			"press csShopController.ButtonActionClose");
 		OpenCraft(0);
 
 		Run("press csPopupMakeItem.ButtonActionRobotList");

@@ -132,10 +132,10 @@ public class ServerTests : GameTest
 	public void N7_ACouponUserIsIssuedButAnUnknownCouponIsRefused()
 	{
 		List<string> got = new List<string>();
-		Http.CouponUserIssue_DAY7("com.solrofen.irobo", (j, ok) => got.Add("user " + ok));
+		Http.CouponUserIssue_DAY7("com.example.game", (j, ok) => got.Add("user " + ok));
 		Run("wait 0.1");
 		string user = csPlayerSecure.GetInstance().GetString("CouponUserId");
-		Http.CheckCouponDAY7(user, "com.solrofen.irobo", "FREE7DAY", (j, ok) => got.Add("coupon " + ok));
+		Http.CheckCouponDAY7(user, "com.example.game", "FREE7DAY", (j, ok) => got.Add("coupon " + ok));
 		Run("wait 0.1");
 
 		Assert.Matches("^[0-9a-f]{32}$", user);

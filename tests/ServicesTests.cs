@@ -25,25 +25,37 @@ public class ServicesTests : GameTest
 		Assert.Equal(new[] { "UnityAdsEnd" }, listener.tags);
 	}
 
-	[Fact]
-	public void A2_PurchasedGemPackGrantsItsBonus()
-	{
-		// Purchases are made in the shop, which is open when the product is granted.
-		Run("scene ScenePlay", "wait 1", "press csPlayGameController.ButtonActionShop 1", "press csInappItemController.InappItemReward quaretra_inapp_3000_bonus");
+	static int Gem { get { return csCashItemInfoManager.GetInstance().GetItemCountCash(csCashItemInfoManager.CashStateType.CashStateType_GEM); } }
 
+	/// <summary>Buys the 60-Soline pack (first-purchase bonus) with the Soline tab's buy button.</summary>
+	static void BuyGemPack()
+	{
+		Run("scene ScenePlay", "wait 1", "press csPlayGameController.ButtonActionShop 1", "press csShopSoline.ButtonActionBuy quaretra_inapp_3000_bonus", "wait 0.5");
+	}
+
+	[Fact]
+	public void A2_PaidAndVerifiedGemPackIsGrantedOnce()
+	{
+		StorePays();
+		BuyGemPack();
+
+		Assert.Equal(20 + 60, Gem);
 		Assert.Equal("Y", PlayerPrefs.GetString("Soline_Bonus_State_4"));
+		Assert.False(((csShopSoline)Start.Find("csShopSoline")).mBonusObj[4].activeSelf);
+		Assert.Contains("CheckPurchaseAdBrix ANDROID:quaretra_inapp_3000_bonus", PlayerLoop.Log);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	[Fact]
 	public void A3_RefusedVerificationConsumesAndGrantsNothing()
 	{
-		PlayerLoop.Create("InappVerify", "csBecomeInappVerifyDelegater");
-		Run("press csBecomeInappVerifyDelegater.VerifyBecomeAndroid {} quaretra_inapp_3000_bonus",
-			"press csBecomeInappVerifyDelegater.VerifyBecomeIOS receipt quaretra_inapp_3000_bonus");
+		StorePays(false);
+		BuyGemPack();
+		Run("press csBecomeInappVerifyDelegater.VerifyBecomeIOS receipt quaretra_inapp_3000_bonus", "wait 0.5");
 
 		Assert.Contains(PlayerLoop.Log, l => l.StartsWith("resultAND:") && l.Contains("20001"));
 		Assert.DoesNotContain(PlayerLoop.Log, l => l.StartsWith("_itemKey:"));
+		Assert.Equal(20, Gem);
 		Assert.Equal("", PlayerPrefs.GetString("Soline_Bonus_State_4"));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
@@ -52,7 +64,7 @@ public class ServicesTests : GameTest
 	public void A4_OfferwallStartsAndStoresTheCpiState()
 	{
 		csSolrofenOfferwallManager offerwall = csSolrofenOfferwallManager.GetInstance();
-		offerwall.CheckCPIState("com.solrofen.irobo", "1");
+		offerwall.CheckCPIState("com.example.game", "1");
 		offerwall.CheckPurchaseAdBrix("quaretra_inapp_3000");
 		Run("wait 3.5");
 

@@ -397,8 +397,9 @@ public class ShopTests : PopupSceneTest
 	[Fact]
 	public void CctvOfferIsNotMadeInADungeonOrWhenBought()
 	{
-		Play("ShopDevice_1", "Y");
-		Run("press csPlayGameController.ButtonActionCCTV");
+		Play();
+		MailDevice("1");
+		Run("key Escape", "press csPlayGameController.ButtonActionCCTV");
 		Assert.False(Find<csPopupController>().mNoticeObj.activeSelf);
 
 		PlayerPrefs.SetString("DungeonState", "Y");
@@ -426,17 +427,27 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P58_AreaRewardsMailEachOpenedMapOnce()
+	public void P58_AreaPackMailsEachOpenedMapOnce()
 	{
-		Play("AreaRewardState", "Y", "MapOpenState_02", "Y", "AreaReward_Map01", "Y", "MapOpenMsgState", "Y", "MapOpenNameKey", "Text517");
+		Play();
+		StorePays();
+		Run("press csPlayGameController.ButtonActionShop 0", "press csShopPackage.ButtonActionBuy quaretra_package_area", "wait 0.1");
+		Assert.Equal("Y", Save("AreaReward_Map01"));
+		Assert.True(Find<csShopPackage>().mSoldOutObj[10].activeSelf);
+		Run("wait 1.5", "press csShopAreaReward.ButtonActionOk", "press csShopController.ButtonActionClose");
+
+		// Ten ounces open the next map; the next map entry shows its reward before the map-open message.
+		csGameInfoController.GetGameInfoController().SetCurrentOunce(10, true);
+		Run("press csMapObjController.MainUiOn");
 		csShopAreaReward area = Find<csShopAreaReward>();
+		Assert.Null(SystemText());
 		Assert.Equal("N", Save("AreaRewardState"));
 		Assert.Equal("Y", Save("AreaReward_Map02"));
 		Assert.True(area.mStampList[1].activeSelf);
 		Assert.False(area.mStampList[2].activeSelf);
 		List<Dictionary<string, string>> mails = ServerMails();
-		Assert.Contains(mails, mail => mail["Type"] == "Gold" && mail["Count"] == "100000");
-		Assert.Contains(mails, mail => mail["Type"] == "Soline" && mail["Count"] == "70");
+		Assert.Single(mails, mail => mail["Type"] == "Energy" && mail["Count"] == "200");
+		Assert.Single(mails, mail => mail["Type"] == "Gold" && mail["Count"] == "100000");
 
 		// OK works once the new stamp is down.
 		Run("press csShopAreaReward.ButtonActionOk");

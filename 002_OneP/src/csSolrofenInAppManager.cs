@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// In-app purchase manager. A purchase reaches the player only once its receipt is verified
-/// (csBecomeInappVerifyDelegater); then its contents are granted by csInappItemController.
+/// (csBecomeInappVerifyDelegater), which consumes it in the store; the store's report of the consume
+/// grants its contents through csInappItemController.
 /// </summary>
 public class csSolrofenInAppManager
 {
@@ -18,6 +19,23 @@ public class csSolrofenInAppManager
 	}
 
 	csBecomeInappVerifyDelegater mVerify;
+
+	csSolrofenInAppManager()
+	{
+		AndroidInAppPurchaseManager.Client.ActionProductConsumed += OnProductConsumed;
+	}
+
+	/// <summary>
+	/// A product the store consumed is granted, then reported to AdBrix.
+	/// </summary>
+	void OnProductConsumed(string _itemKey, bool _isConsumed)
+	{
+		if (_isConsumed)
+		{
+			csInappItemController.GetController().InappItemReward(_itemKey);
+			csSolrofenOfferwallManager.GetInstance().CheckPurchaseAdBrix(_itemKey);
+		}
+	}
 
 	/// <summary>
 	/// Buys a product from the store; the receipt of a paid purchase goes to the billing server.

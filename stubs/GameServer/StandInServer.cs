@@ -1,7 +1,8 @@
 // Stand-in for the game's HTTP server: the API server, the version/server checks, the time
 // services and the fixed outside hosts that the engine's WWW stand-in sends here. It answers by
 // path only, on 127.0.0.1, and keeps accounts, user data, mail, attendance, events and timed
-// products in one JSON file in the data folder. Purchase verification always refuses.
+// products in one JSON file in the data folder. Purchase verification refuses; TestVerifies is for
+// tests only (off by default; nothing else sets it) and makes it accept.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,6 +32,9 @@ namespace GameServer
 		JsonObject mState;
 
 		public string BaseUrl { get; private set; }
+
+		/// <summary>Test-only: purchase verification accepts every receipt.</summary>
+		public static bool TestVerifies { get; set; }
 
 		public static StandInServer Start(string dataFolder, int port = 0)
 		{
@@ -178,6 +182,8 @@ namespace GameServer
 				case "/game.state/IROBO/state.json":
 					return Status("1").ToJsonString(JsonOptions);
 				case "/PurchaseVerification":
+					if (TestVerifies)
+						return "{\"Item\":[{\"msgcode\":\"10000\",\"msg\":\"purchase verified\"}]}";
 					return "{\"Item\":[{\"msgcode\":\"20001\",\"msg\":\"purchase not verified\"}]}";
 				case "/mapi/ios/iosversionmgr.php":
 					contentType = "application/xml";
