@@ -36,6 +36,8 @@ public class IntroTests : GameTest
 
 		Run("press csLanguageController.Listener Logo");
 		Assert.Equal("SceneIntro", PlayerLoop.SceneName);
+		// The offerwall and analytics manager the logo started lives on.
+		Assert.NotNull(Start.Find("csSolrofenOfferwallManager"));
 	}
 
 	[Fact]

@@ -28,6 +28,7 @@ public class csLanguageController : csEventListener
         Application.targetFrameRate = 60;
 
         csSolrofenAccountManager.GetInstance();
+        csSolrofenOfferwallManager.GetInstance();
 
     }
 
