@@ -315,10 +315,10 @@ public class MapMailTests : PopupSceneTest
 		rows = MailRows();
 		Assert.Equal("Robot", rows.Single().mMailInfo["Type"]);
 
-		// A mail marked read on the server can be thrown away from its row.
-		csSolrofenHttpManager.GetInstance().ReadMail((result, status) => { }, rows[0].mMailInfo["MailNo"]);
+		// A mail opened and closed is read, on the server too, and can be thrown away from its row.
+		rows[0].ButtonActionRead();
 		Run("press csMailPopupController.ButtonActionClose");
-		rows = OpenMail();
+		Assert.Equal("Y", ServerMails().Single()["Read"]);
 		rows[0].ButtonActionDelete();
 		Run("wait 2");
 		Assert.Empty(MailRows());

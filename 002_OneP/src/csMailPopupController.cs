@@ -146,6 +146,8 @@ public class csMailPopupController : csPopupBase {
         mTitle.text = LO.UILabelString(csStringUtill.DecodeEncodedNonAsciiCharacters(_info["Title"]));
 		mBody.text = LO.UILabelString(csStringUtill.DecodeEncodedNonAsciiCharacters(_info["Body"]).Replace("<br>", "\n"));
         mReadMailNo = _info["MailNo"];
+        _info["Read"] = "Y";
+        csSolrofenHttpManager.GetInstance().ReadMail(delegate (JSONObject _json, csSolrofenHttpManager.ResponseStatus _status) { }, mReadMailNo);
         mCount.text = "x" + _info["Count"];
         mItemBg.sprite = csSpriteController.GetSpriteController().GetUiSpriteByName(GradeImage(_info["Grade"]));
     }
