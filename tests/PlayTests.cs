@@ -679,12 +679,12 @@ public class PlayTests : GameTest
 		Assert.False(Timer.EnergyZoneMapState());
 	}
 
-	/// <summary>A trial device mail: the CCTV for 30 minutes on the clock, robot 24 for a day on the server.</summary>
+	/// <summary>A trial device mail: rail speed for 15 minutes and the CCTV for 30 on the clock, robot 24 for a day on the server.</summary>
 	[Fact]
 	public void TrialDevicesRunOutOnTheirClocks()
 	{
 		OnTheField();
-		foreach (string[] trial in new[] { new[] { "1", "1" }, new[] { "2", "24" } })
+		foreach (string[] trial in new[] { new[] { "0", "1" }, new[] { "1", "1" }, new[] { "2", "24" } })
 		{
 			Dictionary<string, string> mail = new Dictionary<string, string>() { { "Type", "Machine" }, { "Bonus", "N" }, { "Key", trial[0] },
 				{ "Count", "1" }, { "Grade", "A" }, { "Type2", trial[1] } };
@@ -693,7 +693,11 @@ public class PlayTests : GameTest
 		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonActionMail", "wait 1", "press csMailPopupController.ButtonActionAllRead", "wait 1");
 
 		Assert.Equal("Y", Save.GetString("ShopDevice_1_TimeState"));
+		// The CCTV check on a breakdown reads this switch.
+		Assert.Equal("Y", Save.GetString("ShopDevice_1"));
 		Assert.Equal("Ui_CCTV", Play.mCctvImage.sprite.name);
+		Run("press csUiRightController.ButtonActionRailSpeedUp", "press csUiRightController.ButtonActionRailSpeedUp");
+		Assert.Equal("x6", Play.mUiRightController.mRailSpeedText.text);
 		Assert.Equal("Y", Save.GetString("ShopDevice_2"));
 		Assert.Contains(Play.mBottomRobotListController.GetItemList(), r => r.GetComponent<csBottomRobotList>().mRobotKey == "Robo_24");
 
@@ -701,6 +705,7 @@ public class PlayTests : GameTest
 		WaitLong(1810);
 		Assert.Equal("N", Save.GetString("ShopDevice_1"));
 		Assert.Equal("N", Save.GetString("ShopDevice_1_TimeState"));
+		Assert.Equal("x2", Play.mUiRightController.mRailSpeedText.text);
 		Assert.NotNull(csGameInfoController.GetGameInfoController().GetRobotInfo("Robo_24"));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}

@@ -638,10 +638,11 @@ public class csTimerCheckedUtill : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Restarts the local timer from zero and saves it, so a restart resumes from here.
+	/// Switches the device on and restarts the local timer from zero and saves it, so a restart resumes from here.
 	/// </summary>
 	public void ShopDeviceStart( int _index )
 	{
+		csPlayerSecure.GetInstance().SetString("ShopDevice_" + _index, "Y", csDataReadWriteManager.FlushState.FlushState_Default);
 		if( _index == 0)
 		{
 			this.mShopDevice_0_IngTIme = 0;
