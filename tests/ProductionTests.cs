@@ -240,6 +240,24 @@ public class ProductionTests : GameTest
 		Assert.Equal("A", Info.GetRobotInfo("Robo_15", "Grade"));
 	}
 
+	[Fact]
+	public void P15_CollectedRobotBlueprintUnlocksItsRobotForCraftingAndTheDraw()
+	{
+		Collect(2, "ProductBluePrintState", "Complete", "ProductBluePrintKey", "Robo_07", "ProductBluePrintType", "Robot",
+			"ProductRobotNorPer", "Per_100", "ProductRobotRarePer", "Per_0", "ProductRobotUniPer", "Per_0");
+		Run("press csPopupProduceDone.ButtonActionClose");
+		OpenCraft(0);
+		Run("press csPopupMakeItem.ButtonActionRobotList");
+		Assert.False(((csOperateRobotList)Start.Find("csOperateRobotList")).mLockObjList[4].activeSelf);
+
+		// Robo_07 (grade C) now joins the grade-C draw.
+		PlayerPrefs.SetString("ProduceSelectIndex", "0");
+		Run("press csPlayGameController.ButtonActionShowProduct");
+		for (int i = 0; i < 20; i++) Run("press csPopupProduce.ButtonActionComplete");
+		Assert.NotEqual("0", Info.GetRobotInfo("Robo_07", "Count"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
 	[Theory]
 	[InlineData(1, "Gear", "ProductGearState", "ProductGearKey", "Gear_02")]
 	[InlineData(2, "Blueprint", "ProductBluePrintState", "ProductBluePrintKey", "Robo_04")]
