@@ -485,6 +485,21 @@ public class ProductionTests : GameTest
 		Assert.Equal(0, Info.GetMaterialCount("Mat_C_02"));
 	}
 
+	[Fact]
+	public void P19_GradeAMaterialShortageAfterAGoldShortageSaysMaterials()
+	{
+		Play();
+		SetGold(999);
+		OpenCraft(0);
+		Run("press csPopupMakeItem.ButtonActionOperate");
+		Assert.Equal(Label("Text1265"), SystemText);
+
+		// Iron A needs 10 Iron B, of which there are none; 999 gold covers its 300.
+		OpenCraft(3);
+		Run("press csOperateMatPopup.ButtonActionGradeA", "press csPopupMakeItem.ButtonActionOperate");
+		Assert.Equal(Label("Text1383"), SystemText);
+	}
+
 	/// <summary>A swipe over a carousel: the touch lands, its event trigger reports TouchBegan, the finger moves by _dx.</summary>
 	static void Swipe(string _target, float _dx)
 	{

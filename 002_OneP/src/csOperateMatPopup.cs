@@ -55,6 +55,7 @@ public class csOperateMatPopup : MonoBehaviour
     }
 
     mSelectIndex = mBaseController.mCurrentIndex.ToString();
+    mBaseController.mShortageGold = false;
 
     if (mIsEnergy == true)
     {
@@ -87,6 +88,7 @@ public class csOperateMatPopup : MonoBehaviour
       else
       {
         mMaxProduceCount = 0;
+        mBaseController.mShortageGold = true;
       }
 
       // The amount is capped at 999 whatever the owned quantities allow.
@@ -218,6 +220,7 @@ public class csOperateMatPopup : MonoBehaviour
         else
         {
           mBaseController.mBaseMatSetState = false;
+          mBaseController.mShortageGold = true;
         }
       }
 
