@@ -1358,7 +1358,8 @@ public class csPopupProduce : csPopupBase
 		{
 			string aGrade		= csGameInfoController.GetGameInfoController().BluePrintGrade( aKey );
 			// The grade is inserted after "Robo": "Robo_07" with grade B becomes "Robo_B_07", the
-			// key the robot list and the draw read as unlocked. The saved record keeps the key without the grade.
+			// key the robot list and the draw read as unlocked. The saved record keeps the key
+			// without the grade.
 			string aResultKey	= aKey.Insert( 4, "_" + aGrade );
 			csPlayerSecure.GetInstance().SetString( "Produce_Robot_" + aResultKey, "Y", csDataReadWriteManager.FlushState.FlushState_Default );
 

@@ -638,7 +638,8 @@ public class csTimerCheckedUtill : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Switches the device on and restarts the local timer from zero and saves it, so a restart resumes from here.
+	/// Switches the device on (its ShopDevice_ key "Y") and restarts the local timer from zero and
+	/// saves it, so a restart resumes from here.
 	/// </summary>
 	public void ShopDeviceStart( int _index )
 	{
