@@ -240,6 +240,24 @@ public class ProductionTests : GameTest
 		Assert.Equal("A", Info.GetRobotInfo("Robo_15", "Grade"));
 	}
 
+	[Fact]
+	public void P15_CollectedRobotBlueprintUnlocksItsRobotForCraftingAndTheDraw()
+	{
+		Collect(2, "ProductBluePrintState", "Complete", "ProductBluePrintKey", "Robo_07", "ProductBluePrintType", "Robot",
+			"ProductRobotNorPer", "Per_100", "ProductRobotRarePer", "Per_0", "ProductRobotUniPer", "Per_0");
+		Run("press csPopupProduceDone.ButtonActionClose");
+		OpenCraft(0);
+		Run("press csPopupMakeItem.ButtonActionRobotList");
+		Assert.False(((csOperateRobotList)Start.Find("csOperateRobotList")).mLockObjList[4].activeSelf);
+
+		// Robo_07 (grade C) now joins the grade-C draw.
+		PlayerPrefs.SetString("ProduceSelectIndex", "0");
+		Run("press csPlayGameController.ButtonActionShowProduct");
+		for (int i = 0; i < 20; i++) Run("press csPopupProduce.ButtonActionComplete");
+		Assert.NotEqual("0", Info.GetRobotInfo("Robo_07", "Count"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
 	[Theory]
 	[InlineData(1, "Gear", "ProductGearState", "ProductGearKey", "Gear_02")]
 	[InlineData(2, "Blueprint", "ProductBluePrintState", "ProductBluePrintKey", "Robo_04")]
@@ -465,6 +483,21 @@ public class ProductionTests : GameTest
 		Assert.Equal("Count_2", PlayerPrefs.GetString("ProductMaterialCount"));
 		Assert.Equal(20, Info.GetMaterialCount("Mat_C_01"));
 		Assert.Equal(0, Info.GetMaterialCount("Mat_C_02"));
+	}
+
+	[Fact]
+	public void P19_GradeAMaterialShortageAfterAGoldShortageSaysMaterials()
+	{
+		Play();
+		SetGold(999);
+		OpenCraft(0);
+		Run("press csPopupMakeItem.ButtonActionOperate");
+		Assert.Equal(Label("Text1265"), SystemText);
+
+		// Iron A needs 10 Iron B, of which there are none; 999 gold covers its 300.
+		OpenCraft(3);
+		Run("press csOperateMatPopup.ButtonActionGradeA", "press csPopupMakeItem.ButtonActionOperate");
+		Assert.Equal(Label("Text1383"), SystemText);
 	}
 
 	/// <summary>A swipe over a carousel: the touch lands, its event trigger reports TouchBegan, the finger moves by _dx.</summary>
