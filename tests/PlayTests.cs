@@ -720,12 +720,11 @@ public class PlayTests : GameTest
 	{
 		LogIn();
 		OpenPlay();
-		Save.SetString("ShopDeviceServerState", "Y");
-		Save.SetString("ShopDevice_2", "Y");
-		Timer.ShopDeviceServerStart(2);
+		// The operator's mail gives robot 24 for a term of 0 hours: the server's term has ended at once.
+		MailDevice("2", "0");
+		Assert.Equal("Y", Save.GetString("ShopDevice_2"));
 		Assert.NotNull(csGameInfoController.GetGameInfoController().GetRobotInfo("Robo_24"));
 
-		// The server has no running term for it.
 		Run("scene ScenePlay", "wait 0.5");
 		Assert.Equal("N", Save.GetString("ShopDevice_2"));
 		Assert.Null(csGameInfoController.GetGameInfoController().GetRobotInfo("Robo_24"));
