@@ -477,6 +477,8 @@ public class PlayTests : GameTest
 
 		Transform effect = csEffectCreateController.GetEffectController().mFieldTransform.Cast<Transform>().Single(t => t.name == "FX_idle_Regen");
 		Assert.Equal(Vector3.one, effect.localScale);
+		// The effect's prefab is missing: its failed load is logged, and a blank object stands in.
+		Assert.Contains("The prefab Resources/FX_C/FX_idle_Regen could not be loaded.", PlayerLoop.Log);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 

@@ -17,14 +17,15 @@ public class csGameObjectManager
     }
 
     /// <summary>
-    /// A new instance of Resources/<folder>/<prefabName>, or a blank object of that name when the
-    /// prefab is missing.
+    /// A new instance of Resources/<folder>/<prefabName>. A missing prefab is logged as the error a
+    /// failed load gives, and a blank object of that name stands in so that the caller goes on.
     /// </summary>
     public GameObject GetGameObjectFromPrefabString(string _prefabName, string _folder)
     {
         GameObject tPrefab = Resources.Load<GameObject>(_folder + "/" + _prefabName);
         if (tPrefab == null)
         {
+            Debug.LogError("The prefab Resources/" + _folder + "/" + _prefabName + " could not be loaded.");
             return new GameObject(_prefabName);
         }
         return (GameObject)Object.Instantiate(tPrefab);

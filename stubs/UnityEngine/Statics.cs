@@ -110,7 +110,8 @@ namespace UnityEngine
 			if (echo) Console.Error.WriteLine(text);
 		}
 		public static void LogWarning(object message) { Log(message); }
-		public static void LogError(object message) { Log(message); }
+		/// <summary>An error is also written to standard error, as Unity's console shows it.</summary>
+		public static void LogError(object message) { Log(message); if (!echo) Console.Error.WriteLine("Error: " + message); }
 	}
 
 	/// <summary>Kept in PlayerPrefs.json under Application.persistentDataPath.</summary>
