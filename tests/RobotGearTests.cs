@@ -269,11 +269,17 @@ public class RobotGearTests : GameTest
 	public void P26_ReinforceAddsALevelForGold()
 	{
 		Play();
+		// A robot level-up first (300 gold), whose result closes with no next level-up to offer.
+		SetRobot("Robo_01", "Count", "2");
+		Manager();
+		Run("press csPopupRobotInfoManager.ButtonActionUpgrade");
+		LevelUp();
+		Run("press csPopupRobotGearManager.ButtonActionClose", "press csPopupRobotGearManager.ButtonActionClose");
 
 		csPopupRobotGearManager manager = Reinforce("2");
 
 		Assert.Equal("1", Info.GetGearInfo("2", "Level"));
-		Assert.Equal(2900, Gold);
+		Assert.Equal(2600, Gold);
 		Assert.Null(Tuning());
 		Assert.True(manager.mRobotInfoMgr.mTuningPopup.mUpgradeDone.activeInHierarchy);
 		Assert.Equal(Label("Text393"), manager.mRobotInfoMgr.mTuningPopup.mUpTitle.text);

@@ -504,6 +504,9 @@ public class csPopupRobotUpgrade : csEventListener
 		// When mShow is false, the done popup refreshes the gear tuning popup's selection instead.
 		if (mShow)
 		{
+			// The level-up popup hid itself for the result: it is shown again only by ShowPopup, so a
+			// later gear reinforce's result takes the gear branch.
+			mShow = false;
 			if (mNextUpgradeState)
 			{
 				// The popup reopens only when the copies allowed a next upgrade, and it is rebuilt
