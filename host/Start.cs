@@ -6,6 +6,7 @@
 // It also starts the stand-in game server on a loopback port and points the game's settings at it.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -19,20 +20,32 @@ public static class Start
 {
 	public const string FirstScene = "SceneLogo";
 
+	// Every scene holds a canvas and a camera that fit the screen (H-1). The battery check (H-2) sits in the
+	// scenes the player plays in, the field and the story, whose progress its exit saves first.
+	static readonly string[] SceneCanvas = { "Canvas", "CanvasScaler", "csCanvasResolution" };
+	static readonly string[] SceneCamera = { "Main Camera", "Camera", "csCameraResolution" };
+	static readonly string[] Battery = { "BatteryCheck", "csBatteryCheckController" };
+
+	/// <summary>The play scene: its camera is the one the camera controller moves; then the field's controllers.</summary>
+	static readonly string[][] Play = { SceneCanvas, new[] { "Main Camera", "Camera", "csCameraController", "csCameraResolution" }, Battery,
+		new[] { "PlayGameController", "csPlayGameController", "csJunkController", "csRobotController", "csDeviceController",
+			"csTurretController", "csEffectCreateController", "csRobotSkillController", "csNewIconController", "csInappItemController",
+			"csMailController", "csUnityAdsController", "csUpdateController" } };
+
 	/// <summary>Scene name → its root objects: the object's name, then its components and `field = value` lines.</summary>
 	public static readonly Dictionary<string, string[][]> Scenes = new Dictionary<string, string[][]>
 	{
-		{ "SceneLogo", new[] { new[] { "LanguageController", "csLanguageController" } } },
-		{ "SceneIntro", new[] { new[] { "IntroTableController", "csIntroTableController" }, new[] { "LoginController", "csLoginController" } } },
-		{ "SceneLoading", new[] { new[] { "LoadingController", "csLoadingController" } } },
-		{ "ScenePlay", new[] { new[] { "PlayGameController", "csPlayGameController", "csJunkController", "csRobotController", "csDeviceController",
-			"csTurretController", "csEffectCreateController", "csRobotSkillController", "csNewIconController", "csInappItemController",
-			"csMailController", "csUnityAdsController", "csUpdateController" } } },
-		{ "SceneStorymode", new[] { new[] { "StorySceneController", "csStorySceneController", "csDialogueMode", "csMonologueMode",
+		{ "SceneLogo", new[] { SceneCanvas, SceneCamera, new[] { "LanguageController", "csLanguageController" } } },
+		{ "SceneIntro", new[] { SceneCanvas, SceneCamera, new[] { "IntroTableController", "csIntroTableController" }, new[] { "LoginController", "csLoginController" } } },
+		{ "SceneLoading", new[] { SceneCanvas, SceneCamera, new[] { "LoadingController", "csLoadingController" } } },
+		{ "ScenePlay", Play },
+		// The main menu's start loads the play scene under this name.
+		{ "ScenePlayGame", Play },
+		{ "SceneStorymode", new[] { SceneCanvas, SceneCamera, Battery, new[] { "StorySceneController", "csStorySceneController", "csDialogueMode", "csMonologueMode",
 			"csMiniTextMode", "csStoryItemPopupMode" } } },
 		// The main-menu scene: nothing in the code loads it, and its name never appears there.
-		{ "SceneMain", new[] { new[] { "MainController", "csMainGameController" } } },
-		{ "SceneTest", new[] { new[] { "TestController", "csTestAdmob", "csTestHttpConnection", "csTestLabelSize", "csTestNguiAnimation", "csTestNumberDigit", "csTestSocial" } } },
+		{ "SceneMain", new[] { SceneCanvas, SceneCamera, new[] { "MainController", "csMainGameController" } } },
+		{ "SceneTest", new[] { SceneCanvas, SceneCamera, new[] { "TestController", "csTestAdmob", "csTestHttpConnection", "csTestLabelSize", "csTestNguiAnimation", "csTestNumberDigit", "csTestSocial" } } },
 	};
 
 	/// <summary>Server hosts the code names as fixed addresses; the stand-in server answers them all.</summary>
@@ -161,6 +174,10 @@ public static class Start
 		Image image = go.GetComponents<Image>().FirstOrDefault();
 		if (text != null && text.text != "") sb.AppendFormat("  {0}: \"{1}\"\n", path, text.text.Replace("\n", "\\n"));
 		if (image != null && image.sprite != null) sb.AppendFormat("  {0}: [{1}]\n", path, image.sprite.name);
+		// How the view fits the screen (cameras, canvases) and effects that play (their particle clock).
+		foreach (Camera camera in go.GetComponents<Camera>()) sb.AppendFormat(CultureInfo.InvariantCulture, "  {0}: (camera, view height {1:0.##})\n", path, camera.orthographicSize);
+		foreach (CanvasScaler scaler in go.GetComponents<CanvasScaler>()) sb.AppendFormat(CultureInfo.InvariantCulture, "  {0}: (canvas, matches {1})\n", path, scaler.matchWidthOrHeight == 1 ? "height" : "width");
+		foreach (ParticleSystem particles in go.GetComponents<ParticleSystem>()) sb.AppendFormat(CultureInfo.InvariantCulture, "  {0}: (particles {1:0.0}s)\n", path, particles.time);
 		foreach (Transform child in go.transform)
 			if (child.gameObject.activeSelf) ShowObject(child.gameObject, path + "/" + child.name, sb);
 	}

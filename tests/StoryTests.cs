@@ -461,6 +461,9 @@ public class MainMenuTests : GameTest
 
 		Run("wait 0.7");
 		Assert.Equal("ScenePlayGame", PlayerLoop.SceneName);
+		// The play scene runs under that name: its first start seeds the player.
+		Assert.NotNull(Start.Find("csPlayGameController"));
+		Assert.Equal("Energy_200", PlayerPrefs.GetString("CurrentEnergy"));
 	}
 
 	[Fact]
@@ -485,11 +488,11 @@ public class RelayRecorder : csEventListener
 	}
 }
 
-/// <summary>The utilities placed in any scene (H-1..H-4), built as a scene holds them.</summary>
+/// <summary>The utilities placed in any scene (H-1..H-4), in the scenes of the start's table.</summary>
 public class SceneUtilityTests : GameTest
 {
-	/// <summary>A canvas matches the height on screens 16:9 or wider, the width on taller ones; the camera's
-	/// view height follows the aspect from 3.6 at 16:9.</summary>
+	/// <summary>In every scene a canvas matches the height on screens 16:9 or wider, the width on taller ones;
+	/// the camera's view height follows the aspect from 3.6 at 16:9.</summary>
 	[Theory]
 	[InlineData(1280, 720, 1f, 3.6f)]
 	[InlineData(1280, 960, 0f, 4.8f)]
@@ -499,12 +502,14 @@ public class SceneUtilityTests : GameTest
 		Screen.height = height;
 		try
 		{
-			GameObject canvas = PlayerLoop.Create("Canvas", "csCanvasResolution");
-			GameObject camera = PlayerLoop.Create("Main Camera", "Camera", "csCameraResolution");
-			Run("wait 0.1");
-
-			Assert.Equal(match, canvas.GetComponent<csCanvasResolution>().mCanvasScaler.matchWidthOrHeight);
-			Assert.Equal(viewSize, camera.GetComponent<Camera>().orthographicSize, 3);
+			foreach (string scene in Start.Scenes.Keys)
+			{
+				Run("scene " + scene, "wait 0.1");
+				csCanvasResolution canvas = Object.FindObjectOfType<csCanvasResolution>();
+				Assert.Same(canvas.GetComponent<UnityEngine.UI.CanvasScaler>(), canvas.mCanvasScaler);
+				Assert.Equal(match, canvas.mCanvasScaler.matchWidthOrHeight);
+				Assert.Equal(viewSize, Object.FindObjectOfType<csCameraResolution>().GetComponent<Camera>().orthographicSize, 3);
+			}
 		}
 		finally
 		{
@@ -519,8 +524,8 @@ public class SceneUtilityTests : GameTest
 	[Fact]
 	public void H2_TheBatteryIsCheckedEveryTenSecondsAndTheExitSavesFirst()
 	{
-		csBatteryCheckController battery = PlayerLoop.Create("BatteryCheck", "csBatteryCheckController").GetComponent<csBatteryCheckController>();
-		Run("wait 10.5");
+		Run("scene SceneStorymode", "wait 10.5");
+		csBatteryCheckController battery = Object.FindObjectOfType<csBatteryCheckController>();
 		Assert.True(battery.IsInvoking("InvokeBatteryCheck"));
 		Assert.False(PlayerLoop.QuitRequested);
 
@@ -531,14 +536,16 @@ public class SceneUtilityTests : GameTest
 		Assert.Contains("Scene1", System.IO.File.ReadAllText(System.IO.Path.Combine(DataPath, "PlayerPrefs.json")));
 	}
 
+	/// <summary>The map popup stops time; the marker effect on the current map plays on.</summary>
 	[Fact]
 	public void H3_ParticlesGoOnWhileTimeStands()
 	{
-		GameObject effect = PlayerLoop.Create("Fx_Story_Fire", "ParticleSystem", "ParticaleAnimator");
-		Time.timeScale = 0f;
-		Run("wait 1");
+		csPlayerSecure.GetInstance().SetString("TutorialState", "Y");
+		csPlayerSecure.GetInstance().SetString("FirstMapEventState", "Y");
+		Run("scene ScenePlay", "wait 0.2", "press csPlayGameController.ButtonActionMap", "wait 1");
 
-		Assert.InRange(effect.GetComponent<ParticleSystem>().time, 0.95f, 1.05f);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.InRange(Object.FindObjectOfType<csMapPopup>().mPostionEff[0].GetComponent<ParticleSystem>().time, 0.95f, 1.05f);
 	}
 
 	[Fact]

@@ -613,8 +613,8 @@ namespace UnityEngine
 						Dictionary<string, string> entry = nested.Where(kv => !char.IsDigit(kv.Key[0])).ToDictionary(kv => kv.Key, kv => kv.Value);
 						foreach (KeyValuePair<string, string> kv in Nested(nested, i + ".")) entry[kv.Key] = kv.Value;
 						string components;
-						items.Add(element == typeof(GameObject) && owner != null && nested.TryGetValue(i.ToString(), out components)
-							? WithComponents(owner, f.Name + i, components, entry, depth)
+						items.Add((element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element)) && owner != null && nested.TryGetValue(i.ToString(), out components)
+							? As(WithComponents(owner, f.Name + i, components, entry, depth), element)
 							: NewValue(element, owner, f.Name + i, entry, depth, true));
 					}
 				}
@@ -635,8 +635,7 @@ namespace UnityEngine
 			if (value != null && owner != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
 			{
 				// A component field named with component types gets a child of its own, not a shared instance.
-				GameObject child = WithComponents(owner, f.Name, value, nested, depth);
-				f.SetValue(target, type == typeof(GameObject) ? (object)child : child.GetComponent(type));
+				f.SetValue(target, As(WithComponents(owner, f.Name, value, nested, depth), type));
 				return;
 			}
 			if (value != null && !IsObjectType(type)) { f.SetValue(target, Convert(value, type)); return; }
@@ -653,6 +652,8 @@ namespace UnityEngine
 				Fill(AddComponent(child, FindType(n), building == null), nested, depth + 1);
 			return child;
 		}
+
+		static object As(GameObject go, Type type) { return type == typeof(GameObject) ? (object)go : go.GetComponent(type); }
 
 		static bool IsObjectType(Type t)
 		{
@@ -680,6 +681,9 @@ namespace UnityEngine
 					if (existing != null) return existing;
 					if (type.IsAbstract || HasSubclass(type)) return null;
 				}
+				// A component the owner's own object holds (a canvas's scaler) is the one the scene pointed at.
+				Component own = fresh || typeof(Transform).IsAssignableFrom(type) ? null : owner.gameObject.components.FirstOrDefault(c => type.IsInstanceOfType(c) && c != owner);
+				if (own != null) return own;
 				if (type.IsAbstract || depth > 6) return null;
 				return Child(owner, name, type, nested, depth);
 			}
