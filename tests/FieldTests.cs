@@ -41,13 +41,12 @@ public class FieldTests : GameTest
 			{ "Equip_1", _gearPid }, { "Equip_2", "N" }, { "Equip_3", "N" }, { "Equip_4", "N" }, { "Equip_5", "N" } }, true);
 	}
 
-	/// <summary>
-	/// Drags the first slot of the bottom robot list (the first ready robot: robots owned before the
-	/// first start come before the seeded Robo_01) up onto the field.
-	/// </summary>
+	/// <summary>Drags the robot's own row of the bottom robot list (on the strip along the screen's bottom) up onto the field.</summary>
 	static csRobotBase Deploy(string _key = "Robo_01")
 	{
-		Run("drag 640 360 640 500");
+		csBottomRobotList row = Play.mBottomRobotListController.GetItemList().Select(r => r.GetComponent<csBottomRobotList>()).First(r => r.mRobotKey == _key);
+		Vector3 from = row.mUiCam.WorldToScreenPoint(row.transform.position);
+		Run("drag " + (int)from.x + " " + (int)from.y + " 640 500");
 		GameObject robot = csRobotController.GetRobotController().GetRobotObjectFromPid(_key);
 		return robot == null ? null : robot.GetComponent<csRobotBase>();
 	}
@@ -172,7 +171,8 @@ public class FieldTests : GameTest
 		OpenField();
 		Assert.Equal("/4", csRobotController.GetRobotController().mRobotMaxBattleCount.text);
 
-		foreach (string key in new[] { "Robo_02", "Robo_07", "Robo_11", "Robo_13" })
+		// Each from its own row, the later rows first.
+		foreach (string key in new[] { "Robo_13", "Robo_11", "Robo_07", "Robo_02" })
 		{
 			Assert.NotNull(Deploy(key));
 		}
@@ -983,7 +983,8 @@ public class FieldTests : GameTest
 		List<GameObject> junk = FieldJunk(3).ToList();
 		int energy = Energy;
 
-		Run("press csUiBottomSkillSlot#3.ButtonActionSkill", "wait 2");
+		Run("press csPlayGameController.ButtonActionFooterButtonChange", "press csPlayGameController.ButtonActionFooterButtonChange",
+			"press csUiBottomSkillSlot#3.ButtonActionSkill", "wait 2");
 
 		Assert.Equal(energy - 2, Energy);
 		Assert.Equal("Y", Save.GetString("Device_24_CoolTimeState"));
@@ -1004,7 +1005,9 @@ public class FieldTests : GameTest
 		Assert.False(robot.mSkill_1_4_Target.activeSelf);
 		int energy = Energy;
 
-		Run("press csUiBottomSkillSlot.ButtonActionSkill");
+		// The footer shows the skill bar after the menu buttons.
+		Run("press csPlayGameController.ButtonActionFooterButtonChange", "press csPlayGameController.ButtonActionFooterButtonChange",
+			"press csUiBottomSkillSlot.ButtonActionSkill");
 		Assert.True(robot.mSkill_1_4_Target.activeSelf);
 		TapRobot(robot);
 

@@ -155,7 +155,9 @@ public class PlayTests : GameTest
 		Assert.Equal(LO.UILabelString("Text1452"), Popups.mNoticeDec.text);
 
 		// Cancel closes the notice and arms the back key again.
-		Run("press csPopupController.ButtonActionNoticeCancel", "key Escape");
+		Run("press csPopupController.ButtonActionNoticeCancel");
+		Assert.DoesNotContain(LO.UILabelString("Text1452"), Run("show"));
+		Run("key Escape");
 		Assert.True(Popups.mNoticeObj.activeSelf);
 		Assert.False(PlayerLoop.QuitRequested);
 
@@ -171,15 +173,19 @@ public class PlayTests : GameTest
 	{
 		OpenPlay();
 
+		// Only the chosen bar shows: the robot list, the menu buttons, then the skill bar.
+		GameObject robots = Play.mBottomRobotListController.gameObject, skills = Play.mBottomSkillController.gameObject;
+		Assert.True(robots.activeInHierarchy);
+		Assert.False(skills.activeInHierarchy);
 		Run("press csPlayGameController.ButtonActionFooterButtonChange");
 		Assert.True(Play.mMenuButtonListObj.activeSelf);
-		Assert.False(Play.mRobotListObj.activeSelf);
+		Assert.False(robots.activeInHierarchy);
 		Run("press csPlayGameController.ButtonActionFooterButtonChange");
-		Assert.True(Play.mSkillButtonListObj.activeSelf);
+		Assert.True(skills.activeInHierarchy);
 		Assert.False(Play.mMenuButtonListObj.activeSelf);
 		Run("press csPlayGameController.ButtonActionFooterButtonChange");
-		Assert.True(Play.mRobotListObj.activeSelf);
-		Assert.False(Play.mSkillButtonListObj.activeSelf);
+		Assert.True(robots.activeInHierarchy);
+		Assert.False(skills.activeInHierarchy);
 		Assert.Equal("Robot", Play.mBottomListState);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
@@ -279,9 +285,11 @@ public class PlayTests : GameTest
 		OpenPlay();
 		MapIntro();
 		Popups.ButtonActionGuideClose();
+		Assert.False(Popups.mGuideImage.gameObject.activeInHierarchy);
 
 		Run("press csPlayGameController.ButtonActionRA");
 		Assert.Equal(LO.UILabelString("Text1492"), Popups.mSystemText.text);
+		Assert.True(Popups.mSystemText.gameObject.activeInHierarchy);
 
 		Run("press csPlayGameController.ButtonActionDayPopup");
 		Assert.True(Play.mDayPopupObj.activeSelf);
@@ -289,9 +297,12 @@ public class PlayTests : GameTest
 		// Story 1-1 is seen on the first start, so the next one is at ounce 2 of map 1.
 		Run("press csPlayGameController.ButtonActionNextStoryIndex");
 		Assert.Equal("NEXTSTORY\n1 - 2 <color=#0CC4E1FF>Ounce</color>", Play.mNextStoryText.text);
-		Assert.True(Play.mNextStoryPopup.activeSelf);
+		Assert.True(Play.mNextStoryText.gameObject.activeInHierarchy);
 		Run("wait 3.1");
 		Assert.False(Play.mNextStoryPopup.activeSelf);
+		// The closed panels' texts are off the screen.
+		Assert.DoesNotContain("NEXTSTORY", Run("show"));
+		Assert.DoesNotContain(LO.UILabelString("Text1492"), Run("show"));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
@@ -844,8 +855,8 @@ public class PlayTests : GameTest
 
 		ReadOn("T_1_9");
 		Assert.Equal(2, Tutorial.mJunkContainer.Count);
-		// The robot is dragged from its slot onto the field.
-		Run("drag 640 360 640 500");
+		// The robot is dragged from its slot, the list's first on the bottom strip, onto the field.
+		Run("drag 136 57 640 500");
 		Assert.Equal("T_1_10", Tutorial.mTutorialIndex);
 		TwoSwings();
 		ReadOn("T_1_13");

@@ -571,7 +571,7 @@ public class ProductionTests : GameTest
 		OpenCraft(3);
 		Run("press csPopupMakeItem.ButtonActionMatInfoPopup 0");
 		csDictionaryInfo card = Craft().mMatInfoPopup;
-		Assert.True(card.gameObject.activeSelf);
+		Assert.True(card.gameObject.activeInHierarchy);
 		Assert.Equal("Iron C", card.mNameText.text);
 		Assert.Equal("x40", card.mCountText.text);
 

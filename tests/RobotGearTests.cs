@@ -133,7 +133,7 @@ public class RobotGearTests : GameTest
 		Assert.Equal("0", Info.GetRobotInfo("Robo_01", "Count"));
 		Assert.Equal(2700, Gold);
 		csPopupRobotUpgrade upgrade = manager.mRobotInfoMgr.mUpgradePopup;
-		Assert.True(upgrade.mDonePopup.activeSelf);
+		Assert.True(upgrade.mDoneTitle.gameObject.activeInHierarchy);
 		Assert.Equal(Label("Text393"), upgrade.mDoneTitle.text);
 		Assert.Equal("1", manager.mRobotInfoMgr.mLevelText.text);
 		Run("press csPopupRobotGearManager.ButtonActionClose");
@@ -281,7 +281,7 @@ public class RobotGearTests : GameTest
 		Assert.Equal("1", Info.GetGearInfo("2", "Level"));
 		Assert.Equal(2600, Gold);
 		Assert.Null(Tuning());
-		Assert.True(manager.mRobotInfoMgr.mTuningPopup.mUpgradeDone.activeInHierarchy);
+		Assert.True(manager.mRobotInfoMgr.mTuningPopup.mUpTitle.gameObject.activeInHierarchy);
 		Assert.Equal(Label("Text393"), manager.mRobotInfoMgr.mTuningPopup.mUpTitle.text);
 
 		// Closing the result offers the next level at once.

@@ -118,6 +118,7 @@ public class StoryTests : GameTest
 		Run("press csDialogueMode.ButtonActionTextBox");
 
 		Assert.False(story.mDialogueMode.mDialogueObj.activeSelf);
+		Assert.DoesNotContain("\"" + story.mDialogueMode.mText.text + "\"", Run("show"));
 		Assert.Equal(next == "house emoticon", story.mHouseEmo_2.activeSelf);
 		Assert.Equal(next == "monologue", story.mMonologeMode.mMonologObj.activeSelf);
 		Assert.Equal(next == "art caption", story.mItemPopupMode.mItemPopup.activeSelf);
@@ -139,6 +140,7 @@ public class StoryTests : GameTest
 
 		Assert.Equal("Robo", PlayerPrefs.GetString("PlayerNickName"));
 		Assert.False(story.mNickNamePopup.activeSelf);
+		Assert.DoesNotContain("Enter a name.", Run("show"));
 		Assert.Equal("Nice to meet you. Come, let us go home.", story.mDialogueMode.mText.text);
 		Assert.True(story.mDialogueMode.mDialogueObj.activeSelf);
 		Assert.Empty(PlayerLoop.Exceptions);
@@ -273,6 +275,7 @@ public class StoryTests : GameTest
 
 		Run("press csStoryItemPopupMode.ButtonActionNext");
 		Assert.False(caption.mItemPopup.activeSelf);
+		Assert.DoesNotContain("Old Core", Run("show"));
 		Assert.Equal("It still works. So do you.", story.mDialogueMode.mText.text);
 
 		// The last caption of episode 1-1 ends the episode.

@@ -1,5 +1,5 @@
 // Stand-in for the infinity scroll view package: a list that makes one row per index from its row
-// prefab (set by the scene content) and has each row reload itself for its index. Nothing scrolls.
+// prefab (set by the scene content), side by side, and has each row reload itself for its index. Nothing scrolls.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,6 +10,8 @@ namespace OneP.InfinityScrollView
 		/// <summary>The row template; its object carries an InfinityBaseItem.</summary>
 		public GameObject prefab;
 		public int itemGenerate;
+		/// <summary>The distance from one row to the next along x (0: every row at the list's place).</summary>
+		public float rowWidth;
 		readonly List<GameObject> items = new List<GameObject>();
 
 		public void ResetList()
@@ -25,7 +27,12 @@ namespace OneP.InfinityScrollView
 				Destroy(items[items.Count - 1]);
 				items.RemoveAt(items.Count - 1);
 			}
-			while (items.Count < count && prefab != null) items.Add((GameObject)Instantiate(prefab, transform));
+			while (items.Count < count && prefab != null)
+			{
+				GameObject row = (GameObject)Instantiate(prefab, transform);
+				row.transform.localPosition = new Vector3(items.Count * rowWidth, 0, 0);
+				items.Add(row);
+			}
 		}
 
 		public void InternalReload()

@@ -553,12 +553,15 @@ namespace UnityEngine
 		{
 			Component owner = target as Component;
 			string typeName = target.GetType().Name;
+			List<(FieldInfo, string)> panels = new List<(FieldInfo, string)>();
 			foreach (FieldInfo f in Fields(target.GetType()))
 			{
 				string value;
 				if (!local.TryGetValue(f.Name, out value)) SceneContent.TryGetValue(typeName + "." + f.Name, out value);
 				Dictionary<string, string> nested = Nested(local, f.Name + ".");
 				foreach (KeyValuePair<string, string> kv in Nested(SceneContent, typeName + "." + f.Name + ".")) nested[kv.Key] = kv.Value;
+				string children;
+				if (nested.TryGetValue("children", out children)) panels.Add((f, children));
 				try
 				{
 					FillField(target, owner, f, value, nested, depth);
@@ -568,7 +571,16 @@ namespace UnityEngine
 					Report(new InvalidOperationException("filling " + typeName + "." + f.Name, e));
 				}
 			}
+			// `panel.children = a b`: the scene kept the objects of the owner's fields a and b inside that panel.
+			foreach ((FieldInfo panel, string names) in panels)
+				foreach (string n in names.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					FieldInfo f = Fields(target.GetType()).FirstOrDefault(x => x.Name == n) ?? throw new ArgumentException("no field " + typeName + "." + n);
+					TransformOf(f.GetValue(target)).SetParent(TransformOf(panel.GetValue(target)), false);
+				}
 		}
+
+		static Transform TransformOf(object o) { return o is GameObject ? ((GameObject)o).transform : ((Component)o).transform; }
 
 		static Dictionary<string, string> Nested(Dictionary<string, string> settings, string prefix)
 		{
@@ -713,6 +725,12 @@ namespace UnityEngine
 			go.transform.SetParent(sibling ? owner.transform.parent : owner.transform, false);
 			if (nested.TryGetValue("active", out value)) go.active = bool.Parse(value);
 			if (nested.TryGetValue("tag", out value)) go.tag = value;
+			// `position = x,y`: where the scene placed it in its parent.
+			if (nested.TryGetValue("position", out value))
+			{
+				float[] p = value.Split(',').Select(v => (float)Convert(v, typeof(float))).ToArray();
+				go.transform.localPosition = new Vector3(p[0], p[1], 0);
+			}
 			if (type == null || typeof(Transform).IsAssignableFrom(type)) return go.transform;
 			Component c = AddComponent(go, type, building == null);
 			Fill(c, nested, depth + 1);
