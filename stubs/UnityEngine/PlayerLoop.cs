@@ -553,12 +553,15 @@ namespace UnityEngine
 		{
 			Component owner = target as Component;
 			string typeName = target.GetType().Name;
+			List<(FieldInfo, string)> panels = new List<(FieldInfo, string)>();
 			foreach (FieldInfo f in Fields(target.GetType()))
 			{
 				string value;
 				if (!local.TryGetValue(f.Name, out value)) SceneContent.TryGetValue(typeName + "." + f.Name, out value);
 				Dictionary<string, string> nested = Nested(local, f.Name + ".");
 				foreach (KeyValuePair<string, string> kv in Nested(SceneContent, typeName + "." + f.Name + ".")) nested[kv.Key] = kv.Value;
+				string children;
+				if (nested.TryGetValue("children", out children)) panels.Add((f, children));
 				try
 				{
 					FillField(target, owner, f, value, nested, depth);
@@ -568,7 +571,16 @@ namespace UnityEngine
 					Report(new InvalidOperationException("filling " + typeName + "." + f.Name, e));
 				}
 			}
+			// `panel.children = a b`: the scene kept the objects of the owner's fields a and b inside that panel.
+			foreach ((FieldInfo panel, string names) in panels)
+				foreach (string n in names.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					FieldInfo f = Fields(target.GetType()).FirstOrDefault(x => x.Name == n) ?? throw new ArgumentException("no field " + typeName + "." + n);
+					TransformOf(f.GetValue(target)).SetParent(TransformOf(panel.GetValue(target)), false);
+				}
 		}
+
+		static Transform TransformOf(object o) { return o is GameObject ? ((GameObject)o).transform : ((Component)o).transform; }
 
 		static Dictionary<string, string> Nested(Dictionary<string, string> settings, string prefix)
 		{
@@ -613,8 +625,8 @@ namespace UnityEngine
 						Dictionary<string, string> entry = nested.Where(kv => !char.IsDigit(kv.Key[0])).ToDictionary(kv => kv.Key, kv => kv.Value);
 						foreach (KeyValuePair<string, string> kv in Nested(nested, i + ".")) entry[kv.Key] = kv.Value;
 						string components;
-						items.Add(element == typeof(GameObject) && owner != null && nested.TryGetValue(i.ToString(), out components)
-							? WithComponents(owner, f.Name + i, components, entry, depth)
+						items.Add((element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element)) && owner != null && nested.TryGetValue(i.ToString(), out components)
+							? As(WithComponents(owner, f.Name + i, components, entry, depth), element)
 							: NewValue(element, owner, f.Name + i, entry, depth, true));
 					}
 				}
@@ -635,8 +647,7 @@ namespace UnityEngine
 			if (value != null && owner != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
 			{
 				// A component field named with component types gets a child of its own, not a shared instance.
-				GameObject child = WithComponents(owner, f.Name, value, nested, depth);
-				f.SetValue(target, type == typeof(GameObject) ? (object)child : child.GetComponent(type));
+				f.SetValue(target, As(WithComponents(owner, f.Name, value, nested, depth), type));
 				return;
 			}
 			if (value != null && !IsObjectType(type)) { f.SetValue(target, Convert(value, type)); return; }
@@ -653,6 +664,8 @@ namespace UnityEngine
 				Fill(AddComponent(child, FindType(n), building == null), nested, depth + 1);
 			return child;
 		}
+
+		static object As(GameObject go, Type type) { return type == typeof(GameObject) ? (object)go : go.GetComponent(type); }
 
 		static bool IsObjectType(Type t)
 		{
@@ -680,6 +693,9 @@ namespace UnityEngine
 					if (existing != null) return existing;
 					if (type.IsAbstract || HasSubclass(type)) return null;
 				}
+				// A component the owner's own object holds (a canvas's scaler) is the one the scene pointed at.
+				Component own = fresh || typeof(Transform).IsAssignableFrom(type) ? null : owner.gameObject.components.FirstOrDefault(c => type.IsInstanceOfType(c) && c != owner);
+				if (own != null) return own;
 				if (type.IsAbstract || depth > 6) return null;
 				return Child(owner, name, type, nested, depth);
 			}
@@ -709,6 +725,12 @@ namespace UnityEngine
 			go.transform.SetParent(sibling ? owner.transform.parent : owner.transform, false);
 			if (nested.TryGetValue("active", out value)) go.active = bool.Parse(value);
 			if (nested.TryGetValue("tag", out value)) go.tag = value;
+			// `position = x,y`: where the scene placed it in its parent.
+			if (nested.TryGetValue("position", out value))
+			{
+				float[] p = value.Split(',').Select(v => (float)Convert(v, typeof(float))).ToArray();
+				go.transform.localPosition = new Vector3(p[0], p[1], 0);
+			}
 			if (type == null || typeof(Transform).IsAssignableFrom(type)) return go.transform;
 			Component c = AddComponent(go, type, building == null);
 			Fill(c, nested, depth + 1);
