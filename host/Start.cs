@@ -2,7 +2,7 @@
 // frames on the simulated clock, and takes typed commands (from standard input or a file):
 //   scene NAME | press Class.Method [args] | wait SECONDS | show | prefs | quit
 //   (a button's info argument is written key=value,key=value)
-//   and the input the engine would deliver: tap X Y | drag X1 Y1 X2 Y2 (screen points) | key NAME
+//   and the input the engine would deliver: tap X Y | drag X1 Y1 X2 Y2 [Class.Method args] (screen points; the method is the touch's event) | key NAME
 // It also starts the stand-in game server on a loopback port and points the game's settings at it.
 using System;
 using System.Collections.Generic;
@@ -98,7 +98,10 @@ public static class Start
 			case "tap": PlayerLoop.Tap(new Vector2(Number(words[1]), Number(words[2]))); PlayerLoop.Frame(); PlayerLoop.Frame(); return "";
 			case "drag":
 				PlayerLoop.Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])));
-				for (int i = 0; i < 7; i++) PlayerLoop.Frame();
+				PlayerLoop.Frame();
+				// The event the scene's trigger under the finger sends as it lands, e.g. csPopupMakeItem.Listener TouchBegan.
+				if (words.Length > 5) Press(words[5], words.Skip(6).ToArray());
+				for (int i = 0; i < 6; i++) PlayerLoop.Frame();
 				return "";
 			case "key": PlayerLoop.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); PlayerLoop.Frame(); return "";
 			case "show": return Show();

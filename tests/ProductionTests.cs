@@ -503,10 +503,7 @@ public class ProductionTests : GameTest
 	/// <summary>A swipe over a carousel: the touch lands, its event trigger reports TouchBegan, the finger moves by _dx.</summary>
 	static void Swipe(string _target, float _dx)
 	{
-		PlayerLoop.Drag(new Vector2(640, 360), new Vector2(640 + _dx, 360));
-		PlayerLoop.Frame();
-		Start.Press(_target + ".Listener", "TouchBegan");
-		for (int i = 0; i < 6; i++) PlayerLoop.Frame();
+		Run("drag 640 360 " + (640 + _dx) + " 360 " + _target + ".Listener TouchBegan");
 	}
 
 	[Fact]
