@@ -41,9 +41,11 @@ namespace GameServer
 			StandInServer server = new StandInServer();
 			Directory.CreateDirectory(dataFolder);
 			server.mStateFile = Path.Combine(dataFolder, "gameserver.json");
-			server.mState = File.Exists(server.mStateFile)
-				? JsonNode.Parse(File.ReadAllText(server.mStateFile)).AsObject()
-				: new JsonObject { ["nextUserId"] = 1000, ["nextMailNo"] = 0, ["users"] = new JsonObject() };
+			server.mState = File.Exists(server.mStateFile) ? JsonNode.Parse(File.ReadAllText(server.mStateFile)).AsObject() : new JsonObject();
+			// A state file begun by hand (e.g. only "server" or "android") gets the rest.
+			server.mState["nextUserId"] ??= 1000;
+			server.mState["nextMailNo"] ??= 0;
+			server.mState["users"] ??= new JsonObject();
 			server.mListener = new TcpListener(IPAddress.Loopback, port);
 			server.mListener.Start();
 			server.BaseUrl = "http://127.0.0.1:" + ((IPEndPoint)server.mListener.LocalEndpoint).Port;
