@@ -116,9 +116,8 @@ namespace MAssist
             GUILayout.EndHorizontal();
 
 
-            // This calls the delegate directly and not Value, so an exception here is not turned
-            // into the missing state.
-            T value = _get();
+            // This reads through Value, so an exception here is turned into the missing state.
+            T value = Value;
             if (value != null)
             {
                 _currentValueStr = value.ToString();
@@ -155,7 +154,7 @@ namespace MAssist
             {
                 // The cast is sound because convertValue only produces values of T's own type.
                 // Change is enabled only after it succeeds.
-                _set((T)_changeValue);
+                Value = (T)_changeValue;
                 if (CloseAction != null)
                 {
                     CloseAction();
