@@ -248,6 +248,7 @@ public class csBottomRobotList : InfinityBaseItem
 
 	public override void Reload (InfinityScrollView infinity, int _index)
 	{
+		CancelInvoke ("RobotRefreshTime");
 		mCurrentIndex = _index;
 		int totalCount = csGameInfoController.GetGameInfoController ().GetRobotCount ();
 		// Indexes at or past the robot count show the empty slot.
