@@ -830,11 +830,16 @@ public class FieldTests : GameTest
 		boss.HitDamage(null, 100000);
 		csDeviceItem drop = (csDeviceItem)Start.Find("csDeviceItem");
 		Assert.NotNull(drop);
+		// A second drop further along stays when the first is tapped.
+		GameObject other = csEffectCreateController.GetEffectController().CreateEffect(drop.transform.position + new Vector3(3, 0, 0), "Fx_Device");
+		other.GetComponent<csDeviceItem>().SettingItem("Device_1_2");
 
 		Vector3 screen = Play.mCameraController.GetComponent<Camera>().WorldToScreenPoint(drop.transform.position);
 		Run("tap " + screen.x + " " + screen.y);
 
 		Assert.True(drop == null);
+		Assert.False(other == null);
+		Assert.Equal("", Save.GetString("Device_1_2"));
 		Assert.Equal("Play", Save.GetString("Device_1_1"));
 		Assert.Equal("Level_1", Save.GetString("Device_1_1_Level"));
 		Assert.True(Play.mPopupController.mDeviceGetObj.activeSelf);

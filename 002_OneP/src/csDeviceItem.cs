@@ -21,7 +21,7 @@ public class csDeviceItem : MonoBehaviour {
     // Update is called once per frame
     void Update () {
 
-        // Every item raycasts on each click, so one tap can collect several items.
+        // Every item raycasts on each click and collects itself only when its own collider is hit.
         if( Input.GetMouseButtonDown(0) )
         {
             var cameraRaycast = csPlayGameController.GetPlayGameController().mCameraController.GetComponent<Camera>();
@@ -46,7 +46,7 @@ public class csDeviceItem : MonoBehaviour {
         {
             RaycastHit getRaycast = _raycastList[i];
             string getTag = getRaycast.collider.tag;
-            if( getTag == "Device" )
+            if( getTag == "Device" && getRaycast.collider.transform.IsChildOf(transform) )
             {
                 // mGetState stops a second collection when several Device colliders are hit in one
                 // click.
