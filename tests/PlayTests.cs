@@ -353,9 +353,27 @@ public class PlayTests : GameTest
 		OpenPlay();
 		MapIntro();
 		Popups.ButtonActionGuideClose();
+		MoveIntoDungeon();
+	}
+
+	static void MoveIntoDungeon()
+	{
 		Run("press csPlayGameController.ButtonActionMap", "press csMapPopup.Listener AnimEnd", "press csMapPopup.ButtonActionTap Dun",
 			"press csMapDungeon.ShowPoup 1", "press csMapDungeon.ButtonActionMoveMap 1");
 		MapIntro();
+	}
+
+	static void BreakDungeonBoss()
+	{
+		Junk.GetJunkList().Single().GetComponent<csJunkBase>().HitDamage(null, 1000000);
+	}
+
+	static void BreakLittles(int _count)
+	{
+		foreach (GameObject little in Junk.GetJunkList().Take(_count).ToList())
+		{
+			little.GetComponent<csJunkBase>().HitDamage(null, 1000000);
+		}
 	}
 
 	[Fact]
@@ -398,6 +416,23 @@ public class PlayTests : GameTest
 		Run("press csPopupController.ButtonActionDungeonFailOk");
 		Assert.Equal("N", Save.GetString("DungeonState"));
 		Assert.Equal("1", Save.GetString("Dun_1_OpenLevel"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void BreaksOfAFailedDungeonDoNotCountInTheNext()
+	{
+		EnterDungeon();
+		BreakDungeonBoss();
+		BreakLittles(3);
+		Run("wait 62", "press csPopupController.ButtonActionDungeonFailOk");
+
+		MoveIntoDungeon();
+		BreakDungeonBoss();
+		BreakLittles(5);
+		Assert.False(Popups.mDungeonClearObj.activeSelf);
+		BreakLittles(3);
+		Assert.True(Popups.mDungeonClearObj.activeSelf);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 

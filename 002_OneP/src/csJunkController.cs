@@ -513,6 +513,7 @@ public class csJunkController : MonoBehaviour {
 	public void DungeonClear () {
 		CancelInvoke ( "DungeonTimeRefresh" );
 		mDungeonTimeValue = 60;
+		mDungeonCount = 0;
 
 		csPlayerSecure.GetInstance().SetString ( "DungeonState", "N", csDataReadWriteManager.FlushState.FlushState_Default );
 
