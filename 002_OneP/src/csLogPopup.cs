@@ -298,6 +298,13 @@ public class csLogPopup : csPopupBase
 				// to open.
 				csMailController.GetMailController().SendLocalMail(__dic,LO.UILabelString("Text1488"),LO.UILabelString("Text1487"));
 			}
+			else if(__message == "Mat")
+			{
+				int __count = int.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Log,__key,"Reward1"));
+				csGameInfoController.GetGameInfoController().AddEtcMaterialInfo("Mat_SS_01",__count);
+
+				csPlayGameController.GetPlayGameController().mPopupController.ShowPopupSystem(LO.UILabelString("Text1487"),3f);
+			}
 			
 			
 			__message = csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Log,__key,"RewardType2");
@@ -339,6 +346,13 @@ public class csLogPopup : csPopupBase
 				csMailController.GetMailController().SendLocalMail(__dic,LO.UILabelString("Text1488"),LO.UILabelString("Text1487"));
 
 				csPlayGameController.GetPlayGameController().mPopupController.ShowPopupSystem(LO.UILabelString("Text1274"),3f);
+			}
+			else if(__message == "Mat")
+			{
+				int __count = int.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Log,__key,"Reward2"));
+				csGameInfoController.GetGameInfoController().AddEtcMaterialInfo("Mat_SS_01",__count);
+
+				csPlayGameController.GetPlayGameController().mPopupController.ShowPopupSystem(LO.UILabelString("Text1487"),3f);
 			}
 			
 			// The level is read back from storage rather than from mSelectLevel. It is raised by
