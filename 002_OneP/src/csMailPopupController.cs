@@ -360,7 +360,12 @@ public class csMailPopupController : csPopupBase {
                 
             } else {
                 Debug.Log("Status == " + status + "----삭제 실패");
+                mAllGetState = false;
+                csPlayGameController.GetPlayGameController().SetLodingState(false);
             }
+        } else {
+            mAllGetState = false;
+            csPlayGameController.GetPlayGameController().SetLodingState(false);
         }
     }
 
