@@ -46,6 +46,7 @@ public class csMapRobotList : InfinityBaseItem
     public override void Reload(InfinityScrollView infinity, int _index)
     {
         base.Reload(infinity, _index);
+        CancelInvoke("RobotRefreshTime");
 
         mCurrentIndex = _index;
 
