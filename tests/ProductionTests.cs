@@ -352,6 +352,21 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
+	public void P16_BonusPickerCoveredWithoutCoresOpensOnceThereAreSome()
+	{
+		Play();
+		OpenCraft(0);
+		Run("press csPopupMakeItem.ButtonActionPlusFirst");
+		Assert.True(Craft().mMaterialPopup.mSelectCover.activeSelf);
+		Run("press csOperateMaterialPopup.ButtonActionClose");
+
+		Info.AddCoreMaterialInfo("Mat_S_01", 5);
+		PickBonus("ButtonActionPlusFirst", "Core", 2);
+		Assert.False(Craft().mMaterialPopup.mSelectCover.activeSelf);
+		Assert.Equal("87.4%", Craft().mGradePerText[0].text);
+	}
+
+	[Fact]
 	public void P16_RobotCraftShortOfMaterialsOffersThemAndShortOfGoldSaysSo()
 	{
 		Play();

@@ -82,6 +82,9 @@ public class csOperateMaterialPopup : MonoBehaviour
     // set init data
     mSelectIndex = 0;
     mSelectMatKey = string.Empty;
+    mSelectMatCount = 0;
+    mGradeAddRare = 0;
+    mGradeAddUni = 0;
     mIsFirst = 0;
 
     // active object
@@ -110,6 +113,10 @@ public class csOperateMaterialPopup : MonoBehaviour
         mCountSlider.maxValue = 0;
 
         mMaterialCountText.text = "0<color=#778493FF>/" + _count.ToString() + "</color>";
+      }
+      else
+      {
+        mSelectCover.SetActive(false);
       }
 
     // set scroll
@@ -244,6 +251,7 @@ public class csOperateMaterialPopup : MonoBehaviour
 
       mPlay = true;
 
+      mSelectCover.SetActive(csGameInfoController.GetGameInfoController().GetCoreMaterialTypeCount() == 0);
       mScrollView.Setup(csGameInfoController.GetGameInfoController().GetCoreMaterialTypeCount());
       mScrollView.InternalReload();
     }
@@ -278,6 +286,7 @@ public class csOperateMaterialPopup : MonoBehaviour
 
       mPlay = true;
 
+      mSelectCover.SetActive(csGameInfoController.GetGameInfoController().GetMaterialTypeCount() == 0);
       mScrollView.Setup(csGameInfoController.GetGameInfoController().GetMaterialTypeCount());
       mScrollView.InternalReload();
     }
