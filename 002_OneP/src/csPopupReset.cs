@@ -41,6 +41,7 @@ public class csPopupReset : csPopupBase {
         mBaseObj.SetActive(true);
         mResultObj.SetActive(false);
         mCloseState = true;
+        mItemOpenCount = 0;
 
         string tempJackpotString = csPlayerSecure.GetInstance().GetString("TotalResetCount");
         // No stored count means no reset has happened yet.
