@@ -5,7 +5,7 @@ public class csSolrofenFacebookManager : MonoBehaviour {
 
     public static csSolrofenFacebookManager GetInstance() {
         if( _instance == null )
-            _instance = new  csSolrofenFacebookManager();
+            _instance = new GameObject("csSolrofenFacebookManager").AddComponent<csSolrofenFacebookManager>();
 
         return _instance;
     }
