@@ -228,6 +228,11 @@ public class MapMailTests : PopupSceneTest
 		Assert.True(story.mEnterLockObj[2].activeSelf);
 		Assert.Empty(PlayerLoop.Exceptions);
 
+		// Closing the list relocks its rows, so another map shows only its own open episodes.
+		Run("press csStoryPopup.ButtonActionClose", "press csStoryPopup.Listener ButtonAction INFO=2");
+		Assert.True(story.mEnterLockObj[1].activeSelf);
+		Run("press csStoryPopup.ButtonActionClose", "press csStoryPopup.Listener ButtonAction INFO=1");
+
 		Run("press csStoryPopup.Listener Enter INFO=2");
 		Run("wait 0.1");
 

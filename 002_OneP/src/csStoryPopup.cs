@@ -231,7 +231,7 @@ public class csStoryPopup : csPopupBase
 		{
 			csSoundDelegater.PlayEffect("Button00");
 			
-			mStoryEnterPopup.SetActive(false);
+			EnterPopupClose();
 		}
 		else
 		{
