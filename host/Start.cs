@@ -20,7 +20,7 @@ public static class Start
 {
 	public const string FirstScene = "SceneLogo";
 
-	// Every scene holds a canvas and a camera that fit the screen (H-1). The battery check (H-2) sits in the
+	// Every scene holds a canvas and a camera that fit the screen. The battery check sits in the
 	// scenes the player plays in, the field and the story, whose progress its exit saves first.
 	static readonly string[] SceneCanvas = { "Canvas", "CanvasScaler", "csCanvasResolution" };
 	static readonly string[] SceneCamera = { "Main Camera", "Camera", "csCameraResolution" };

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The play field (jobs G-1..G-19): robots deployed from the bottom list working the junk the rail
+/// The play field: robots deployed from the bottom list working the junk the rail
 /// brings, their cargo, battery and breakdowns, bosses and ounces, the rail and its machines, the
 /// turret and the devices. Each test opens the play scene for a player past the first-play tutorial.
 /// </summary>
@@ -138,10 +138,10 @@ public class FieldTests : GameTest
 		return Junk.GetJunkList();
 	}
 
-	// ------------------------------------------------------------------ G-1 deploy a robot
+	// ------------------------------------------------------------------ deploy a robot
 
 	[Fact]
-	public void G1_DraggingASlotDeploysTheRobotForItsEnergy()
+	public void DraggingASlotDeploysTheRobotForItsEnergy()
 	{
 		OpenField();
 
@@ -155,7 +155,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G1_WithoutEnoughEnergyTheRobotStaysAndEnergyIsOffered()
+	public void WithoutEnoughEnergyTheRobotStaysAndEnergyIsOffered()
 	{
 		OpenField();
 		Save.SetString("CurrentEnergy", "Energy_4");
@@ -170,7 +170,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G1_EachOpenedMapAllowsOneMoreRobotOnTheField()
+	public void EachOpenedMapAllowsOneMoreRobotOnTheField()
 	{
 		Save.SetString("MapOpenState_02", "Y");
 		foreach (string key in new[] { "Robo_02", "Robo_07", "Robo_11", "Robo_13" })
@@ -192,10 +192,10 @@ public class FieldTests : GameTest
 		Assert.Equal(LO.UILabelString("Text1079"), Play.mPopupController.mSystemText.text);
 	}
 
-	// ------------------------------------------------------------------ G-2 robots work
+	// ------------------------------------------------------------------ robots work
 
 	[Fact]
-	public void G2_RobotWalksToJunkAndBreaksItOnItsAttackEvents()
+	public void RobotWalksToJunkAndBreaksItOnItsAttackEvents()
 	{
 		OpenField();
 		FieldJunk();
@@ -218,7 +218,7 @@ public class FieldTests : GameTest
 	[Theory]
 	[InlineData(false, 10)]
 	[InlineData(true, 13)]
-	public void G2_HitIsThePowerAndThirtyPercentMoreOnACritical(bool _critical, int _damage)
+	public void HitIsThePowerAndThirtyPercentMoreOnACritical(bool _critical, int _damage)
 	{
 		OpenField();
 		FieldJunk();
@@ -235,7 +235,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G2_BufferRobotChargesTheRobotItBuffs()
+	public void BufferRobotChargesTheRobotItBuffs()
 	{
 		Own("Robo_03");
 		OpenField();
@@ -254,7 +254,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G2_TowerRobotAttacksJunkInRangeFromWhereItStands()
+	public void TowerRobotAttacksJunkInRangeFromWhereItStands()
 	{
 		Own("Robo_09", "A");
 		OpenField();
@@ -271,7 +271,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G2_ScavengerPicksUpMaterialLeftOnTheField()
+	public void ScavengerPicksUpMaterialLeftOnTheField()
 	{
 		Own("Robo_22", "A");
 		OpenField();
@@ -290,7 +290,7 @@ public class FieldTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ G-3 cargo and unloading
+	// ------------------------------------------------------------------ cargo and unloading
 
 	/// <summary>Fills the robot's cargo as its kills would (one map material each).</summary>
 	static void Fill(csRobotBase _robot)
@@ -302,7 +302,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G3_TappingAFullRobotsIconUnloadsItIntoStorage()
+	public void TappingAFullRobotsIconUnloadsItIntoStorage()
 	{
 		OpenField();
 		csRobotBase robot = Deploy();
@@ -320,7 +320,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G3_CargoTakesOnlyTheRobotsMaterialsUpToItsCapacity()
+	public void CargoTakesOnlyTheRobotsMaterialsUpToItsCapacity()
 	{
 		OpenField();
 		csRobotBase robot = Deploy();
@@ -341,7 +341,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G3_ReloadedRobotCountsItsCapacityBonusOnce()
+	public void ReloadedRobotCountsItsCapacityBonusOnce()
 	{
 		Own("Robo_02", "C", "Skill_5");
 		OpenField();
@@ -355,7 +355,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G3_WithNoStorageRoomTheLoadIsDropped()
+	public void WithNoStorageRoomTheLoadIsDropped()
 	{
 		// The seed fills the 120 storage places this save allows.
 		Save.SetString("StorageSlotMaxCount", "Count_120");
@@ -371,7 +371,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G3_GoldRobotCarriesGoldFromItsHits()
+	public void GoldRobotCarriesGoldFromItsHits()
 	{
 		Own("Robo_101", "A");
 		OpenField();
@@ -397,10 +397,10 @@ public class FieldTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ G-4 retarget by tap
+	// ------------------------------------------------------------------ retarget by tap
 
 	[Fact]
-	public void G4_DraggingARobotOntoJunkMakesItTheTarget()
+	public void DraggingARobotOntoJunkMakesItTheTarget()
 	{
 		OpenField();
 		FieldJunk(2);
@@ -418,7 +418,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G4_ScavengerSentOntoJunkGoesBackToCollecting()
+	public void ScavengerSentOntoJunkGoesBackToCollecting()
 	{
 		Own("Robo_22", "A");
 		OpenField();
@@ -436,10 +436,10 @@ public class FieldTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ G-5 robot state button
+	// ------------------------------------------------------------------ robot state button
 
 	[Fact]
-	public void G5_StateButtonSendsTheRobotBackToItsSlot()
+	public void StateButtonSendsTheRobotBackToItsSlot()
 	{
 		OpenField();
 		csRobotBase robot = Deploy();
@@ -461,7 +461,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G5_RobotWithoutBatteryComesBackReady()
+	public void RobotWithoutBatteryComesBackReady()
 	{
 		Own("Robo_101", "A");
 		OpenField();
@@ -484,7 +484,7 @@ public class FieldTests : GameTest
 	[InlineData("Robo_05", "A", "None", csRobotSkillController.SkillValueType.BuffAllAtt)]
 	[InlineData("Robo_10", "B", "Skill_1", csRobotSkillController.SkillValueType.HitDamage)]
 	[InlineData("Robo_10", "B", "None", csRobotSkillController.SkillValueType.HitDamage)]
-	public void G5_ReturnedRobotWithdrawsTheSharedValueItAdded(string _key, string _grade, string _skill, csRobotSkillController.SkillValueType _type)
+	public void ReturnedRobotWithdrawsTheSharedValueItAdded(string _key, string _grade, string _skill, csRobotSkillController.SkillValueType _type)
 	{
 		Own(_key, _grade, _skill);
 		OpenField();
@@ -497,7 +497,7 @@ public class FieldTests : GameTest
 		Assert.Equal(0f, csRobotSkillController.GetSkillController().GetSkillValue(_type), 4);
 	}
 
-	// ------------------------------------------------------------------ G-6 return a stopped robot
+	// ------------------------------------------------------------------ return a stopped robot
 
 	/// <summary>Lets the robot run out of battery (it starts working with one second left).</summary>
 	static void RunFlat(csRobotBase _robot)
@@ -508,7 +508,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G6_TappedFlatRobotGoesBackToRecharge()
+	public void TappedFlatRobotGoesBackToRecharge()
 	{
 		OpenField();
 		csRobotBase robot = Deploy();
@@ -524,7 +524,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G6_TappedBackRobotWithdrawsItsSharedSkill()
+	public void TappedBackRobotWithdrawsItsSharedSkill()
 	{
 		Own("Robo_02", "C", "Skill_2");
 		OpenField();
@@ -537,10 +537,10 @@ public class FieldTests : GameTest
 		Assert.Equal(0f, csRobotSkillController.GetSkillController().GetSkillValue(csRobotSkillController.SkillValueType.AllAtt), 4);
 	}
 
-	// ------------------------------------------------------------------ G-7 battery drain
+	// ------------------------------------------------------------------ battery drain
 
 	[Fact]
-	public void G7_WorkingRobotDrainsItsBatteryUntilItSwitchesOff()
+	public void WorkingRobotDrainsItsBatteryUntilItSwitchesOff()
 	{
 		OpenField();
 		csRobotBase robot = Deploy();
@@ -558,10 +558,10 @@ public class FieldTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ G-8 breakdown and CCTV
+	// ------------------------------------------------------------------ breakdown and CCTV
 
 	[Fact]
-	public void G8_UnluckyHitBreaksTheRobotDown()
+	public void UnluckyHitBreaksTheRobotDown()
 	{
 		OpenField();
 		FieldJunk();
@@ -582,7 +582,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G8_CctvCatchesTheBreakdownAndShowsTheRescue()
+	public void CctvCatchesTheBreakdownAndShowsTheRescue()
 	{
 		OpenFieldWithDevice("1");
 		FieldJunk();
@@ -605,7 +605,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G8_CctvSeenFromTheRailDoesNotBlockTheNextRescue()
+	public void CctvSeenFromTheRailDoesNotBlockTheNextRescue()
 	{
 		OpenFieldWithDevice("1");
 		FieldJunk();
@@ -623,10 +623,10 @@ public class FieldTests : GameTest
 		Assert.True(Play.mCctvPopup.gameObject.activeSelf);
 	}
 
-	// ------------------------------------------------------------------ G-9 recharge and repair in the slot
+	// ------------------------------------------------------------------ recharge and repair in the slot
 
 	[Fact]
-	public void G9_RechargedRobotIsReadyAfterATouch()
+	public void RechargedRobotIsReadyAfterATouch()
 	{
 		OpenField();
 		csRobotBase robot = Deploy();
@@ -647,7 +647,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G9_EnergyRechargesARobotAtOnce()
+	public void EnergyRechargesARobotAtOnce()
 	{
 		OpenField();
 		csRobotBase robot = Deploy();
@@ -662,10 +662,10 @@ public class FieldTests : GameTest
 		Assert.NotNull(Deploy());
 	}
 
-	// ------------------------------------------------------------------ G-10 shared skills and buff robots
+	// ------------------------------------------------------------------ shared skills and buff robots
 
 	[Fact]
-	public void G10_Robot10OnTheFieldRaisesEveryHit()
+	public void Robot10OnTheFieldRaisesEveryHit()
 	{
 		Own("Robo_10", "B");
 		OpenField();
@@ -681,7 +681,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G10_Robot05SharesAPartOfItsPower()
+	public void Robot05SharesAPartOfItsPower()
 	{
 		Own("Robo_05", "A");
 		OpenField();
@@ -693,7 +693,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G10_ReloadedRobotCountsItsGearSetOnce()
+	public void ReloadedRobotCountsItsGearSetOnce()
 	{
 		Own("Robo_02", "C", "None", "1");
 		OpenField();
@@ -709,10 +709,10 @@ public class FieldTests : GameTest
 		Assert.Equal(5, typeof(csRobotBase).GetField("mGearRepair", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(robot));
 	}
 
-	// ------------------------------------------------------------------ G-11 junk spawning
+	// ------------------------------------------------------------------ junk spawning
 
 	[Fact]
-	public void G11_RailBringsJunkThatTheTongsLiftOntoTheField()
+	public void RailBringsJunkThatTheTongsLiftOntoTheField()
 	{
 		OpenField();
 
@@ -728,7 +728,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G11_StoppedRailBringsNoJunk()
+	public void StoppedRailBringsNoJunk()
 	{
 		OpenField();
 		Run("wait 3");
@@ -741,7 +741,7 @@ public class FieldTests : GameTest
 		Assert.Equal(count, Junk.mJunkContainer.Count);
 	}
 
-	// ------------------------------------------------------------------ G-12 boss and ounce
+	// ------------------------------------------------------------------ boss and ounce
 
 	/// <summary>Breaks junk on the field one after another (as robots, the turret or machines would).</summary>
 	static void BreakJunk(int _count)
@@ -763,7 +763,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G12_TenthBrokenJunkBringsTheBossWhoseFallRaisesTheOunce()
+	public void TenthBrokenJunkBringsTheBossWhoseFallRaisesTheOunce()
 	{
 		OpenField();
 		BreakJunk(9);
@@ -784,7 +784,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G12_LockedOunceStaysAfterTheBoss()
+	public void LockedOunceStaysAfterTheBoss()
 	{
 		Save.SetString("OunceUpLockState", "Y");
 		OpenField();
@@ -796,7 +796,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G12_BossLeavesAfterSixtySecondsWithoutRaisingTheOunce()
+	public void BossLeavesAfterSixtySecondsWithoutRaisingTheOunce()
 	{
 		OpenField();
 		BreakJunk(10);
@@ -811,10 +811,10 @@ public class FieldTests : GameTest
 		Assert.NotEmpty(Junk.GetJunkList());
 	}
 
-	// ------------------------------------------------------------------ G-13 pick up a device drop
+	// ------------------------------------------------------------------ pick up a device drop
 
 	[Fact]
-	public void G13_TappedDeviceDropGoesIntoPlay()
+	public void TappedDeviceDropGoesIntoPlay()
 	{
 		OpenField();
 		BreakJunk(10);
@@ -847,10 +847,10 @@ public class FieldTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ G-14 ounce controls
+	// ------------------------------------------------------------------ ounce controls
 
 	[Fact]
-	public void G14_OunceButtonsMoveWithinTheReachedOuncesAndLock()
+	public void OunceButtonsMoveWithinTheReachedOuncesAndLock()
 	{
 		OpenField();
 		Info.SetCurrentOunce(3, true);
@@ -868,10 +868,10 @@ public class FieldTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ G-15 rail speed
+	// ------------------------------------------------------------------ rail speed
 
 	[Fact]
-	public void G15_RailSpeedDeviceSpeedsTheRailUp()
+	public void RailSpeedDeviceSpeedsTheRailUp()
 	{
 		OpenFieldWithDevice("0");
 
@@ -887,7 +887,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G15_WithoutTheDeviceTheButtonOpensTheShop()
+	public void WithoutTheDeviceTheButtonOpensTheShop()
 	{
 		OpenField();
 
@@ -898,7 +898,7 @@ public class FieldTests : GameTest
 		Assert.True(Play.mPopupController.mCurrentPopup.GetComponent<csShopController>().mBaseObj[3].activeSelf);
 	}
 
-	// ------------------------------------------------------------------ G-16 rail machines
+	// ------------------------------------------------------------------ rail machines
 
 	/// <summary>A machine saved as switched on (nothing in the game switches one on), at a later start.</summary>
 	static void MachineOn(int _index)
@@ -909,7 +909,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G16_SwitchedOnMachinePaysAndWorksOnPassingJunk()
+	public void SwitchedOnMachinePaysAndWorksOnPassingJunk()
 	{
 		MachineOn(1);
 		csRailMachineItme machine = Play.mRailMachineController.mItemList[0];
@@ -927,7 +927,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G16_MachineWithoutEnergyStopsAndOffersEnergy()
+	public void MachineWithoutEnergyStopsAndOffersEnergy()
 	{
 		OpenField();
 		Save.SetString("CurrentEnergy", "Energy_3");
@@ -939,10 +939,10 @@ public class FieldTests : GameTest
 		Assert.Equal("10", Play.mPopupController.mEnergyText.text);
 	}
 
-	// ------------------------------------------------------------------ G-17 turret
+	// ------------------------------------------------------------------ turret
 
 	[Fact]
-	public void G17_EquippedTurretShootsJunkOnItsOwn()
+	public void EquippedTurretShootsJunkOnItsOwn()
 	{
 		// Nothing in the game writes the equipped turret.
 		Save.SetString("CurrentTurret", "1");
@@ -955,10 +955,10 @@ public class FieldTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ G-18 device passives
+	// ------------------------------------------------------------------ device passives
 
 	[Fact]
-	public void G18_DispatcherSendsAnIdleRobotOut()
+	public void DispatcherSendsAnIdleRobotOut()
 	{
 		Save.SetString("Device_1_2", "Play");
 		OpenField();
@@ -971,7 +971,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G18_PartLevelRaisesItsValue()
+	public void PartLevelRaisesItsValue()
 	{
 		Save.SetString("Device_1_3", "Play");
 		Save.SetString("Device_1_3_Level", "Level_3");
@@ -983,10 +983,10 @@ public class FieldTests : GameTest
 		Assert.Equal(30 + 5, robot.mLoadageValue);
 	}
 
-	// ------------------------------------------------------------------ G-19 device skills
+	// ------------------------------------------------------------------ device skills
 
 	[Fact]
-	public void G19_SatelliteSkillHitsEveryJunkOnTheField()
+	public void SatelliteSkillHitsEveryJunkOnTheField()
 	{
 		Save.SetString("Device_6_4", "Play");
 		OpenField();
@@ -1007,7 +1007,7 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void G19_OverdriveGoesToTheRobotTappedNext()
+	public void OverdriveGoesToTheRobotTappedNext()
 	{
 		Save.SetString("Device_1_4", "Play");
 		OpenField();

@@ -4,8 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The first scenes from the start: logo (T-1..T-3), intro and sign-in (I-2..I-9), loading (L-1).
-/// I-1 (the intro loads the tables) is in TableTests.</summary>
+/// <summary>The first scenes from the start: logo, intro and sign-in, loading.
+/// The intro's loading of the tables is in TableTests.</summary>
 public class IntroTests : GameTest
 {
 	static csLoginController EnterIntro()
@@ -15,7 +15,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void T1_LogoSetsTheScreenAndStartsTheAdsAndAccounts()
+	public void LogoSetsTheScreenAndStartsTheAdsAndAccounts()
 	{
 		Application.targetFrameRate = -1;
 		Screen.sleepTimeout = 0;
@@ -29,7 +29,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void T2_OnlyTheLogoEventLeavesForTheIntro()
+	public void OnlyTheLogoEventLeavesForTheIntro()
 	{
 		Run("press csLanguageController.Listener AnimEnd");
 		Assert.Equal("SceneLogo", PlayerLoop.SceneName);
@@ -41,7 +41,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void T3_AnUnlistedLanguagePicksTheKoreanTable()
+	public void AnUnlistedLanguagePicksTheKoreanTable()
 	{
 		Application.systemLanguage = SystemLanguage.Unknown;
 		LO.SetStaticInfo(null);
@@ -60,7 +60,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void I2_StoredLoginTakesTheSoundSettingsFromTheSave()
+	public void StoredLoginTakesTheSoundSettingsFromTheSave()
 	{
 		csSolrofenAccountManager.GetInstance().SetUserLoginInfo("guest", "device-1");
 		csPlayerSecure.GetInstance().SetString("BgmState", "N");
@@ -76,7 +76,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void I3_SkipPlaysTheSkipAndShowsTheTouchArea()
+	public void SkipPlaysTheSkipAndShowsTheTouchArea()
 	{
 		csLoginController login = EnterIntro();
 		Run("press csLoginController.ButtonActionSkip");
@@ -86,7 +86,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void I3_OfflineTheTouchAreaNeverShows()
+	public void OfflineTheTouchAreaNeverShows()
 	{
 		Application.internetReachability = NetworkReachability.NotReachable;
 		try
@@ -104,7 +104,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void I4_StartWithoutAStoredLoginShowsTheProviders()
+	public void StartWithoutAStoredLoginShowsTheProviders()
 	{
 		csLoginController login = EnterIntro();
 		Run("press csLoginController.ButtonActionStart", "wait 1");
@@ -115,7 +115,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void I4_StartWithAStoredLoginSignsInAgainWithoutTheDaysReward()
+	public void StartWithAStoredLoginSignsInAgainWithoutTheDaysReward()
 	{
 		EnterIntro();
 		Run("press csLoginController.ButtonActoinLoginGuest", "wait 1");
@@ -131,7 +131,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void I5_ProviderSignInKeepsTheProviderLogin()
+	public void ProviderSignInKeepsTheProviderLogin()
 	{
 		EnterIntro();
 		Run("press csLoginController.ButtonActionGooglePlus", "wait 1");
@@ -143,7 +143,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void I6_RefusedLoginKeepsNoSessionAndStaysOnTheIntro()
+	public void RefusedLoginKeepsNoSessionAndStaysOnTheIntro()
 	{
 		csLoginController login = EnterIntro();
 		login.LoginDoneListener("guest", "", "");
@@ -157,7 +157,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void I7_GuestSignInThenTheDailyDataEnterTheLoading()
+	public void GuestSignInThenTheDailyDataEnterTheLoading()
 	{
 		EnterIntro();
 		Run("press csLoginController.ButtonActoinLoginGuest", "wait 1");
@@ -193,7 +193,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void I8_OutdatedAppShowsTheNoticeAndExitOpensTheStore()
+	public void OutdatedAppShowsTheNoticeAndExitOpensTheStore()
 	{
 		csLoginController login = SignInWithServerState("\"android\":\"2\"");
 
@@ -208,7 +208,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void N8_ServerUnderMaintenanceShowsTheNotice()
+	public void ServerUnderMaintenanceShowsTheNotice()
 	{
 		csLoginController login = SignInWithServerState("\"server\":\"0\"");
 
@@ -217,7 +217,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void I9_TestButtonsSwitchTheTutorial()
+	public void TestButtonsSwitchTheTutorial()
 	{
 		EnterIntro();
 		Run("press csLoginController.ButtonActionTestTutorialN");
@@ -228,7 +228,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void L1_FirstRunShowsATipThenThePrologue()
+	public void FirstRunShowsATipThenThePrologue()
 	{
 		Run("scene SceneLoading", "wait 2.9");
 		Assert.Equal("SceneLoading", PlayerLoop.SceneName);
@@ -241,7 +241,7 @@ public class IntroTests : GameTest
 	}
 
 	[Fact]
-	public void L1_AfterThePrologueTheLoadingOpensThePlayScene()
+	public void AfterThePrologueTheLoadingOpensThePlayScene()
 	{
 		csPlayerSecure.GetInstance().SetString("PrologueState", "Y");
 		Run("scene SceneLoading", "wait 3.1");

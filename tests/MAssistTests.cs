@@ -37,7 +37,7 @@ public class MAssistGuiHost : MonoBehaviour
 	}
 }
 
-/// <summary>MAssist (jobs M-1..M-5) on the engine stand-in's GUI, driven through PlayerLoop frames.</summary>
+/// <summary>MAssist on the engine stand-in's GUI, driven through PlayerLoop frames.</summary>
 public class MAssistTests : IDisposable
 {
 	readonly string dataPath = Path.Combine(Path.GetTempPath(), "massist-test-" + Guid.NewGuid().ToString("N"));
@@ -90,7 +90,7 @@ public class MAssistTests : IDisposable
 	}
 
 	[Fact]
-	public void M1_WindowTitleNamesTheObjectAndItsTypeAndXClosesIt()
+	public void WindowTitleNamesTheObjectAndItsTypeAndXClosesIt()
 	{
 		InspectedBehaviour target = new GameObject("Target").AddComponent<InspectedBehaviour>();
 		MInstanceWindow window = MInstanceWindow.ShowWindow(MInstanceItem.CreateWithInstance(target));
@@ -105,7 +105,7 @@ public class MAssistTests : IDisposable
 	}
 
 	[Fact]
-	public void M2_WindowListsPublicMembersAndDragPansThem()
+	public void WindowListsPublicMembersAndDragPansThem()
 	{
 		MInstanceWindow window = MInstanceWindow.ShowWindow(MInstanceItem.CreateWithInstance(new Inspected()));
 		PlayerLoop.Frame();
@@ -126,7 +126,7 @@ public class MAssistTests : IDisposable
 	}
 
 	[Fact]
-	public void M2_TogglesShowPrivateHideInheritedAndHidePublicMembers()
+	public void TogglesShowPrivateHideInheritedAndHidePublicMembers()
 	{
 		MInstanceWindow.ShowWindow(MInstanceItem.CreateWithInstance(new Inspected()));
 		PlayerLoop.Frame();
@@ -151,7 +151,7 @@ public class MAssistTests : IDisposable
 	}
 
 	[Fact]
-	public void M3_ChangeWritesTheTypedValueAndClosesTheEditor()
+	public void ChangeWritesTheTypedValueAndClosesTheEditor()
 	{
 		Inspected target = new Inspected();
 		OpenEditor(target, "count");
@@ -174,7 +174,7 @@ public class MAssistTests : IDisposable
 	[InlineData("label", "hi", true, "hi")]
 	[InlineData("Level", "5", true, 5)]
 	[InlineData("unsupported", "1", false, null)]
-	public void M3_ConvertValueParsesStringIntFloatAndBoolOnly(string member, string text, bool ok, object expected)
+	public void ConvertValueParsesStringIntFloatAndBoolOnly(string member, string text, bool ok, object expected)
 	{
 		MInstanceMemberInfoEditItem item = new MInstanceMemberInfoEditItem(typeof(Inspected).GetMember(member)[0]);
 		object value;
@@ -183,7 +183,7 @@ public class MAssistTests : IDisposable
 	}
 
 	[Fact]
-	public void M3_TextThatDoesNotParseKeepsChangeDisabledAndCancelChangesNothing()
+	public void TextThatDoesNotParseKeepsChangeDisabledAndCancelChangesNothing()
 	{
 		Inspected target = new Inspected();
 		OpenEditor(target, "count");
@@ -201,7 +201,7 @@ public class MAssistTests : IDisposable
 	}
 
 	[Fact]
-	public void M4_DelegateEditorSetsThroughTheSetterAndCloses()
+	public void DelegateEditorSetsThroughTheSetterAndCloses()
 	{
 		int value = 1;
 		bool closed = false;
@@ -219,7 +219,7 @@ public class MAssistTests : IDisposable
 	}
 
 	[Fact]
-	public void M4_ThrowingGetterTurnsThePanelIntoMissingObject()
+	public void ThrowingGetterTurnsThePanelIntoMissingObject()
 	{
 		MInstanceMemberRefEditItem<string> item = new MInstanceMemberRefEditItem<string>(() => throw new InvalidOperationException(), v => { }, "gone");
 		Assert.Null(item.Value);
@@ -229,7 +229,7 @@ public class MAssistTests : IDisposable
 	}
 
 	[Fact]
-	public void M5_LogRowShowsItsPartsReportsAClickAndOpensAWindowOnItsObject()
+	public void LogRowShowsItsPartsReportsAClickAndOpensAWindowOnItsObject()
 	{
 		MAssist.Debug.logCategory = new MLogCategory();
 		MAssist.Debug.logCategory.colors["Net"] = Color.red;

@@ -59,11 +59,11 @@ public abstract class PopupSceneTest : GameTest
 	protected const csCashItemInfoManager.CashStateType GEM = csCashItemInfoManager.CashStateType.CashStateType_GEM;
 }
 
-/// <summary>Map, mining, dungeon, area info, story chooser, menu, mail, attendance, achievements and reset (P-32..P-42).</summary>
+/// <summary>Map, mining, dungeon, area info, story chooser, menu, mail, attendance, achievements and reset.</summary>
 public class MapMailTests : PopupSceneTest
 {
 	[Fact]
-	public void P32_MapMovesToAnOpenedMap()
+	public void MapMovesToAnOpenedMap()
 	{
 		Play("MapOpenState_02", "Y");
 		Run("press csPlayGameController.ButtonActionMap");
@@ -96,7 +96,7 @@ public class MapMailTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P33_MiningRobotBringsChipsAndStartsAgain()
+	public void MiningRobotBringsChipsAndStartsAgain()
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionMap", "press csMapPopup.Listener AnimEnd",
@@ -137,7 +137,7 @@ public class MapMailTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P34_PickerEndsARechargeForEnergy()
+	public void PickerEndsARechargeForEnergy()
 	{
 		Play();
 		csGameInfoController.GetGameInfoController().SetRobotInfo("Robo_01", "BattleState", "R", true, true);
@@ -159,7 +159,7 @@ public class MapMailTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P35_DailyDungeonCostsEnergyAndMovesIn()
+	public void DailyDungeonCostsEnergyAndMovesIn()
 	{
 		Play("DailyDungeonType", "2");
 		Run("press csPlayGameController.ButtonActionMap", "press csMapPopup.Listener AnimEnd",
@@ -199,7 +199,7 @@ public class MapMailTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P36_AreaInfoShowsTheMapsJunkAndMaterials()
+	public void AreaInfoShowsTheMapsJunkAndMaterials()
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionAreaData");
@@ -217,7 +217,7 @@ public class MapMailTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P37_StoryChooserEntersAnEpisode()
+	public void StoryChooserEntersAnEpisode()
 	{
 		Play("StoryScene_01_3", "Y");
 		Run("press csPlayGameController.ButtonActionStoryPopup");
@@ -254,7 +254,7 @@ public class MapMailTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P38_MenuSwitchesSoundAndOpensTheMail()
+	public void MenuSwitchesSoundAndOpensTheMail()
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonActionBgm");
@@ -268,7 +268,7 @@ public class MapMailTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P38_MenuInADungeonLeavesIt()
+	public void MenuInADungeonLeavesIt()
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionMap", "press csMapPopup.Listener AnimEnd",
@@ -304,7 +304,7 @@ public class MapMailTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P39_MailIsReadClaimedAndDeleted()
+	public void MailIsReadClaimedAndDeleted()
 	{
 		Play();
 		// The first run's mails: 100 Soline and a robot.
@@ -385,7 +385,7 @@ public class MapMailTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P40_AttendanceStampsTheDayTheServerCounts()
+	public void AttendanceStampsTheDayTheServerCounts()
 	{
 		Play("LoginRewardState", "Y");
 		csAttendPopup attend = Find<csAttendPopup>();
@@ -470,7 +470,7 @@ public class MapMailTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P41_AchievementRewardsPayAndRaiseTheLevel()
+	public void AchievementRewardsPayAndRaiseTheLevel()
 	{
 		Play();
 		PlayerPrefs.SetString("Achieve_1_1_Value", "5");
@@ -503,7 +503,7 @@ public class MapMailTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P42_ResetSendsOuncesBackForAJackpot()
+	public void ResetSendsOuncesBackForAJackpot()
 	{
 		Play("MAX_PLAYER_OUNCE_Map01", "20", "MapOpenState_02", "Y", "MAX_PLAYER_OUNCE_Map02", "10");
 		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonActionReset", "press csPopupReset.ButtonActionReset");
@@ -528,7 +528,7 @@ public class MapMailTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P42_ResetAfterAnAdDoublesTheJackpot()
+	public void ResetAfterAnAdDoublesTheJackpot()
 	{
 		Play("MAX_PLAYER_OUNCE_Map01", "150");
 		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonActionReset", "press csPopupReset.ButtonActionAd");

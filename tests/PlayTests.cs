@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The play scene: start of play, the HUD and its buttons (P-1..P-9), and the field's timed and
-/// scene-wide jobs (G-20..G-34).
+/// The play scene: start of play, the HUD and its buttons, and the field's timed and
+/// scene-wide jobs.
 /// </summary>
 public class PlayTests : GameTest
 {
@@ -37,7 +37,7 @@ public class PlayTests : GameTest
 		Run("press csMapObjController.MapNameObjOn", "press csMapObjController.TimeScale", "press csMapObjController.MainUiOn");
 	}
 
-	// ------------------------------------------------------------------ P-1 start of play
+	// ------------------------------------------------------------------ start of play
 
 	[Fact]
 	public void FirstStartSeedsThePlayerOnce()
@@ -84,7 +84,7 @@ public class PlayTests : GameTest
 		Assert.Equal(0, Gold);
 	}
 
-	// ------------------------------------------------------------------ P-2 map entry
+	// ------------------------------------------------------------------ map entry
 
 	[Fact]
 	public void MapIntroNamesTheMapThenShowsTheGuideOnce()
@@ -140,7 +140,7 @@ public class PlayTests : GameTest
 		Assert.False(Popups.mGuideObj.activeSelf);
 	}
 
-	// ------------------------------------------------------------------ P-3 quit
+	// ------------------------------------------------------------------ quit
 
 	[Fact]
 	public void BackKeyAsksBeforeQuitting()
@@ -165,7 +165,7 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ P-4 footer
+	// ------------------------------------------------------------------ footer
 
 	[Fact]
 	public void FooterCyclesRobotsMenuSkills()
@@ -189,7 +189,7 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ P-5 camera views
+	// ------------------------------------------------------------------ camera views
 
 	[Fact]
 	public void CameraMovesToRailHouseAndBack()
@@ -217,7 +217,7 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ P-6 house scroll
+	// ------------------------------------------------------------------ house scroll
 
 	[Fact]
 	public void HouseShortcutsScrollAndOpen()
@@ -237,7 +237,7 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ P-7 cash and energy display
+	// ------------------------------------------------------------------ cash and energy display
 
 	[Fact]
 	public void EnergyShownAgainstItsCap()
@@ -276,7 +276,7 @@ public class PlayTests : GameTest
 		Assert.Equal("205", Play.GetCurrentEnergy());
 	}
 
-	// ------------------------------------------------------------------ P-8 info buttons
+	// ------------------------------------------------------------------ info buttons
 
 	[Fact]
 	public void InfoButtonsShowRaDayAndNextStory()
@@ -305,7 +305,7 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ G-20 map change
+	// ------------------------------------------------------------------ map change
 
 	static Dictionary<string, string> Info(string _value)
 	{
@@ -343,7 +343,7 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ G-21 dungeon run
+	// ------------------------------------------------------------------ dungeon run
 
 	/// <summary>Enters stage 1 of dungeon 1 from the map popup, on a day all dungeons are open.</summary>
 	static void EnterDungeon()
@@ -464,7 +464,7 @@ public class PlayTests : GameTest
 		Assert.Equal("N", Save.GetString("DungeonState"));
 	}
 
-	// ------------------------------------------------------------------ G-22 radioactivity
+	// ------------------------------------------------------------------ radioactivity
 
 	[Fact]
 	public void RadioactivityFollowsTheOunceOfTheMap()
@@ -478,7 +478,7 @@ public class PlayTests : GameTest
 		Assert.Equal("26", Junk.mRARightText.text);
 	}
 
-	// ------------------------------------------------------------------ G-33 tongs and wait basket
+	// ------------------------------------------------------------------ tongs and wait basket
 
 	[Fact]
 	public void TongsFillTheFieldAndAFullBasketStopsTheRail()
@@ -507,7 +507,7 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ G-34 effects
+	// ------------------------------------------------------------------ effects
 
 	[Fact]
 	public void DeployedRobotArrivesInAnEffect()
@@ -527,7 +527,7 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ the clock (G-23..G-28)
+	// ------------------------------------------------------------------ the clock
 
 	static csTimerCheckedUtill Timer { get { return csTimerCheckedUtill.GetTimerUtill(); } }
 
@@ -626,7 +626,7 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	/// <summary>G-25 with slip 36: a running buff survives a return to the field.</summary>
+	/// <summary>A running buff survives a return to the field.</summary>
 	[Fact]
 	public void BuffDoublesTheRefillAndOutlastsAReturn()
 	{
@@ -782,9 +782,9 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ G-31 robots back after a story
+	// ------------------------------------------------------------------ robots back after a story
 
-	/// <summary>With slip 38: entering a story notes the robots on the field.</summary>
+	/// <summary>Entering a story notes the robots on the field.</summary>
 	[Fact]
 	public void RobotsOnTheFieldComeBackAfterAStory()
 	{
@@ -816,7 +816,7 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ G-32 badges
+	// ------------------------------------------------------------------ badges
 
 	[Fact]
 	public void BadgesShowWhatIsNewUntilItsScreenIsSeen()
@@ -860,7 +860,7 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ G-29 first-play tutorial
+	// ------------------------------------------------------------------ first-play tutorial
 
 	static csTutorialController Tutorial { get { return Play.mTutorialController; } }
 
@@ -953,7 +953,7 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ G-30 production tutorial
+	// ------------------------------------------------------------------ production tutorial
 
 	[Fact]
 	public void ProductionTutorialBuildsAFreeRobot()
@@ -989,7 +989,7 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ------------------------------------------------------------------ P-9 debug buttons
+	// ------------------------------------------------------------------ debug buttons
 
 	[Fact]
 	public void DebugButtonsAddCashAndLog()

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Storage, the production screen and crafting (P-10..P-21), opened from the play scene.</summary>
+/// <summary>Storage, the production screen and crafting, opened from the play scene.</summary>
 public class ProductionTests : GameTest
 {
 	static csGameInfoController Info { get { return csGameInfoController.GetGameInfoController(); } }
@@ -34,10 +34,10 @@ public class ProductionTests : GameTest
 
 	static csPopupMakeItem Craft() { return (csPopupMakeItem)Start.Find("csPopupMakeItem"); }
 
-	// ---------------------------------------------------------------- P-10 storage
+	// ---------------------------------------------------------------- storage
 
 	[Fact]
-	public void P10_StorageListsEachTabAndShowsTheSelectedItem()
+	public void StorageListsEachTabAndShowsTheSelectedItem()
 	{
 		Play();
 		Info.AddCoreMaterialInfo("Mat_S_01", 3);
@@ -61,16 +61,16 @@ public class ProductionTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ---------------------------------------------------------------- P-11..P-14 production screen
+	// ---------------------------------------------------------------- production screen
 
-	/// <summary>P-12 then P-16: the robot slot's operate button, the crafting popup's, back on the production screen.</summary>
+	/// <summary>The robot slot's operate button, the crafting popup's, back on the production screen.</summary>
 	static void StartRobotJob()
 	{
 		Run("press csPlayGameController.ButtonActionShowProduct", "press csPopupProduce.ButtonActionOperate", "press csPopupMakeItem.ButtonActionOperate");
 	}
 
 	[Fact]
-	public void P11_RunningJobCountsUpAndIsReadyAtItsEnd()
+	public void RunningJobCountsUpAndIsReadyAtItsEnd()
 	{
 		Play();
 		StartRobotJob();
@@ -98,7 +98,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P11_FirstOpeningStartsTheProductionTutorial()
+	public void FirstOpeningStartsTheProductionTutorial()
 	{
 		PlayerPrefs.SetString("TutorialState", "Y");
 		Run("scene ScenePlay", "wait 1");
@@ -110,7 +110,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P12_OperateOpensCraftingOnTheSlotAndBackReturnsToIt()
+	public void OperateOpensCraftingOnTheSlotAndBackReturnsToIt()
 	{
 		Play("ProduceSelectIndex", "3");
 		Run("press csPlayGameController.ButtonActionShowProduct");
@@ -131,7 +131,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P13_GemFinishCostsThePriceOfTheBlocksLeftAndCollects()
+	public void GemFinishCostsThePriceOfTheBlocksLeftAndCollects()
 	{
 		Play();
 		StartRobotJob();
@@ -153,7 +153,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P14_CancelIdlesTheSlotAndRefundsNothing()
+	public void CancelIdlesTheSlotAndRefundsNothing()
 	{
 		Play();
 		StartRobotJob();
@@ -167,7 +167,7 @@ public class ProductionTests : GameTest
 		Assert.Equal(1, Info.GetRobotCount());
 	}
 
-	// ---------------------------------------------------------------- P-15 collect
+	// ---------------------------------------------------------------- collect
 
 	/// <summary>Opens the production screen on a slot whose job has finished and collects it.</summary>
 	static csPopupProduceDone Collect(int _slot, params string[] _saves)
@@ -186,7 +186,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P15_CollectedRobotIsNewOrACopyAndOpensInTheCapsule()
+	public void CollectedRobotIsNewOrACopyAndOpensInTheCapsule()
 	{
 		csPopupProduceDone done = Collect(0, "ProductRobotState", "Complete", "ProductRobotNorPer", "Per_100", "ProductRobotRarePer", "Per_0",
 			"ProductRobotUniPer", "Per_0");
@@ -209,7 +209,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P15_RobotDrawLeavesOutShopRobotsNotBought()
+	public void RobotDrawLeavesOutShopRobotsNotBought()
 	{
 		// Robo_02 is sold in the shop; a produce flag alone does not make it a candidate.
 		Collect(0, "ProductRobotState", "Complete", "ProductRobotNorPer", "Per_100", "ProductRobotRarePer", "Per_0", "ProductRobotUniPer", "Per_0",
@@ -221,7 +221,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P15_RobotTypeDrawOnADISRowTakesEveryType()
+	public void RobotTypeDrawOnADISRowTakesEveryType()
 	{
 		// A three-value row weighs types D, I and S: here half D (Robo_A_09, opened by its produce
 		// flag), half I (Robo_A_15).
@@ -241,7 +241,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P15_CollectedRobotBlueprintUnlocksItsRobotForCraftingAndTheDraw()
+	public void CollectedRobotBlueprintUnlocksItsRobotForCraftingAndTheDraw()
 	{
 		Collect(2, "ProductBluePrintState", "Complete", "ProductBluePrintKey", "Robo_07", "ProductBluePrintType", "Robot",
 			"ProductRobotNorPer", "Per_100", "ProductRobotRarePer", "Per_0", "ProductRobotUniPer", "Per_0");
@@ -264,7 +264,7 @@ public class ProductionTests : GameTest
 	[InlineData(3, "Material", "ProductMaterialState", "ProductMaterialKey", "Mat_B_02")]
 	[InlineData(3, "Energy", "ProductMaterialState", "ProductMaterialKey", "Energy")]
 	[InlineData(4, "ExGear", "ProductExGearState", "ProductExGearKey", "Gear_S_27")]
-	public void P15_CollectDeliversEachKindOfJob(int _slot, string _kind, string _stateKey, string _itemKey, string _item)
+	public void CollectDeliversEachKindOfJob(int _slot, string _kind, string _stateKey, string _itemKey, string _item)
 	{
 		csPopupProduceDone done = Collect(_slot, _stateKey, "Complete", _itemKey, _item, "ProductGearNorPer", "Per_0", "ProductGearRarePer", "Per_100",
 			"ProductGearUniPer", "Per_0", "ProductBluePrintType", "Robot", "ProductMaterialCount", "Count_5");
@@ -298,7 +298,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P15_WithStorageFullTheResultGoesToTheMail()
+	public void WithStorageFullTheResultGoesToTheMail()
 	{
 		SignIn();
 		csPopupProduceDone done = Collect(3, "ProductMaterialState", "Complete", "ProductMaterialKey", "Mat_B_02", "ProductMaterialCount", "Count_400",
@@ -312,7 +312,7 @@ public class ProductionTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ---------------------------------------------------------------- P-16..P-21 crafting
+	// ---------------------------------------------------------------- crafting
 
 	static void OpenCraft(int _mode)
 	{
@@ -328,7 +328,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P16_RobotCraftTakesMaterialsGoldAndBonusAndSavesTheRaisedOdds()
+	public void RobotCraftTakesMaterialsGoldAndBonusAndSavesTheRaisedOdds()
 	{
 		Play();
 		Info.AddCoreMaterialInfo("Mat_S_01", 5);
@@ -352,7 +352,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P16_BonusPickerCoveredWithoutCoresOpensOnceThereAreSome()
+	public void BonusPickerCoveredWithoutCoresOpensOnceThereAreSome()
 	{
 		Play();
 		OpenCraft(0);
@@ -367,7 +367,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P16_RobotCraftShortOfMaterialsOffersThemAndShortOfGoldSaysSo()
+	public void RobotCraftShortOfMaterialsOffersThemAndShortOfGoldSaysSo()
 	{
 		Play();
 		Info.SubMaterialInfo("Mat_C_03", 30);
@@ -393,7 +393,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P17_GearCraftTakesTheBonusMaterialOnceAndSavesItsOdds()
+	public void GearCraftTakesTheBonusMaterialOnceAndSavesItsOdds()
 	{
 		Play();
 		OpenCraft(1);
@@ -419,7 +419,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P18_BlueprintOfTheChosenGradeSpendsItsPiecesAndGold()
+	public void BlueprintOfTheChosenGradeSpendsItsPiecesAndGold()
 	{
 		Play();
 		AddBluePrint("Gear_B", "Gear", "Gear_B_1", 25);
@@ -441,7 +441,7 @@ public class ProductionTests : GameTest
 	[Theory]
 	[InlineData(5, 3000, "Text1383")]
 	[InlineData(10, 999, "Text1265")]
-	public void P18_BlueprintShortageNamesWhatIsShort(int _pieces, int _gold, string _text)
+	public void BlueprintShortageNamesWhatIsShort(int _pieces, int _gold, string _text)
 	{
 		Play();
 		AddBluePrint("Robot_C", "Robot", "Robo_01", _pieces);
@@ -456,7 +456,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P19_MaterialBatchTakesGoldAndMaterialsForTheChosenCount()
+	public void MaterialBatchTakesGoldAndMaterialsForTheChosenCount()
 	{
 		Play();
 		OpenCraft(3);
@@ -478,7 +478,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P19_MaterialBatchOfTwoMaterialsIsBoundAndPaidByEach()
+	public void MaterialBatchOfTwoMaterialsIsBoundAndPaidByEach()
 	{
 		Dictionary<string, string> row = ProductRow("Mat_B_01");
 		string need = row["NeedMaterial"], value = row["MaterialValue"];
@@ -501,7 +501,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P19_GradeAMaterialShortageAfterAGoldShortageSaysMaterials()
+	public void GradeAMaterialShortageAfterAGoldShortageSaysMaterials()
 	{
 		Play();
 		SetGold(999);
@@ -522,7 +522,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P19_GradeAEnergyIsBoundAndPaidByItsMaterialsWithoutGold()
+	public void GradeAEnergyIsBoundAndPaidByItsMaterialsWithoutGold()
 	{
 		Play();
 		for (int i = 1; i <= 6; i++) Info.AddMaterialInfo("Mat_A_0" + i, 3);
@@ -544,7 +544,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P20_ExGearDrawsTwoMaterialsOnceAndMakesAnEventGear()
+	public void ExGearDrawsTwoMaterialsOnceAndMakesAnEventGear()
 	{
 		Play("ExEventKey", "2");
 		OpenCraft(4);
@@ -577,7 +577,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P21_GearBlueprintCarouselNamesEachSlotsGear()
+	public void GearBlueprintCarouselNamesEachSlotsGear()
 	{
 		Play();
 		OpenCraft(2);
@@ -591,7 +591,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P21_RobotListUnlocksBoughtAndProducedRobotsOnly()
+	public void RobotListUnlocksBoughtAndProducedRobotsOnly()
 	{
 		// Robo_13 bought in the shop (its package), Robo_07 made producible; Robo_02 (a shop robot) only flagged.
 		Play("Produce_Robot_Robo_C_07", "Y", "Produce_Robot_Robo_C_02", "Y");
@@ -613,7 +613,7 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
-	public void P21_MaterialCardAndGradeSwitch()
+	public void MaterialCardAndGradeSwitch()
 	{
 		Play();
 		OpenCraft(3);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The robot and gear manager and what it opens (P-22..P-29), robot info and the dictionary (P-30, P-31).</summary>
+/// <summary>The robot and gear manager and what it opens, robot info and the dictionary.</summary>
 public class RobotGearTests : GameTest
 {
 	static csGameInfoController Info { get { return csGameInfoController.GetGameInfoController(); } }
@@ -41,7 +41,7 @@ public class RobotGearTests : GameTest
 		Info.SetGearInfo(gear);
 	}
 
-	/// <summary>P-22's opener: the menu button, then the manager on a tab.</summary>
+	/// <summary>The manager's opener: the menu button, then the manager on a tab.</summary>
 	static csPopupRobotGearManager Manager(string _tab = "Robot")
 	{
 		Run("press csPlayGameController.ButtonActionMenu", "press csMenuPopup.ButtonAction" + _tab);
@@ -54,10 +54,10 @@ public class RobotGearTests : GameTest
 		Run("press csPopupManagerItemListSlot#" + _index + ".ButtonActionSelect");
 	}
 
-	// ---------------------------------------------------------------- P-22 manager, P-23 gear slots
+	// ---------------------------------------------------------------- manager, gear slots
 
 	[Fact]
-	public void P22_ManagerShowsTheSelectedRobotOrGear()
+	public void ManagerShowsTheSelectedRobotOrGear()
 	{
 		Play();
 		AddRobot("Robo_101", "A", 0, 0);
@@ -81,7 +81,7 @@ public class RobotGearTests : GameTest
 	}
 
 	[Fact]
-	public void P23_GearSlotsAreBoughtForTenGemsUpToForty()
+	public void GearSlotsAreBoughtForTenGemsUpToForty()
 	{
 		Play();
 		csPopupRobotGearManager manager = Manager("Gear");
@@ -107,7 +107,7 @@ public class RobotGearTests : GameTest
 		Assert.Equal(Label("Text1217"), SystemText);
 	}
 
-	// ---------------------------------------------------------------- P-24 level-up
+	// ---------------------------------------------------------------- level-up
 
 	static csPopupRobotUpgrade Upgrade() { return (csPopupRobotUpgrade)Start.Find("csPopupRobotUpgrade"); }
 
@@ -118,7 +118,7 @@ public class RobotGearTests : GameTest
 	}
 
 	[Fact]
-	public void P24_LevelUpSpendsCopiesAndGoldAndShowsTheDonePopup()
+	public void LevelUpSpendsCopiesAndGoldAndShowsTheDonePopup()
 	{
 		Play();
 		SetRobot("Robo_01", "Count", "2");
@@ -142,7 +142,7 @@ public class RobotGearTests : GameTest
 	}
 
 	[Fact]
-	public void P24_FailedLevelUpKeepsTheLevelButStillCostsGoldAndChips()
+	public void FailedLevelUpKeepsTheLevelButStillCostsGoldAndChips()
 	{
 		Play();
 		// Level 15 of a C robot fails 96 times in 100; it needs 31 copies, 85 chips and 300 x 16 gold.
@@ -164,7 +164,7 @@ public class RobotGearTests : GameTest
 	}
 
 	[Fact]
-	public void P24_LevelUpShortOfCopiesIsRefusedWithItsOwnMessage()
+	public void LevelUpShortOfCopiesIsRefusedWithItsOwnMessage()
 	{
 		Play();
 		AddRobot("Robo_04", "B", 1, 5);
@@ -185,7 +185,7 @@ public class RobotGearTests : GameTest
 	}
 
 	[Fact]
-	public void P24_GoldRobotLevelUpTakesNeitherCopiesNorChips()
+	public void GoldRobotLevelUpTakesNeitherCopiesNorChips()
 	{
 		Play();
 		AddRobot("Robo_101", "A", 1, 3);
@@ -208,12 +208,12 @@ public class RobotGearTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ---------------------------------------------------------------- P-25 tuning, P-26 reinforce
+	// ---------------------------------------------------------------- tuning, reinforce
 
 	static csPopupRobotTuning Tuning() { return (csPopupRobotTuning)Start.Find("csPopupRobotTuning"); }
 
 	[Fact]
-	public void P25_TuningRaisesTheGradeForMaterialsChipsAndGold()
+	public void TuningRaisesTheGradeForMaterialsChipsAndGold()
 	{
 		Play();
 		for (int i = 1; i <= 3; i++) Info.AddMaterialInfo("Mat_B_0" + i, i == 3 ? 99 : 100);
@@ -240,7 +240,7 @@ public class RobotGearTests : GameTest
 	}
 
 	[Fact]
-	public void P25_TuningACRobotAfterABRobotNeedsAHundredOfEach()
+	public void TuningACRobotAfterABRobotNeedsAHundredOfEach()
 	{
 		Play();
 		AddRobot("Robo_04", "B", 0, 0);
@@ -266,7 +266,7 @@ public class RobotGearTests : GameTest
 	}
 
 	[Fact]
-	public void P26_ReinforceAddsALevelForGold()
+	public void ReinforceAddsALevelForGold()
 	{
 		Play();
 		// A robot level-up first (300 gold), whose result closes with no next level-up to offer.
@@ -293,7 +293,7 @@ public class RobotGearTests : GameTest
 	}
 
 	[Fact]
-	public void P26_FailedReinforceKeepsTheLevelButStillCostsChipsAndGold()
+	public void FailedReinforceKeepsTheLevelButStillCostsChipsAndGold()
 	{
 		Play();
 		// A B gear at +30 fails 99 times in 100 and costs 5 + 2 x 30 gear chips and 31 times its price.
@@ -315,7 +315,7 @@ public class RobotGearTests : GameTest
 	[Theory]
 	[InlineData(6, 10000, "Text1450")]
 	[InlineData(7, 0, "Text1265")]
-	public void P26_ReinforceShortOfChipsOrGoldIsRefused(int _chips, int _gold, string _text)
+	public void ReinforceShortOfChipsOrGoldIsRefused(int _chips, int _gold, string _text)
 	{
 		Play();
 		SetGear("2", "Grade", "B");
@@ -330,7 +330,7 @@ public class RobotGearTests : GameTest
 		Assert.Equal(_chips, Info.GetEtcMaterialCount("Mat_C_100"));
 	}
 
-	// ---------------------------------------------------------------- P-27 gear list and equipping, P-28 skills
+	// ---------------------------------------------------------------- gear list and equipping, skills
 
 	static void AddGear(string _key, string _grade, string _type)
 	{
@@ -339,7 +339,7 @@ public class RobotGearTests : GameTest
 	}
 
 	[Fact]
-	public void P27_EmptySlotListsTheGearOfItsTypeByGradeAndEquipsThePick()
+	public void EmptySlotListsTheGearOfItsTypeByGradeAndEquipsThePick()
 	{
 		Play();
 		AddGear("Gear_B_3", "B", "1");
@@ -380,7 +380,7 @@ public class RobotGearTests : GameTest
 	}
 
 	[Fact]
-	public void P27_EquippedGearIsChangedOrTakenOff()
+	public void EquippedGearIsChangedOrTakenOff()
 	{
 		Play();
 		SetRobot("Robo_01", "Equip_1", "3");
@@ -410,7 +410,7 @@ public class RobotGearTests : GameTest
 	}
 
 	[Fact]
-	public void P28_GearAndRobotSkillsAreAddedAndRerolled()
+	public void GearAndRobotSkillsAreAddedAndRerolled()
 	{
 		Play();
 		csPopupRobotGearManager manager = Manager();
@@ -440,10 +440,10 @@ public class RobotGearTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ---------------------------------------------------------------- P-29 selling the gold robot
+	// ---------------------------------------------------------------- selling the gold robot
 
 	[Fact]
-	public void P29_SellingTheGoldRobotPaysItsPriceAndDropsIt()
+	public void SellingTheGoldRobotPaysItsPriceAndDropsIt()
 	{
 		Play();
 		AddRobot("Robo_101", "A", 3, 0);
@@ -458,10 +458,10 @@ public class RobotGearTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ---------------------------------------------------------------- P-30 robot info, P-31 dictionary
+	// ---------------------------------------------------------------- robot info, dictionary
 
 	[Fact]
-	public void P30_RobotInfoFromTheFieldShowsTheOwnedGrade()
+	public void RobotInfoFromTheFieldShowsTheOwnedGrade()
 	{
 		Play();
 		SetRobot("Robo_01", "Grade", "B");
@@ -477,7 +477,7 @@ public class RobotGearTests : GameTest
 	}
 
 	[Fact]
-	public void P31_DictionaryListsRobotsAndMaterialsByGrade()
+	public void DictionaryListsRobotsAndMaterialsByGrade()
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionDictionary");
@@ -500,7 +500,7 @@ public class RobotGearTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// ---------------------------------------------------------------- the device upgrade at its top level (P-54, slip 29)
+	// ---------------------------------------------------------------- the device upgrade at its top level
 
 	[Fact]
 	public void DeviceAtMaxLevelSaysSoWhateverElseIsShort()

@@ -5,14 +5,14 @@ using UnityEngine;
 using Valvivel.JSON;
 using Xunit;
 
-/// <summary>The server services through the game's classes against the stand-in server: N-1..N-9 and the
+/// <summary>The server services through the game's classes against the stand-in server, and the
 /// server clock of csTimerCheckedUtill.</summary>
 public class ServerTests : GameTest
 {
 	static csSolrofenHttpManager Http { get { return csSolrofenHttpManager.GetInstance(); } }
 
 	[Fact]
-	public void N1_SignedInRequestsCarryTheTokenAndSucceed()
+	public void SignedInRequestsCarryTheTokenAndSucceed()
 	{
 		SignIn();
 		JSONObject info = null;
@@ -25,7 +25,7 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
-	public void N1_WithoutAStoredTokenRequestsAreNotSentOrAreRefused()
+	public void WithoutAStoredTokenRequestsAreNotSentOrAreRefused()
 	{
 		bool listed = false;
 		bool? rewarded = null;
@@ -50,7 +50,7 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
-	public void N2_TheSaveGoesUpAtSignInAndOnFlushAndANewerServerCopyComesBack()
+	public void TheSaveGoesUpAtSignInAndOnFlushAndANewerServerCopyComesBack()
 	{
 		csPlayerSecure.GetInstance().SetString("TotalResetCount", "1");
 		SignIn();
@@ -67,7 +67,7 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
-	public void N3_MailSentToTheServerIsListedUntilDeleted()
+	public void MailSentToTheServerIsListedUntilDeleted()
 	{
 		SignIn();
 		Run("scene ScenePlay", "wait 0.5");
@@ -90,7 +90,7 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
-	public void N4_ATimedProductRunsOnTheServer()
+	public void ATimedProductRunsOnTheServer()
 	{
 		SignIn();
 		List<string> got = new List<string>();
@@ -106,7 +106,7 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
-	public void N5_HuntPointsEarnATierOnce()
+	public void HuntPointsEarnATierOnce()
 	{
 		SignIn();
 		string key = PlayerPrefs.GetString("HuntEventKey");
@@ -126,7 +126,7 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
-	public void N6_ANicknameBelongsToOnePlayer()
+	public void ANicknameBelongsToOnePlayer()
 	{
 		SignIn();
 		List<bool> got = new List<bool>();
@@ -140,7 +140,7 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
-	public void N7_ACouponUserIsIssuedButAnUnknownCouponIsRefused()
+	public void ACouponUserIsIssuedButAnUnknownCouponIsRefused()
 	{
 		List<string> got = new List<string>();
 		Http.CouponUserIssue_DAY7("com.example.game", (j, ok) => got.Add("user " + ok));
@@ -154,7 +154,7 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
-	public void N8_TheChecksPassAndTheServerGivesItsDate()
+	public void TheChecksPassAndTheServerGivesItsDate()
 	{
 		List<string> got = new List<string>();
 		Http.CheckVersionState((j, s) => got.Add("state " + s));
@@ -167,7 +167,7 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
-	public void N9_ThePlaySceneTakesTheDayFromTheServer()
+	public void ThePlaySceneTakesTheDayFromTheServer()
 	{
 		Run("scene ScenePlay", "wait 0.1");
 

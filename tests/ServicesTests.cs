@@ -3,7 +3,7 @@ using SA.Common.Pattern;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Ads, purchases, offerwall, Twitter, sound and the test-scene scripts (jobs A-1..A-5, H-5, X-1..X-6).</summary>
+/// <summary>Ads, purchases, offerwall, Twitter, sound and the test-scene scripts.</summary>
 public class ServicesTests : GameTest
 {
 	class AdListener : csEventListener
@@ -13,7 +13,7 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
-	public void A1_FinishedRewardedVideoCallsTheListener()
+	public void FinishedRewardedVideoCallsTheListener()
 	{
 		csMovieAdController ads = csMovieAdController.GetInstance();
 		Run("wait 0.1");
@@ -34,7 +34,7 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
-	public void A2_PaidAndVerifiedGemPackIsGrantedOnce()
+	public void PaidAndVerifiedGemPackIsGrantedOnce()
 	{
 		StorePays();
 		BuyGemPack();
@@ -47,7 +47,7 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
-	public void A3_RefusedVerificationConsumesAndGrantsNothing()
+	public void RefusedVerificationConsumesAndGrantsNothing()
 	{
 		StorePays(false);
 		BuyGemPack();
@@ -61,7 +61,7 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
-	public void A4_OfferwallStartsAndStoresTheCpiState()
+	public void OfferwallStartsAndStoresTheCpiState()
 	{
 		csSolrofenOfferwallManager offerwall = csSolrofenOfferwallManager.GetInstance();
 		offerwall.CheckCPIState("com.example.game", "1");
@@ -74,7 +74,7 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
-	public void A5_TwitterConnectSignsInThenOut()
+	public void TwitterConnectSignsInThenOut()
 	{
 		Run("scene SceneTest", "wait 0.1", "press csTestSocial.ButtonActionTwitterConnect");
 		Assert.True(Singleton<AndroidTwitterManager>.Instance.IsAuthed);
@@ -86,7 +86,7 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
-	public void H5_NewBgmReplacesThePlayingOneAndStops()
+	public void NewBgmReplacesThePlayingOneAndStops()
 	{
 		csSoundDelegater.PlayBGM("Intro&End");
 		csSoundDelegater.PlayBGM("Main");
@@ -99,7 +99,7 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
-	public void X1_TestAdmobSignsInToGameCenterAndShowsAnAd()
+	public void TestAdmobSignsInToGameCenterAndShowsAnAd()
 	{
 		Run("scene SceneTest", "wait 0.1", "press csTestAdmob.ButtonActionShow");
 
@@ -110,7 +110,7 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
-	public void X2_TestHttpConnectionPrintsLetterUnits()
+	public void TestHttpConnectionPrintsLetterUnits()
 	{
 		Run("scene SceneTest", "press csTestHttpConnection.PrintData 1234567");
 
@@ -118,7 +118,7 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
-	public void X3_TestLabelSizeCyclesItsSixStrings()
+	public void TestLabelSizeCyclesItsSixStrings()
 	{
 		Run("scene SceneTest", "wait 8");
 
@@ -129,7 +129,7 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
-	public void X4_TestNguiAnimationAlternatesWorkAndIdle()
+	public void TestNguiAnimationAlternatesWorkAndIdle()
 	{
 		Run("scene SceneTest", "wait 5.5");
 
@@ -138,7 +138,7 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
-	public void X5_TestNumberDigitLogsParsedNumberAndEnergyRate()
+	public void TestNumberDigitLogsParsedNumberAndEnergyRate()
 	{
 		Run("scene SceneTest", "wait 0.1");
 
@@ -147,7 +147,7 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
-	public void X6_TestSocialCreatesTheManagerAndSendPostsNothing()
+	public void TestSocialCreatesTheManagerAndSendPostsNothing()
 	{
 		Run("scene SceneTest", "wait 0.1", "press csTestSocial.ButtonActionTwitterSend");
 

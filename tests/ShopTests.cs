@@ -4,11 +4,11 @@ using UnityEngine;
 using Valvivel.JSON;
 using Xunit;
 
-/// <summary>Shop, box opening, tongs, devices, CCTV, buffs, area rewards and the small popups (P-43..P-60).</summary>
+/// <summary>Shop, box opening, tongs, devices, CCTV, buffs, area rewards and the small popups.</summary>
 public class ShopTests : PopupSceneTest
 {
 	[Fact]
-	public void P43_ShopOpensOnTheTabAskedFor()
+	public void ShopOpensOnTheTabAskedFor()
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionShop 1");
@@ -28,7 +28,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P44_FreeBoxOpensAfterItsAd()
+	public void FreeBoxOpensAfterItsAd()
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionShop 5");
@@ -70,7 +70,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P45_BoxAndEnergyAreBoughtAfterTheConfirmation()
+	public void BoxAndEnergyAreBoughtAfterTheConfirmation()
 	{
 		Play();
 		PlayerPrefs.SetString("CurrentEnergy", "Energy_50");
@@ -107,7 +107,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P46_SolineInvestmentPaysBackWhenItsTimeIsUp()
+	public void SolineInvestmentPaysBackWhenItsTimeIsUp()
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionShop 4", "press csShopSolineMake.ButtonActionStart", "press csPopupController.ButtonActionNoticeOk");
@@ -141,7 +141,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P47_HuntingEventRewardComesByMail()
+	public void HuntingEventRewardComesByMail()
 	{
 		Play();
 		string eventKey = null;
@@ -171,7 +171,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P48_UnpaidPacksGrantNothing()
+	public void UnpaidPacksGrantNothing()
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionShop 1", "press csShopSoline.ButtonActionBuy quaretra_inapp_3000_bonus", "wait 0.1");
@@ -186,7 +186,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P49_BannerTurnsItsPagesAndTakesASwipe()
+	public void BannerTurnsItsPagesAndTakesASwipe()
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionShop 0", "wait 0.1");
@@ -211,7 +211,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P50_OpenedBoxListsItsRewardAndMailsIt()
+	public void OpenedBoxListsItsRewardAndMailsIt()
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionShop 2");
@@ -232,7 +232,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P51_TongsLevelUpCostsGoldByLevel()
+	public void TongsLevelUpCostsGoldByLevel()
 	{
 		Play();
 		Run("press csUiRightController.ButtonActionFirstTongsInfo");
@@ -262,7 +262,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P52_SecondTongsAreBoughtWithSolineAndEquipped()
+	public void SecondTongsAreBoughtWithSolineAndEquipped()
 	{
 		Play();
 		csCashItemInfoManager.GetInstance().AddItemCountCash(GEM, 80);
@@ -303,7 +303,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P53_ShelfTurnsPagesAndOpensADevice()
+	public void ShelfTurnsPagesAndOpensADevice()
 	{
 		Play("Device_2_3", "Play", "Device_2_3_Level", "Level_1");
 		csShelfController shelf = House();
@@ -325,7 +325,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P54_DeviceDevelopSpendsGoldAndMaterials()
+	public void DeviceDevelopSpendsGoldAndMaterials()
 	{
 		Play("Device_1_1", "Play", "Device_1_1_Level", "Level_1");
 		House();
@@ -372,7 +372,7 @@ public class ShopTests : PopupSceneTest
 	[InlineData("Device_1_1", "1", "Drops here now!")]
 	[InlineData("Device_1_2", "1", "Drops on this map at another ounce.")]
 	[InlineData("Device_2_1", "2", "Drops on another map.")]
-	public void P55_LockedDeviceTellsWhereItDrops(string device, string page, string where)
+	public void LockedDeviceTellsWhereItDrops(string device, string page, string where)
 	{
 		Play();
 		House();
@@ -384,7 +384,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P56_CctvOfferLeadsToTheDeviceTab()
+	public void CctvOfferLeadsToTheDeviceTab()
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionCCTV");
@@ -412,7 +412,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P57_BuffStartsFromItsPopup()
+	public void BuffStartsFromItsPopup()
 	{
 		Play();
 		Run("press csPlayGameController.ButtonActionBuff 0");
@@ -430,7 +430,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P58_AreaPackMailsEachOpenedMapOnce()
+	public void AreaPackMailsEachOpenedMapOnce()
 	{
 		Play();
 		StorePays();
@@ -463,7 +463,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P59_SmallPopupsAnswerTheirListenerAndCloseThemselves()
+	public void SmallPopupsAnswerTheirListenerAndCloseThemselves()
 	{
 		Play();
 		csPopupController popups = Find<csPopupController>();
@@ -544,7 +544,7 @@ public class ShopTests : PopupSceneTest
 	}
 
 	[Fact]
-	public void P60_RobotListTestPopupAddsATestItemEachRefresh()
+	public void RobotListTestPopupAddsATestItemEachRefresh()
 	{
 		Play();
 		csPopupController popups = Find<csPopupController>();

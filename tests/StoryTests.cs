@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The story scene (S-1..S-9): episodes set up from the save, the dialogue, monologue, in-field and
+/// <summary>The story scene: episodes set up from the save, the dialogue, monologue, in-field and
 /// art-caption steps, the scene changes, the end of an episode and the ending credits.</summary>
 public class StoryTests : GameTest
 {
@@ -45,7 +45,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S1_FirstRunGoesFromTheLogoThroughTheIntroAndLoadingToThePrologue()
+	public void FirstRunGoesFromTheLogoThroughTheIntroAndLoadingToThePrologue()
 	{
 		Run("press csLanguageController.Listener Logo", "wait 0.1", "press csLoginController.ButtonActoinLoginGuest", "wait 1");
 		Assert.Equal("SceneLoading", PlayerLoop.SceneName);
@@ -62,7 +62,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S1_EnterInTheStoryChooserSetsUpThatEpisode()
+	public void EnterInTheStoryChooserSetsUpThatEpisode()
 	{
 		csStorySceneController story = Choose("3", "4");
 		Assert.Equal("SceneStorymode", PlayerLoop.SceneName);
@@ -81,7 +81,7 @@ public class StoryTests : GameTest
 	[InlineData("Scene0", "1", true, null, false)]
 	[InlineData("Scene2", "1", false, "Here we go.", false)]
 	[InlineData("Scene7", "1", false, null, true)]
-	public void S2_BeginStartsTheDialogueTheInFieldStoryOrTheCredits(string type, string index, bool dialogue, string textBox, bool credits)
+	public void BeginStartsTheDialogueTheInFieldStoryOrTheCredits(string type, string index, bool dialogue, string textBox, bool credits)
 	{
 		csStorySceneController story = Begin(type, index);
 
@@ -93,7 +93,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S3_TappingTheDialogueShowsTheNextLine()
+	public void TappingTheDialogueShowsTheNextLine()
 	{
 		csStorySceneController story = Begin("Scene0", "1");
 		story.mDialogueMode.ShowDialogue("0", "1", "10");
@@ -115,7 +115,7 @@ public class StoryTests : GameTest
 	[InlineData("24", "monologue")]
 	[InlineData("13", "art caption")]
 	[InlineData("53", "end")]
-	public void S3_NextTypeOfTheLinePicksTheNextStep(string number, string next)
+	public void NextTypeOfTheLinePicksTheNextStep(string number, string next)
 	{
 		csStorySceneController story = Begin("Scene0", "1");
 		story.mDialogueMode.ShowDialogue("0", "1", number);
@@ -131,7 +131,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S4_TheMonologueAsksForANameAndTheServerTakesIt()
+	public void TheMonologueAsksForANameAndTheServerTakesIt()
 	{
 		SignIn();
 		csStorySceneController story = Episode("Scene0", "1");
@@ -152,7 +152,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S4_ANameTheServerRefusesKeepsThePopupOpen()
+	public void ANameTheServerRefusesKeepsThePopupOpen()
 	{
 		SignIn();
 		csStorySceneController story = Episode("Scene0", "1");
@@ -167,7 +167,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S4_WithANicknameThePrologueCanBeSkippedAndTheNameStepPasses()
+	public void WithANicknameThePrologueCanBeSkippedAndTheNameStepPasses()
 	{
 		PlayerPrefs.SetString("PlayerNickName", "Robo");
 		csStorySceneController story = Episode("Scene0", "1");
@@ -180,7 +180,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S4_TheSilentMonologueStepGoesOnAfterThreeSecondsOrATap()
+	public void TheSilentMonologueStepGoesOnAfterThreeSecondsOrATap()
 	{
 		csStorySceneController story = Begin("Scene0", "1");
 		story.mMonologeMode.ShowMonolog("0", "1", "7");
@@ -198,7 +198,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S5_TheInFieldStoryRunsOnTimeAndTaps()
+	public void TheInFieldStoryRunsOnTimeAndTaps()
 	{
 		csStorySceneController story = Begin("Scene0", "1");
 		Run("press csDialogueMode.ButtonActionTextBox", "wait 2.9");
@@ -218,7 +218,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S5_AnAttackStepGoesOnAfterItsHit()
+	public void AnAttackStepGoesOnAfterItsHit()
 	{
 		csStorySceneController story = Begin("Scene2", "2");
 		csStoryCharacterController huez = story.mRobotContainer["S_Huez"].GetComponent<csStoryCharacterController>();
@@ -235,7 +235,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S5_AMoveStepGoesOnWhenTheWalkEnds()
+	public void AMoveStepGoesOnWhenTheWalkEnds()
 	{
 		csStorySceneController story = Begin("Scene1", "2");
 		GameObject hui = story.mRobotContainer["S_Hui"];
@@ -252,7 +252,7 @@ public class StoryTests : GameTest
 
 	/// <summary>Episode 6-1 from the chooser: the attack, two lines and Light's walk lead to the emoticon step (6_1_5).</summary>
 	[Fact]
-	public void S5_EmoticonsShowOverTheCharactersForTwoSeconds()
+	public void EmoticonsShowOverTheCharactersForTwoSeconds()
 	{
 		csStorySceneController story = Choose("6", "1");
 		Run("press csStorySceneController.Listener Start");
@@ -284,7 +284,7 @@ public class StoryTests : GameTest
 	/// <summary>Each episode followed from its first row by NextType (and across its scene change) reaches every
 	/// scripted row, meets no unscripted silent in-field row (it would stall) and ends.</summary>
 	[Fact]
-	public void S5_EveryScriptedRowIsReachedFromItsEpisodesFirstRow()
+	public void EveryScriptedRowIsReachedFromItsEpisodesFirstRow()
 	{
 		csStorySceneController story = Episode("Scene0", "1");
 		var tables = new Dictionary<string, csStorySceneController.TableKey_DicType> { { "Dialog", csStorySceneController.TableKey_DicType.TableKey_Dialog },
@@ -314,7 +314,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S6_TheArtCaptionShowsTheFindAndNextGoesOn()
+	public void TheArtCaptionShowsTheFindAndNextGoesOn()
 	{
 		csStorySceneController story = Begin("Scene0", "1");
 		story.mDialogueMode.ShowDialogue("0", "1", "13");
@@ -338,7 +338,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S7_ThePrologueChangesToTheHouseMidway()
+	public void ThePrologueChangesToTheHouseMidway()
 	{
 		csStorySceneController story = Begin("Scene0", "1");
 		story.mDialogueMode.ShowDialogue("0", "1", "27");
@@ -363,7 +363,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S7_Episode6_4ChangesInto6_5AndSavesIt()
+	public void Episode6_4ChangesInto6_5AndSavesIt()
 	{
 		csStorySceneController story = Episode("Scene6", "4");
 		Assert.True(story.mFactoryObj.activeSelf && story.m6_4_Obj.activeSelf);
@@ -384,7 +384,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S8_TheFirstPrologueEndSavesItAndPlaysEpisode1_1()
+	public void TheFirstPrologueEndSavesItAndPlaysEpisode1_1()
 	{
 		csStorySceneController story = Begin("Scene0", "1");
 		story.mDialogueMode.ShowDialogue("0", "1", "53");
@@ -407,7 +407,7 @@ public class StoryTests : GameTest
 	[Theory]
 	[InlineData("Scene0", "1")]
 	[InlineData("Scene2", "3")]
-	public void S8_OtherEndsGoBackThroughLoadingToThePlayScene(string type, string index)
+	public void OtherEndsGoBackThroughLoadingToThePlayScene(string type, string index)
 	{
 		csPlayerSecure.GetInstance().SetString("PrologueState", "Y");
 		Episode(type, index);
@@ -421,7 +421,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S9_TheEndingCreditsCanBeSkippedWhileTimeStands()
+	public void TheEndingCreditsCanBeSkippedWhileTimeStands()
 	{
 		csStorySceneController story = Begin("Scene7", "1");
 		Run("press csStorySceneController.ButtonActionEndingSkipPopup");
@@ -440,7 +440,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void S9_CreditsRunToTheirEndIntoTheEpisodeEnd()
+	public void CreditsRunToTheirEndIntoTheEpisodeEnd()
 	{
 		csStorySceneController story = Begin("Scene7", "1");
 
@@ -453,7 +453,7 @@ public class StoryTests : GameTest
 	[Theory]
 	[InlineData("Auto", true)]
 	[InlineData("Manual", false)]
-	public void S9_TheLastWalkOf6_10RollsTheCreditsOnlyInAutoMode(string moveState, bool credits)
+	public void TheLastWalkOf6_10RollsTheCreditsOnlyInAutoMode(string moveState, bool credits)
 	{
 		csPlayerSecure.GetInstance().SetString("StoryModeMoveState", moveState);
 		csStorySceneController story = Episode("Scene6", "10");
@@ -466,13 +466,13 @@ public class StoryTests : GameTest
 	}
 }
 
-/// <summary>The main-menu scene (U-1..U-3): nothing in the game loads it; the start builds it as "SceneMain".</summary>
+/// <summary>The main-menu scene: nothing in the game loads it; the start builds it as "SceneMain".</summary>
 public class MainMenuTests : GameTest
 {
 	static csMainGameController Menu { get { return csMainGameController.GetMainGameController(); } }
 
 	[Fact]
-	public void U1_TheTitlePlaysItsSoundsAndTheMusicAtFourSeconds()
+	public void TheTitlePlaysItsSoundsAndTheMusicAtFourSeconds()
 	{
 		foreach (string sound in new[] { "Snd_Main_StartSound", "Snd_Swing_Wind", "Snd_Main_Bounce", "InGameBGM_Main" }) AudioController.Stop(sound);
 		Run("scene SceneMain", "wait 3.8");
@@ -490,7 +490,7 @@ public class MainMenuTests : GameTest
 	[Theory]
 	[InlineData("", true)]
 	[InlineData("Robo", false)]
-	public void U2_TapToStartShowsTheNewOrSavedUserPanel(string nickName, bool newUser)
+	public void TapToStartShowsTheNewOrSavedUserPanel(string nickName, bool newUser)
 	{
 		PlayerPrefs.SetString("PlayerNickName", nickName);
 		Run("scene SceneMain", "wait 0.1", "press csMainGameController.ButtonActionStartToTouch", "wait 0.8");
@@ -506,7 +506,7 @@ public class MainMenuTests : GameTest
 	}
 
 	[Fact]
-	public void U3_StartGameOpensThePlayGameScene()
+	public void StartGameOpensThePlayGameScene()
 	{
 		PlayerPrefs.SetString("PlayerNickName", "Robo");
 		Run("scene SceneMain", "wait 0.1", "press csMainGameController.ButtonActionStartToTouch", "wait 1.1", "press csMainGameController.ButtonActionStartGame");
@@ -523,7 +523,7 @@ public class MainMenuTests : GameTest
 	}
 
 	[Fact]
-	public void U3_WithoutANicknameTheMenuStaysAndTheBackKeyDoesNothing()
+	public void WithoutANicknameTheMenuStaysAndTheBackKeyDoesNothing()
 	{
 		Run("scene SceneMain", "wait 0.1", "press csMainGameController.ButtonActionStartGame", "wait 1", "key Escape");
 
@@ -544,7 +544,7 @@ public class RelayRecorder : csEventListener
 	}
 }
 
-/// <summary>The utilities placed in any scene (H-1..H-4), in the scenes of the start's table.</summary>
+/// <summary>The utilities placed in any scene, in the scenes of the start's table.</summary>
 public class SceneUtilityTests : GameTest
 {
 	/// <summary>In every scene a canvas matches the height on screens 16:9 or wider, the width on taller ones;
@@ -552,7 +552,7 @@ public class SceneUtilityTests : GameTest
 	[Theory]
 	[InlineData(1280, 720, 1f, 3.6f)]
 	[InlineData(1280, 960, 0f, 4.8f)]
-	public void H1_CanvasAndCameraFitTheScreen(int width, int height, float match, float viewSize)
+	public void CanvasAndCameraFitTheScreen(int width, int height, float match, float viewSize)
 	{
 		Screen.width = width;
 		Screen.height = height;
@@ -578,7 +578,7 @@ public class SceneUtilityTests : GameTest
 	/// path is fixed in the code), so the check finds nothing and the game goes on; the exit it would take
 	/// saves first.</summary>
 	[Fact]
-	public void H2_TheBatteryIsCheckedEveryTenSecondsAndTheExitSavesFirst()
+	public void TheBatteryIsCheckedEveryTenSecondsAndTheExitSavesFirst()
 	{
 		Run("scene SceneStorymode", "wait 10.5");
 		csBatteryCheckController battery = Object.FindObjectOfType<csBatteryCheckController>();
@@ -594,7 +594,7 @@ public class SceneUtilityTests : GameTest
 
 	/// <summary>The map popup stops time; the marker effect on the current map plays on.</summary>
 	[Fact]
-	public void H3_ParticlesGoOnWhileTimeStands()
+	public void ParticlesGoOnWhileTimeStands()
 	{
 		csPlayerSecure.GetInstance().SetString("TutorialState", "Y");
 		csPlayerSecure.GetInstance().SetString("FirstMapEventState", "Y");
@@ -605,7 +605,7 @@ public class SceneUtilityTests : GameTest
 	}
 
 	[Fact]
-	public void H4_TheNoiseOverlayTellsTheStoryItsAnimationEnded()
+	public void TheNoiseOverlayTellsTheStoryItsAnimationEnded()
 	{
 		csPlayerSecure.GetInstance().SetString("StoryType", "Scene0");
 		csPlayerSecure.GetInstance().SetString("StoryIndex", "1");
@@ -622,7 +622,7 @@ public class SceneUtilityTests : GameTest
 	}
 
 	[Fact]
-	public void H4_TheFirstTagGoesOnceThenTheTagWithItsInfo()
+	public void TheFirstTagGoesOnceThenTheTagWithItsInfo()
 	{
 		RelayRecorder listener = PlayerLoop.Create("Listener", "RelayRecorder").GetComponent<RelayRecorder>();
 		csAnimationReceiver receiver = PlayerLoop.Create("Fx", "csAnimationReceiver", "mFirstTag = Open", "mTag = Hit").GetComponent<csAnimationReceiver>();
@@ -641,7 +641,7 @@ public class SceneUtilityTests : GameTest
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
-	public void H4_OffAndDestroyActOnTheBaseObjectOrTheOwnOne(bool withBase)
+	public void OffAndDestroyActOnTheBaseObjectOrTheOwnOne(bool withBase)
 	{
 		GameObject own = PlayerLoop.Create("Fx", "csAnimationReceiver", "mBaseObj = @none");
 		GameObject baseObj = new GameObject("Effect");

@@ -4,7 +4,7 @@ using Table = csTableManager.TableKey_DicType;
 
 public class TableTests : GameTest
 {
-	// I-1: SceneIntro's csIntroTableController.Start loads every table.
+	// SceneIntro's csIntroTableController.Start loads every table.
 	[Fact]
 	public void IntroLoadsTheTables()
 	{
