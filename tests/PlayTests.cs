@@ -589,7 +589,7 @@ public class PlayTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	/// <summary>Slip 37: the energy due while away comes in full and the next keeps its place.</summary>
+	/// <summary>The energy due while away comes in full and the next keeps its place.</summary>
 	[Fact]
 	public void EnergyDueWhileAwayComesOnReturn()
 	{
