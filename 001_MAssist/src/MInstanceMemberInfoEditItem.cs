@@ -22,7 +22,7 @@ namespace MAssist
         public override bool convertValue(string valueStr, out object value)
         {
             bool result = false;
-            string str = null;
+            string typeName = null;
             value = null;
 
             // The type name is taken from the field or property; any other member kind leaves it
@@ -30,16 +30,16 @@ namespace MAssist
             switch (memberInfo.MemberType)
             {
                 case MemberTypes.Field:
-                    str = (memberInfo as FieldInfo).FieldType.ToString();
+                    typeName = (memberInfo as FieldInfo).FieldType.ToString();
                     break;
                 case MemberTypes.Property:
-                    str = (memberInfo as PropertyInfo).PropertyType.ToString();
+                    typeName = (memberInfo as PropertyInfo).PropertyType.ToString();
                     break;
             }
 
             // Only string, int, float and bool can be edited. Any other type returns false, which
             // keeps the Change button disabled.
-            switch (str)
+            switch (typeName)
             {
                 case "System.String":
                     value = valueStr;
