@@ -33,30 +33,30 @@ public class csEffectCreateController : MonoBehaviour
     /// </summary>
     public GameObject CreateEffect(Vector3 _pos, string _name, bool _direction = true, Transform _base = null)
     {
-        GameObject temp = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString(_name, "FX_C");
+        GameObject effect = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString(_name, "FX_C");
 
         if (_base != null)
         {
-            temp.transform.parent = _base;
+            effect.transform.parent = _base;
         }
         else
         {
-            temp.transform.parent = mFieldTransform;
+            effect.transform.parent = mFieldTransform;
         }
 
         if (_direction)
         {
             // Scale is set after parenting, so it is relative to the new parent.
-            temp.transform.localScale = Vector3.one;
+            effect.transform.localScale = Vector3.one;
         }
         else if (!_direction)
         {
-            temp.transform.localScale = new Vector3(-1, 1, 1);
+            effect.transform.localScale = new Vector3(-1, 1, 1);
         }
 
         // Position is set last and in world space, so the parent change cannot move it.
-        temp.transform.position = _pos;
+        effect.transform.position = _pos;
 
-        return temp;
+        return effect;
     }
 }
