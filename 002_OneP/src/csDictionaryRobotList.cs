@@ -30,22 +30,22 @@ public class csDictionaryRobotList : InfinityBaseItem
         this.RefreshList(_index, mTapType);
     }
 
-	private void RefreshList(int _index,string _type)
+	private void RefreshList(int _index,string _tab)
 	{
         // Index of the rarity letter in the "Key" value: position 5 for robots, position 4 for
         // materials.
-        int _num = 5;
+        int _gradePos = 5;
         if (mType == "Robot")
         {
-            mInfo = mController.GetRobotInfo(_type);
+            mInfo = mController.GetRobotInfo(_tab);
         }
         else
         {
-            mInfo = mController.GetMatInfo(_type);
-            _num = 4;
+            mInfo = mController.GetMatInfo(_tab);
+            _gradePos = 4;
         }
 
-        // Rows always advance by five entries even when _num is 4, so row 2 starts at entry 10 and
+        // Rows always advance by five entries even when _gradePos is 4, so row 2 starts at entry 10 and
         // each slot takes the next entry in order.
         int _dataCount = _index * 5;
         mStartIndex = _dataCount;
@@ -59,19 +59,19 @@ public class csDictionaryRobotList : InfinityBaseItem
                 mBaseObj[i].SetActive(true);
 
                 //背景設定
-                if (mInfo[_dataCount]["Key"][_num] == 'S')
+                if (mInfo[_dataCount]["Key"][_gradePos] == 'S')
                 {
                     mBgImage[i].sprite = csSpriteController.GetSpriteController().GetUiSpriteByName("Ui_Box_Chara4");
                 }
-                if (mInfo[_dataCount]["Key"][_num] == 'A')
+                if (mInfo[_dataCount]["Key"][_gradePos] == 'A')
                 {
                     mBgImage[i].sprite = csSpriteController.GetSpriteController().GetUiSpriteByName("Ui_Box_Chara3");
                 }
-                else if (mInfo[_dataCount]["Key"][_num] == 'B')
+                else if (mInfo[_dataCount]["Key"][_gradePos] == 'B')
                 {
                     mBgImage[i].sprite = csSpriteController.GetSpriteController().GetUiSpriteByName("Ui_Box_Chara2");
                 }
-                else if (mInfo[_dataCount]["Key"][_num] == 'C')
+                else if (mInfo[_dataCount]["Key"][_gradePos] == 'C')
                 {
                     mBgImage[i].sprite = csSpriteController.GetSpriteController().GetUiSpriteByName("Ui_Box_Chara1");
                 }
