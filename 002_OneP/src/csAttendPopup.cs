@@ -38,8 +38,8 @@ public class csAttendPopup : csPopupBase
                 Debug.Log("LoginReward Success");
                 Dictionary<string, string> _resultDic = _jsonResult.GetField("result").ToDictionary();
                 // CNT drives the streak board and the text; CNT_TOTAL drives the 28-stamp board.
-                int _totalLogin = int.Parse(_resultDic["CNT"]);
-                mContinuityLoginText.text = _totalLogin.ToString() + " <color=#80B2D5FF>" + LO.UILabelString("Text1138") + " </color>";
+                int _continuityLogin = int.Parse(_resultDic["CNT"]);
+                mContinuityLoginText.text = _continuityLogin.ToString() + " <color=#80B2D5FF>" + LO.UILabelString("Text1138") + " </color>";
 
                 string _continuityCount = csPlayerSecure.GetInstance().GetString("LoginCntCount").Replace("Count_", string.Empty);
                 if (_continuityCount == string.Empty)
@@ -49,15 +49,15 @@ public class csAttendPopup : csPopupBase
                 int _continuityCountMemory = int.Parse(_continuityCount);
                 // The stored count is the value shown on the last open. If the server count jumped
                 // by more than one, every stamp but the newest is treated as already shown.
-                if (_continuityCountMemory + 1 < _totalLogin)
+                if (_continuityCountMemory + 1 < _continuityLogin)
                 {
-                    _continuityCountMemory = _totalLogin - 1;
+                    _continuityCountMemory = _continuityLogin - 1;
                 }
 
                 // Values above 20 wrap, e.g. 23 gives 3 and 40 gives 0. Exactly 20 stays 20.
-                if (_totalLogin > 20)
+                if (_continuityLogin > 20)
                 {
-                    _totalLogin = _totalLogin % 20;
+                    _continuityLogin = _continuityLogin % 20;
                 }
                 if (_continuityCountMemory > 20)
                 {
@@ -106,10 +106,10 @@ public class csAttendPopup : csPopupBase
                 // One streak stamp per full 5 days. When the count just reached a multiple of 5,
                 // the last stamp is held back to animate. For example, at 10 one stamp is shown
                 // now and index 1 animates.
-                int _countIndex = _totalLogin / 5;
-                if (_totalLogin != _continuityCountMemory)
+                int _countIndex = _continuityLogin / 5;
+                if (_continuityLogin != _continuityCountMemory)
                 {
-                    if (_totalLogin == 5 || _totalLogin == 10 || _totalLogin == 15 || _totalLogin == 20)
+                    if (_continuityLogin == 5 || _continuityLogin == 10 || _continuityLogin == 15 || _continuityLogin == 20)
                     {
                         mCntCheckObjIndex = _countIndex - 1;
                         _countIndex = _countIndex - 1;
@@ -133,7 +133,7 @@ public class csAttendPopup : csPopupBase
 
                 // Saving the counts lets the next open tell whether a stamp is new. The streak is
                 // saved after wrapping, the total is saved unwrapped.
-                csPlayerSecure.GetInstance().SetString("LoginCntCount", "Count_" + _totalLogin.ToString());
+                csPlayerSecure.GetInstance().SetString("LoginCntCount", "Count_" + _continuityLogin.ToString());
                 csPlayerSecure.GetInstance().SetString("LoginTotalCount", "Count_" + _totalCount.ToString());
                 csPlayerSecure.GetInstance().SetString("LoginRewardGetItemState", "Y");
             }
