@@ -49,15 +49,15 @@ public class csDeviceInfo : csPopupBase {
 		
 		mItemImage.sprite = csSpriteController.GetSpriteController().GetUiSpriteByName(tableInfo["Image_Name"].Replace("__1", "_1"));
 		
-		string lvValue = LO.UILabelString(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Device, mDeviceKey, "Dec"));
+		string dec = LO.UILabelString(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Device, mDeviceKey, "Dec"));
 		// Levels are stored as "Level_N"; the prefix is stripped before parsing.
 		int currentLevel = int.Parse(csPlayerSecure.GetInstance().GetString(mDeviceKey+"_Level").Replace("Level_", string.Empty));
 		float itemOtherLvValue = float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Device, mDeviceKey, "LvValue"));
 		float itemValue = float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Device, mDeviceKey, "Value"));
 		// Level 1 shows the base value; e.g. Value 10 and LvValue 2 at level 3 give 14.
 		itemValue = itemValue+((currentLevel-1)*itemOtherLvValue);
-		lvValue = lvValue.Replace("[VALUE]", itemValue.ToString());
-		mItemDec.text = lvValue;
+		dec = dec.Replace("[VALUE]", itemValue.ToString());
+		mItemDec.text = dec;
 		
 		ShowPopupDevelop();
 	}
@@ -123,9 +123,9 @@ public class csDeviceInfo : csPopupBase {
 		nextLvDec = nextLvDec.Replace("[VALUE]", nextLvValue.ToString());
 		mDevValueUp.text = currentLvDec+" >> "+"<color=#38D1FFFF>"+nextLvDec+"</color>";
 		
-		string lvValue = LO.UILabelString(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Device, mDeviceKey, "Dec"));
-		lvValue = lvValue.Replace("[VALUE]", currentItemValue.ToString());
-		mDevDec.text = lvValue;
+		string dec = LO.UILabelString(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Device, mDeviceKey, "Dec"));
+		dec = dec.Replace("[VALUE]", currentItemValue.ToString());
+		mDevDec.text = dec;
 		
 		// Material and MaterialValue are '-' lists indexed by slot, so each needs at least as many
 		// entries as mDevMatList.
