@@ -280,8 +280,7 @@ public class csPopupStorageScroll : InfinityScrollView
         // Rows are cleared before Setup, so switching tabs rebuilds the list with exactly _count
         // rows.
         ResetList();
-        int _listCount = _count;
-        Setup(_listCount);
+        Setup(_count);
         InternalReload();
     }
 }
