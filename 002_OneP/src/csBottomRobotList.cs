@@ -431,11 +431,11 @@ public class csBottomRobotList : InfinityBaseItem
 		if (remainTime < 0) {
 			remainTime = 0;
 		}
-		// Despite the variable names, this splits into minutes and seconds. For example, 75
+		// This splits into minutes and seconds. For example, 75
 		// seconds left shows "01:15".
-		int hour = remainTime / 60;
+		int min = remainTime / 60;
 		int sec = remainTime % 60;
-		mRefreshTimeLabel.text = string.Format ("{0,2:00}:{1,2:00}", hour, sec);
+		mRefreshTimeLabel.text = string.Format ("{0,2:00}:{1,2:00}", min, sec);
 
 		// With a max of 0 this divides a float by zero and produces infinity rather than throwing.
 		float bimeFillAmount = (float)mRefreshIngTime / (float)mRefreshMaxTime;
