@@ -74,7 +74,7 @@ public class csSolrofenOfferwallManager : MonoBehaviour
     public void CheckPurchaseAdBrix(string _itemKey)
     {
         string strUniqueKey = csStringUtill.GetUniqueKey(); 
-        IgaworksUnityPluginAOS.Common.setUserId((string)(strUniqueKey));
+        IgaworksUnityPluginAOS.Common.setUserId(strUniqueKey);
         IgaworksUnityPluginAOS.Adbrix.buy(_itemKey);
 
         Debug.Log("CheckPurchaseAdBrix ANDROID:" + _itemKey);
@@ -84,7 +84,7 @@ public class csSolrofenOfferwallManager : MonoBehaviour
     public void AdBrixState_retention(string _key)
     {
         string strUniqueKey = csStringUtill.GetUniqueKey(); 
-        IgaworksUnityPluginAOS.Common.setUserId((string)(strUniqueKey));
+        IgaworksUnityPluginAOS.Common.setUserId(strUniqueKey);
         IgaworksUnityPluginAOS.Adbrix.retention(_key);
     }
 
