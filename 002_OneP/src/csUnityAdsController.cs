@@ -18,7 +18,7 @@ public class csUnityAdsController : MonoBehaviour
 		GameObject _go = GameObject.Find("PlayGameController");
 		if(_go != null)
 		{
-			csUnityAdsController _ui = (csUnityAdsController)_go.GetComponent<csUnityAdsController>();
+			csUnityAdsController _ui = _go.GetComponent<csUnityAdsController>();
 			return _ui;
 		}else
 			return null;
