@@ -102,8 +102,8 @@ public class csStoryPopup : csPopupBase
 
             mSelectMap = _info["INFO"];
 			// INFO holds the map number alone, so "6" becomes "06".
-			string currencyPack = "0" + _info["INFO"];
-			ShowStoryEnter(currencyPack);
+			string map = "0" + _info["INFO"];
+			ShowStoryEnter(map);
 		}
 		else if(_tag == "Enter")
 		{
