@@ -266,13 +266,13 @@ public class csStoryPopup : csPopupBase
 			 
 			// Map 06 lists nine rows and every other map four, so the row lists and m06Ounce need
 			// at least nine entries.
-			int index = 4;			
+			int rowCount = 4;			
 			if(_map == "06")
 			{
-				index = 9;
+				rowCount = 9;
 			}
 			
-			for(int i = 0; i < index; i++)
+			for(int i = 0; i < rowCount; i++)
 			{
 				int listNum = i;
 				
