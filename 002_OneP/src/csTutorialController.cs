@@ -108,9 +108,9 @@ public class csTutorialController : MonoBehaviour
                 {
                     for(int i=0; i<2; i++)
                     {
-                        GameObject temp01 = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("Tutorial_Mon_01", "monster");
-                        temp01.transform.parent = csJunkController.GetJunkController().mFieldContainer.transform;
-                        temp01.transform.localScale = Vector3.one;
+                        GameObject monster = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("Tutorial_Mon_01", "monster");
+                        monster.transform.parent = csJunkController.GetJunkController().mFieldContainer.transform;
+                        monster.transform.localScale = Vector3.one;
 
                         Vector2 vec = Vector2.zero;
                         // The slot is chosen by the list count, so the first monster lands at x
@@ -125,12 +125,12 @@ public class csTutorialController : MonoBehaviour
                         {
                             vec = new Vector2(3.5f, -0.8f);
                         }
-                        temp01.transform.position = vec;
+                        monster.transform.position = vec;
 
-                        csJunkTutorial juk = temp01.GetComponent <csJunkTutorial>();
+                        csJunkTutorial juk = monster.GetComponent <csJunkTutorial>();
                         juk.SettingJunkData(null, "", "", vec.y, false, false, false, false);
 
-                        this.mJunkContainer.Add(temp01);
+                        this.mJunkContainer.Add(monster);
                     }
 
                     Invoke("ButtonActionNext", 1.5f);
@@ -218,12 +218,12 @@ public class csTutorialController : MonoBehaviour
                     this.TouchEnd();
 
                     List<Dictionary<string, string>> matList = new List<Dictionary<string, string>>();
-                    Dictionary<string, string> temp01 = new Dictionary<string, string>();
+                    Dictionary<string, string> reward = new Dictionary<string, string>();
                     // The starter reward is a single entry, 10 of Mat_C_01, together with robot
                     // Robo_C_01.
-                    temp01.Add("Key", "Mat_C_01");
-                    temp01.Add("Count", "10");
-                    matList.Add(temp01);
+                    reward.Add("Key", "Mat_C_01");
+                    reward.Add("Count", "10");
+                    matList.Add(reward);
 
                     csPlayGameController.GetPlayGameController().mPopupController.ShowPopupMatReward(matList, "Robo_C_01");
                 }
