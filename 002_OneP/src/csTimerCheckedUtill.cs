@@ -111,7 +111,7 @@ public class csTimerCheckedUtill : MonoBehaviour {
 			int currentEnergy;
 			int currentTme;
 			int addCount;
-			int refreshTime;
+			int refilledEnergy;
 
 			if ( this.mEnergyEndTime > 0 )
 			{
@@ -133,10 +133,10 @@ public class csTimerCheckedUtill : MonoBehaviour {
 						this.mEnergyEndTime = this.mServerTime + this.mEnergyEndValue - currentTme;
 						this.mEnergyRefreshState = true;
 						
-						refreshTime = currentEnergy + addCount;
+						refilledEnergy = currentEnergy + addCount;
 						// Clamps the grant so energy never passes max. With max 10, current 8 and
-						// addCount 4, refreshTime is 12, so only 2 are added.
-						if (maxEnergy < refreshTime)
+						// addCount 4, refilledEnergy is 12, so only 2 are added.
+						if (maxEnergy < refilledEnergy)
 						{
 							addCount = maxEnergy - currentEnergy;
 						}
