@@ -28,14 +28,14 @@ public class csJunkEnergyProgress : csPoolingObjectBase
     /// The bar is reset to full and activated here, so a reused pooled instance never shows a stale
     /// fill.
     /// </summary>
-    public void InitData(csJunkBase _targetRobot)
+    public void InitData(csJunkBase _targetJunk)
     {
         mCanvas = csPlayGameController.GetPlayGameController().mInGameoUiObj.GetComponent<RectTransform>();
         mCamera = csPlayGameController.GetPlayGameController().mCameraController.GetComponent<Camera>();
 
-        mTargetJunk = _targetRobot;
-        Vector3 tScale = this.gameObject.GetComponent<RectTransform>().position;
-        tScale.z = 0.0f;
+        mTargetJunk = _targetJunk;
+        Vector3 tPos = this.gameObject.GetComponent<RectTransform>().position;
+        tPos.z = 0.0f;
 
         SetValue(1);
 
