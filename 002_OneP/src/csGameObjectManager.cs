@@ -28,6 +28,6 @@ public class csGameObjectManager
             Debug.LogError("The prefab Resources/" + _folder + "/" + _prefabName + " could not be loaded.");
             return new GameObject(_prefabName);
         }
-        return (GameObject)Object.Instantiate(tPrefab);
+        return Object.Instantiate(tPrefab);
     }
 }

@@ -45,7 +45,7 @@ public class csPoolingController
         }
         else
         {
-            tObj = (GameObject)Object.Instantiate(Resources.Load<GameObject>("pooling/" + _tag));
+            tObj = Object.Instantiate(Resources.Load<GameObject>("pooling/" + _tag));
             mTags[tObj] = _tag;
 
             csPoolingObjectBase tBase = tObj.GetComponent<csPoolingObjectBase>();
