@@ -102,8 +102,7 @@ public class csMapInfoPopup : csEventListener
         }
         else
         {
-            string s = LO.UILabelString(TypeList[0]) + "," + LO.UILabelString(TypeList[1]) + "," + LO.UILabelString(TypeList[2]);
-            mTypeText.text = s;
+            mTypeText.text = LO.UILabelString(TypeList[0]) + "," + LO.UILabelString(TypeList[1]) + "," + LO.UILabelString(TypeList[2]);
         }
 
         if (mMapInfo["ChipGrade"].Contains("-"))
@@ -394,16 +393,16 @@ public class csMapInfoPopup : csEventListener
     /// </summary>
     bool TypeCheck(List<string> Need,string Current)
     {
-        bool fault = false;
+        bool found = false;
         for (int i = 0; i < Need.Count; ++i)
         {
             if (Need[i] == Current)
             {
-                fault = true;
+                found = true;
                 break;
             }
         }
-        return fault;
+        return found;
     }
 
 
