@@ -210,8 +210,7 @@ public class csMapPopup : csPopupBase
 	
 	public void ChipStateOn(int _index)
 	{
-		string pNumTag = "0";
-		string tIndex = pNumTag + (_index+1).ToString();
+		string tIndex = "0" + (_index+1).ToString();
 		
 		// The reward is rolled only once per mining run. Later refreshes only redraw what is
 		// already stored.
@@ -503,12 +502,12 @@ public class csMapPopup : csPopupBase
 			
 			mRewardPopup.SetActive(true);	
 			
-			string tRewardState = "Chip_6";
+			string tRewardSprite = "Chip_6";
 			if(tGrade == "B")
-				tRewardState = "Chip_7";
+				tRewardSprite = "Chip_7";
 			
 			mRewardItem.sprite 	= csSpriteController.GetSpriteController().
-				GetUiSpriteByName(tRewardState);	
+				GetUiSpriteByName(tRewardSprite);	
 			
 			mRewardText.text 	= LO.UILabelString("Text1418").Replace("[VALUE]",tCount.ToString());
 			
