@@ -318,13 +318,13 @@ public class csMapRobotList : InfinityBaseItem
 
             // Rounds the shortfall up to the next multiple of ten before offering a top-up; a
             // shortfall of 23 becomes 30, while 20 stays 20.
-            float tE = (mEnergyValue % 10);
+            float tRemainder = (mEnergyValue % 10);
 
-            if(tE > 0)
+            if(tRemainder > 0)
             {
-                int ttE = mEnergyValue / 10;
-                ttE = ttE + 1;
-                mEnergyValue = ttE * 10;
+                int tTens = mEnergyValue / 10;
+                tTens = tTens + 1;
+                mEnergyValue = tTens * 10;
             }
 
             csPlayGameController.GetPlayGameController().mPopupController.ShowPopupEnergyCharge(mEnergyValue);
