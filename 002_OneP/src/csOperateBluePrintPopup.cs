@@ -120,8 +120,8 @@ public class csOperateBluePrintPopup : MonoBehaviour
 
 
 			int goldCount = csCashItemInfoManager.GetInstance().GetItemCountCash(csCashItemInfoManager.CashStateType.CashStateType_GOLD);
-			int es = int.Parse(gold);
-			if(goldCount >= es)
+			int needGold = int.Parse(gold);
+			if(goldCount >= needGold)
 			{
 				// Making is allowed only when the blueprint is owned and gold covers the cost;
 				// mShortageGold is cleared at the start of every refresh.
@@ -308,8 +308,8 @@ public class csOperateBluePrintPopup : MonoBehaviour
 			csPlayerSecure.GetInstance().SetString("ProductBluePrintEndTime", "Time_" + needTime, csDataReadWriteManager.FlushState.FlushState_Default);
 			
 			
-			int lits = csTimerCheckedUtill.GetTimerUtill().GetTime();
-			csPlayerSecure.GetInstance().SetString("ProductBluePrintStartTime", "Time_" + lits.ToString(), csDataReadWriteManager.FlushState.FlushState_Default);
+			int nowtime = csTimerCheckedUtill.GetTimerUtill().GetTime();
+			csPlayerSecure.GetInstance().SetString("ProductBluePrintStartTime", "Time_" + nowtime.ToString(), csDataReadWriteManager.FlushState.FlushState_Default);
 			// A new build starts with zero elapsed time; the stored values carry a "Time_" prefix.
 			csPlayerSecure.GetInstance().SetString("ProductBluePrintIngTime", "Time_" + 0.ToString(), csDataReadWriteManager.FlushState.FlushState_Default);
 			
