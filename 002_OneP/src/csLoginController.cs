@@ -395,16 +395,16 @@ public class csLoginController : csEventListener
                 string eventKey = info["EVENT_KEY"];
                 csPlayerSecure.GetInstance().SetString("HuntEventKey", eventKey);
 
-                JSONObject seconds = _jsonResult.GetField("result").GetField("REWARD_NO_JSON");
+                JSONObject rewardPoints = _jsonResult.GetField("result").GetField("REWARD_NO_JSON");
 
                 //보상 갯수 저장
-                string value = seconds[0].str;
+                string value = rewardPoints[0].str;
                 csPlayerSecure.GetInstance().SetString("HuntEventPoint_0", value);
 
-                value = seconds[1].str;
+                value = rewardPoints[1].str;
                 csPlayerSecure.GetInstance().SetString("HuntEventPoint_1", value);
 
-                value = seconds[2].str;
+                value = rewardPoints[2].str;
                 csPlayerSecure.GetInstance().SetString("HuntEventPoint_2", value);
 
                 LoginReward();
