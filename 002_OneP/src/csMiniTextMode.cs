@@ -577,10 +577,10 @@ public class csMiniTextMode : csEventListener
                 // same emoticon.
                 int index = int.Parse(mType.Replace("E", string.Empty));
                 index -= 1;
-                string[] tIndex = mInfo["PrefabName"].Split('-');
-                for (int i = 0; i < tIndex.Length; i++)
+                string[] tKeys = mInfo["PrefabName"].Split('-');
+                for (int i = 0; i < tKeys.Length; i++)
                 {
-                    GameObject strObject = mStoryController.mRobotContainer[tIndex[i]];
+                    GameObject strObject = mStoryController.mRobotContainer[tKeys[i]];
                     csStoryCharacterController tCha = strObject.GetComponent<csStoryCharacterController>();
 
                     CreateEmoticon(tCha.mHeightPivot.transform.position, index);
@@ -596,10 +596,10 @@ public class csMiniTextMode : csEventListener
                 // throws.
                 int index = int.Parse(mType.Replace("E", string.Empty));
                 index -= 1;
-                string[] tIndex = mInfo["PrefabName"].Split('-');
-                for (int i = 0; i < tIndex.Length; i++)
+                string[] tKeys = mInfo["PrefabName"].Split('-');
+                for (int i = 0; i < tKeys.Length; i++)
                 {
-                    GameObject strObject = mStoryController.mRobotContainer[tIndex[i]];
+                    GameObject strObject = mStoryController.mRobotContainer[tKeys[i]];
                     csStoryCharacterController tCha = strObject.GetComponent<csStoryCharacterController>();
 
                     CreateEmoticon(tCha.mHeightPivot.transform.position, index);
@@ -752,12 +752,12 @@ public class csMiniTextMode : csEventListener
         // after reparenting under the canvas.
         loadObj.transform.parent = mUiCanvas;
         loadObj.transform.localScale = Vector3.one;  
-        RectTransform tEmotion = mStoryController.mInGameoUiObj.GetComponent<RectTransform>();
+        RectTransform tCanvas = mStoryController.mInGameoUiObj.GetComponent<RectTransform>();
         Camera guiCamera = mStoryController.mInGameCamera;
 
         // Converts the world position into an anchored position on the in-game UI rect, using the
         // in-game camera.
-        loadObj.GetComponent<RectTransform>().anchoredPosition = csUTILLHelper.WorldToCanvasPosition(tEmotion, guiCamera, _pos);
+        loadObj.GetComponent<RectTransform>().anchoredPosition = csUTILLHelper.WorldToCanvasPosition(tCanvas, guiCamera, _pos);
 
         mEmoticonObj.Add(loadObj);
         mEmoticonObj[mEmoticonObj.Count-1].GetComponent<csEmoticonController>().ShowEmoticon(_type);
@@ -790,10 +790,10 @@ public class csMiniTextMode : csEventListener
 
         loadObj.transform.parent = mUiCanvas;
         loadObj.GetComponent<RectTransform>().localScale = Vector3.one;
-        RectTransform tEmotion = mStoryController.mInGameoUiObj.GetComponent<RectTransform>();
+        RectTransform tCanvas = mStoryController.mInGameoUiObj.GetComponent<RectTransform>();
         Camera guiCamera = mStoryController.mInGameCamera;
 
-        loadObj.GetComponent<RectTransform>().anchoredPosition = csUTILLHelper.WorldToCanvasPosition(tEmotion, guiCamera, _pos);
+        loadObj.GetComponent<RectTransform>().anchoredPosition = csUTILLHelper.WorldToCanvasPosition(tCanvas, guiCamera, _pos);
 
         mTextBoxObj = loadObj;
         mTextBoxObj.GetComponent<csStoryTextBox>().ShowTextBox(_text, this);
