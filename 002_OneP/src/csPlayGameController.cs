@@ -1407,8 +1407,7 @@ public class csPlayGameController : csEventListener
 		}
 		
 
-		int Tmp = Max - AllMount;
-		return Tmp;
+		return Max - AllMount;
 	}
 
 
@@ -1430,8 +1429,7 @@ public class csPlayGameController : csEventListener
 		int level = int.Parse (LevelText);
 		max += level * 4;
 
-		int Tmp = max - AllMount;
-		return Tmp;
+		return max - AllMount;
 	}
 
 
