@@ -297,13 +297,13 @@ public class csOperateExGearPopup : MonoBehaviour
 				string needTime = mBaseController.mProductInfo[mProductKey]["NeedTime"];
 				
 				
-				float engineState = csDeviceController.GetDeviceController().GetDeviceValue("Device_5_3");
-				if(engineState > 0.0f)
+				float per = csDeviceController.GetDeviceController().GetDeviceValue("Device_5_3");
+				if(per > 0.0f)
 				{			
 					int findValue = int.Parse (needTime);
 					// The device value is the fraction of time removed, rounded up. Example:
 					// NeedTime 600 and value 0.15 give Ceil(90) = 90, so the build takes 510.
-					findValue -= (int)(Mathf.Ceil(engineState * findValue));
+					findValue -= (int)(Mathf.Ceil(per * findValue));
 					needTime = findValue.ToString();
 				}
 

@@ -249,14 +249,14 @@ public class csOperateGearPopup : MonoBehaviour
 		string needTime = csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Product, "Gear_" + mSelectIndex, "NeedTime");
 		
 		
-		float engineState = csDeviceController.GetDeviceController().GetDeviceValue("Device_5_3");
-		if(engineState > 0.0f)
+		float per = csDeviceController.GetDeviceController().GetDeviceValue("Device_5_3");
+		if(per > 0.0f)
 		{			
 			int findValue = int.Parse (needTime);
 
 			// Example: NeedTime 300 and device value 0.1 give Ceil(30) = 30, so the build takes
 			// 270.
-			findValue -= (int)(Mathf.Ceil(engineState * findValue));
+			findValue -= (int)(Mathf.Ceil(per * findValue));
 			needTime = findValue.ToString();
 		}
 		
