@@ -48,11 +48,11 @@ public class csMapObjController : csEventListener
                 GameObject obj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("BossAppear", "etc");
                 obj.transform.parent = csPlayGameController.GetPlayGameController().mPopupController.transform;
                 obj.transform.localPosition = Vector3.zero;
-                RectTransform temp = obj.GetComponent<RectTransform>();
+                RectTransform rect = obj.GetComponent<RectTransform>();
                 // Zero offsets stretch the popup to fill the popup controller's rect.
-                temp.offsetMax = Vector2.zero;
-                temp.offsetMin = Vector2.zero;
-                temp.localScale = Vector2.one;
+                rect.offsetMax = Vector2.zero;
+                rect.offsetMin = Vector2.zero;
+                rect.localScale = Vector2.one;
 
                 csJunkController.GetJunkController().DungeonBossCreate();
             }
