@@ -93,7 +93,7 @@ public class csPopupGearPopupList : MonoBehaviour
         // rounded up: 12 gear gives 2 full rows plus 2 left over, so 3 rows.
         int pCount = 0;
         pCount = mGearInfo.Count;
-        float mod = pCount % (float)5f;
+        float mod = pCount % 5f;
         pCount = pCount/ 5;
         
         if(mod > 0)

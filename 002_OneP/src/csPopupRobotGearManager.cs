@@ -85,7 +85,7 @@ public class csPopupRobotGearManager : csPopupBase
             mSlotOpenButton.SetActive(false);
             // Four per row, rounded up: 9 robots gives 2 full rows plus 1 left over, so 3 rows.
             int pCount = mRobotInfo.Count / 4;
-            float mod = mRobotInfo.Count % (float)4f;
+            float mod = mRobotInfo.Count % 4f;
             if (mod > 0)
             {
                 pCount++;
@@ -122,7 +122,7 @@ public class csPopupRobotGearManager : csPopupBase
                 mNoItemObj.SetActive(false);
                 mNoItemText.SetActive(false);
             }
-            float mod = pCount % (float)4f;
+            float mod = pCount % 4f;
             pCount = pCount / 4;
             if (mod > 0)
             {

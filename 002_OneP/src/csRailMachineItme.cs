@@ -136,12 +136,12 @@ public class csRailMachineItme : MonoBehaviour
                     value = value + (lv * lvValue);
                     // Machines 1, 2 and 4 treat the table value as a percent. For example, 14
                     // becomes 0.14.
-                    mMachine_1_Value = (float)value * 0.01f;
+                    mMachine_1_Value = value * 0.01f;
                 }
                 else if (mIndex == 2)
                 {
                     value = value + (lv * lvValue);
-                    mMachine_2_Value = (float)value * 0.01f;
+                    mMachine_2_Value = value * 0.01f;
                 }
                 else if (mIndex == 3)
                 {
@@ -153,7 +153,7 @@ public class csRailMachineItme : MonoBehaviour
                 else if (mIndex == 4)
                 {
                     value = value + (lv * lvValue);
-                    mMachine_4_Value = (float)value * 0.01f;
+                    mMachine_4_Value = value * 0.01f;
                 }
 
                 StartMachine();

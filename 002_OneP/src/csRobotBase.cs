@@ -1389,7 +1389,7 @@ public class csRobotBase : csEventListener
 			// Gold robots gain a flat 25 capacity per level instead. Example: Loadage 100 at Level
 			// 3 gives 175.
 			int level = int.Parse(_info["Level"]);
-			mLoadageValue += (int)(level*25);
+			mLoadageValue += level*25;
 		}
 		else
 		{
@@ -1534,7 +1534,7 @@ public class csRobotBase : csEventListener
 				mSKillWorkTime = float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Skill, "Skill_3", "Value1"))*0.01f;
 				if(mBasicWorkingTime > 0)
 				{
-					int value = (int)Mathf.Ceil((float)mBasicWorkingTime*mSKillWorkTime);
+					int value = (int)Mathf.Ceil(mBasicWorkingTime*mSKillWorkTime);
 					if(mWorkingTime > 0)
 					{
 						mWorkingTime += value;
@@ -1550,7 +1550,7 @@ public class csRobotBase : csEventListener
 
 				if(mBasicWorkingTime > 0)
 				{
-					int value = (int)Mathf.Ceil((float)mBasicWorkingTime*skillValue);
+					int value = (int)Mathf.Ceil(mBasicWorkingTime*skillValue);
 					mMaxWorkingTime += value;
 					if(mWorkingTime > 0)
 					{

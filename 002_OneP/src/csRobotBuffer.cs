@@ -97,7 +97,7 @@ public class csRobotBuffer : csRobotBase
                         {
                             if (mRobotType == "I")
                             {
-                                float value = (float)per * 0.1f;
+                                float value = per * 0.1f;
                                 value = value - (value * 0.5f);
                                 per = per + value;
                             }
