@@ -773,7 +773,7 @@ public class csRobotBase : csEventListener
 						{
 							CancelInvoke("RapanSkillReset");
 						}
-						Invoke("RapanSkillReset",5f);
+						Invoke("RapanSkillReset",mRapanTime);
 					}
 				}
 				else
