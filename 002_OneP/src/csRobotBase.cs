@@ -2214,10 +2214,10 @@ public class csRobotBase : csEventListener
 		{
 			_power += (int)Mathf.Ceil(_pow*mSkillRandomAttValue);
 		}
-		float _6_6_addValue = csDeviceController.GetDeviceController().GetDeviceValue("Device_6_3");
-		if(_6_6_addValue > 0)
+		float _6_3_addValue = csDeviceController.GetDeviceController().GetDeviceValue("Device_6_3");
+		if(_6_3_addValue > 0)
 		{
-			_power += (int)Mathf.Ceil (_pow*_6_6_addValue);
+			_power += (int)Mathf.Ceil (_pow*_6_3_addValue);
 		}
 
 		_power += mGearAttAdd;
@@ -2242,10 +2242,10 @@ public class csRobotBase : csEventListener
 	public int DeviceAttackAdd(int _pow)
 	{
 		int _power = _pow;
-		float _5_4 = csDeviceController.GetDeviceController().GetDeviceValue("Device_2_4");
-		if(_5_4 > 0)
+		float _2_4 = csDeviceController.GetDeviceController().GetDeviceValue("Device_2_4");
+		if(_2_4 > 0)
 		{
-			_power += (int)Mathf.Ceil (_pow*_5_4);
+			_power += (int)Mathf.Ceil (_pow*_2_4);
 		}
 
 		return _power;
