@@ -1764,9 +1764,9 @@ public class csRobotBase : csEventListener
 					}
 					else
 					{
-						int _a = _setEffectDic[_skill];
-						_a++;
-						_setEffectDic[_skill] = _a;
+						int _count = _setEffectDic[_skill];
+						_count++;
+						_setEffectDic[_skill] = _count;
 					}
 				}
 			}
