@@ -132,7 +132,7 @@ public class csRobotDefault : csRobotBase
             int mRA = csJunkController.GetJunkController().mRAvalue;
                 if(!mBrokenState && mAttackIngState)
                 {
-                    bool mFixed = true;
+                    bool mIsBroken = true;
                     // TroubleChance is read as a percentage. It is compared against a roll from 0
                     // to 100 after the gear reduction, where mGearBroken of 1 removes the chance
                     // entirely.
@@ -193,13 +193,13 @@ public class csRobotDefault : csRobotBase
                     if(mBrokenPer > mCheckPer && !mIsGoldType)
                     {
                         int mPer = Random.Range(0,100);
-                        // A roll under mGearRepair avoids the breakdown entirely, so mFixed false
+                        // A roll under mGearRepair avoids the breakdown entirely, so mIsBroken false
                         // here means the robot did not break.
                         if(mPer < mGearRepair)
                         {
-                            mFixed = false;
+                            mIsBroken = false;
                         }
-                        if(mFixed)
+                        if(mIsBroken)
                         {
                             //고장이 났다면
                             string strCCTVState = csPlayerSecure.GetInstance().GetString("ShopDevice_1");
