@@ -78,7 +78,6 @@ public class csRobotTutorial : csRobotBase
             // arrive after a target has been set.
             csJunkBase mJunkComponent = mJunkTarget.GetComponent<csJunkBase>();
 
-            int mPower = this.mPower;
             // Tutorial hits use the raw power with no bonuses and are never critical.
             mJunkComponent.HitDamage(this.gameObject, mPower, false, mRobotType);
             AttackEffect(mJunkTarget.GetComponent<csJunkBase>().mAttPivot.transform.position);
