@@ -48,15 +48,9 @@ public class csShopController : csPopupBase {
 
 	public void RefreshCash () {
 
-		string solineText;
+		mSolineText.text = csCashItemInfoManager.GetInstance().GetItemCountCash(csCashItemInfoManager.CashStateType.CashStateType_GEM ).ToString();
 
-		solineText = csCashItemInfoManager.GetInstance().GetItemCountCash(csCashItemInfoManager.CashStateType.CashStateType_GEM ).ToString();
-
-		mSolineText.text = solineText;
-
-		string textGold = csCashItemInfoManager.GetInstance().GetItemCountCash(csCashItemInfoManager.CashStateType.CashStateType_GOLD ).ToString();
-
-		mGoldText.text = textGold;
+		mGoldText.text = csCashItemInfoManager.GetInstance().GetItemCountCash(csCashItemInfoManager.CashStateType.CashStateType_GOLD ).ToString();
 
 	}
 
