@@ -58,9 +58,7 @@ public class csShopIncentive : csShopBase {
 			
 				Dictionary<string ,string> dic =  _jsonResult.GetField("result").ToDictionary();
 
-				string eventKey = dic["EVENT_KEY"];
-
-				mEventKey = eventKey;
+				mEventKey = dic["EVENT_KEY"];
 
 				// All covers are shown first. The threshold checks further down hide them again
 				// for tiers that have been reached.
