@@ -49,9 +49,7 @@ public class csRailController : MonoBehaviour
 
         for (int i = 0; i < mRailList.Count; ++i)
         {
-            float ttempSpeed = mSpeed;
-
-            Vector2 ttempVec = Vector2.MoveTowards(mRailList[i].transform.localPosition, mTargetPos[i], Time.deltaTime * ttempSpeed);
+            Vector2 ttempVec = Vector2.MoveTowards(mRailList[i].transform.localPosition, mTargetPos[i], Time.deltaTime * mSpeed);
             mRailList[i].transform.localPosition = new Vector3(ttempVec.x, ttempVec.y, 0.0f);
         }
 
