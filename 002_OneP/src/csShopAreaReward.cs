@@ -133,7 +133,7 @@ public class csShopAreaReward : MonoBehaviour
 		Dictionary<string, Dictionary<string, string>> iteminfo = new Dictionary<string, Dictionary<string, string>>();
 		Dictionary<string, string> info = new Dictionary<string, string>();
 
-		string strLoadage = string.Empty;
+		string strSolineCount = string.Empty;
 
 		//에너지,골드,상자,솔린
 		if (_index == "1")
@@ -147,7 +147,7 @@ public class csShopAreaReward : MonoBehaviour
 			
 			iteminfo.Add("Energy", info);
 			
-			strLoadage = "50";
+			strSolineCount = "50";
 		}
 
 		else if (_index == "2")
@@ -161,7 +161,7 @@ public class csShopAreaReward : MonoBehaviour
 			
 			iteminfo.Add("Gold", info);
 			
-			strLoadage = "70";
+			strSolineCount = "70";
 		}
 		
 		else if (_index == "3")
@@ -175,7 +175,7 @@ public class csShopAreaReward : MonoBehaviour
 
 			iteminfo.Add("Box", info);
 
-			strLoadage = "50";
+			strSolineCount = "50";
 		}
 		
 		else if (_index == "4")
@@ -189,7 +189,7 @@ public class csShopAreaReward : MonoBehaviour
 			
 			iteminfo.Add("Box", info);
 			
-			strLoadage = "50";
+			strSolineCount = "50";
 		}
 		
 		else if (_index == "5")
@@ -203,7 +203,7 @@ public class csShopAreaReward : MonoBehaviour
 			
 			iteminfo.Add("Box", info);
 			
-			strLoadage = "50";
+			strSolineCount = "50";
 		}
 
 		else if (_index == "6")
@@ -228,7 +228,7 @@ public class csShopAreaReward : MonoBehaviour
 			
 			csMailController.GetMailController().SendLocalMail(info, LO.UILabelString("Text1346"), LO.UILabelString("Text1347"));
 
-			strLoadage = "50";
+			strSolineCount = "50";
 		}
 
 		// A new dictionary is needed because the previous one may already be held in iteminfo.
@@ -237,7 +237,7 @@ public class csShopAreaReward : MonoBehaviour
 		info.Add("Type2", "Soline");
 		info.Add("Bonus", "N");
 		info.Add("Key", "Soline");
-		info.Add("Count", strLoadage);
+		info.Add("Count", strSolineCount);
 		info.Add("Grade", "A");
 		
 		iteminfo.Add("Soline", info);
