@@ -816,8 +816,7 @@ public class csPopupProduce : csPopupBase
 			if( aIndexKey.Length == 1 )
 				aIndexKey = "0" + aIndexKey;
 
-			string aHandle = csTableManager.GetInstance().GetDataFromTable( csTableManager.TableKey_DicType.TableKey_DicType_Robot, "Robo_" + aGrade + "_" + aIndexKey, "Type" );
-			aTypeKey.Add( aHandle );
+			aTypeKey.Add( csTableManager.GetInstance().GetDataFromTable( csTableManager.TableKey_DicType.TableKey_DicType_Robot, "Robo_" + aGrade + "_" + aIndexKey, "Type" ) );
 		}
 
 		string[] aRobotTypePerInfo = csTableManager.GetInstance().GetDataFromTable( csTableManager.TableKey_DicType.TableKey_DicType_Product, "Robot_01", aXmlKey ).Split( '-' );
@@ -845,8 +844,7 @@ public class csPopupProduce : csPopupBase
 		int aSelsectIndex = UnityEngine.Random.Range( 0, aCreateOkList.Count );
 
 		string aKey = string.Empty;
-		int aHandle1 = aCreateOkList[aSelsectIndex];
-		aKey = aHandle1.ToString();
+		aKey = aCreateOkList[aSelsectIndex].ToString();
 
 		if( aKey.Length == 1 )
 			aKey = "0" + aKey;
