@@ -348,8 +348,8 @@ public class csPopupProduce : csPopupBase
 
 		// The state is read again for the selected slot only. The button set and price below
 		// always describe the centred slot.
-		string aTemp = csPlayerSecure.GetInstance().GetString( this.mStateKey );
-		if( aTemp == "Y" )
+		string aSelectState = csPlayerSecure.GetInstance().GetString( this.mStateKey );
+		if( aSelectState == "Y" )
 		{
 			this.mOperateButton.SetActive( false );
 			this.mIngOperateButton.SetActive( true );
@@ -438,7 +438,7 @@ public class csPopupProduce : csPopupBase
 			this.TimeSetting( this.mStartTime, this.mEndTime, this.mIngTime );
 			
 		}
-		else if( aTemp == "Complete" )
+		else if( aSelectState == "Complete" )
 		{
 			this.mOperateButton.SetActive( false );
 			this.mIngOperateButton.SetActive( false );
