@@ -314,8 +314,8 @@ public class csPopupRobotUpgrade : csEventListener
         }
 
         // The cast truncates, e.g. a failure of 26.7 shows 74%.
-        int iIncrement = 100 - (int)mUpgradePer;
-        mPerText.text = iIncrement.ToString() + "%";
+        int iSuccessPer = 100 - (int)mUpgradePer;
+        mPerText.text = iSuccessPer.ToString() + "%";
 
         int iIncrementValue = int.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Upgrade, "Robot_" + mGrade, "LvValue"));
 
