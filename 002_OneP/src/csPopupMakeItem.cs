@@ -254,14 +254,13 @@ public class csPopupMakeItem : csPopupBase {
             _nameKey.Add("Text441");
             _nameKey.Add("Text440");
             _nameKey.Add("Text439");
-            List<string> _nameKeyIndex = _nameKey;
 
             // Gear mode lists all five gears, starting at mCurrentIndex and wrapping to 1. For
             // example, current 4 shows 4, 5, 1, 2, 3.
             int _baseIndex = mCurrentIndex;
             for(int _i = 0; _i < 5; _i++)
             {
-                mListNameText[_i].text = "<color=#608394FF>" + LO.UILabelString(_nameKeyIndex[_baseIndex - 1]) + "</color>";	
+                mListNameText[_i].text = "<color=#608394FF>" + LO.UILabelString(_nameKey[_baseIndex - 1]) + "</color>";	
 
                 if(_i == 0)
                 {
@@ -454,7 +453,6 @@ public class csPopupMakeItem : csPopupBase {
             _nameKey.Add("Text456");
             _nameKey.Add("Text454");
             _nameKey.Add("Text381");
-            List<string> _nameKeyIndex = _nameKey;
 
             // This is the same carousel as the blueprint list. With max 7 and current 1, the slots
             // show 1, 2, 3, 6, 7.
@@ -481,7 +479,7 @@ public class csPopupMakeItem : csPopupBase {
                     }
                 }
 
-                mMatListNameText[_i].text = "<color=#608394FF>" + LO.UILabelString(_nameKeyIndex[_baseIndex - 1]) + "</color>";	
+                mMatListNameText[_i].text = "<color=#608394FF>" + LO.UILabelString(_nameKey[_baseIndex - 1]) + "</color>";	
                 string _imageName = _baseIndex.ToString();
 
                 // Entries 1 to 6 are materials of the selected grade. Entry 7 is energy, with its
