@@ -29,8 +29,8 @@ public class csRobotStateButton : MonoBehaviour
         mTargetRobot = _targetRobot;
         // The robot keeps a reference back to this button.
         mTargetRobot.mStateButton = this;
-        Vector3 tScale = this.gameObject.GetComponent<RectTransform>().position;
-        tScale.z = 0.0f;
+        Vector3 tPos = this.gameObject.GetComponent<RectTransform>().position;
+        tPos.z = 0.0f;
         
         this.gameObject.SetActive(true);
     }
