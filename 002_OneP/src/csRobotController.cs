@@ -127,17 +127,17 @@ public class csRobotController : csEventListener
     public bool CreateRobot(string _robotKey, Vector3 _pos, bool _story = false)
     {
         string tempRobotKey = csGameInfoController.GetGameInfoController().GetRobotInfo(_robotKey, "Key");
-        string tempRobotPid = tempRobotKey;
+        string tempRobotXmlKey = tempRobotKey;
 
         string tempGradeString = "Grade";
         string tempGrade = csGameInfoController.GetGameInfoController().GetRobotInfo(_robotKey, tempGradeString);
        
         // The table id is the key with "_" and the grade inserted at index 4, so the key needs at
         // least 4 characters. For example, "ABCD01" with grade "3" becomes "ABCD_301".
-        tempRobotPid = tempRobotPid.Insert(4, "_" + tempGrade);
+        tempRobotXmlKey = tempRobotXmlKey.Insert(4, "_" + tempGrade);
 
         string tempEnergyValueKey = "EnergyValue";
-        int tempEnergyValue = int.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Robot, tempRobotPid, tempEnergyValueKey));
+        int tempEnergyValue = int.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Robot, tempRobotXmlKey, tempEnergyValueKey));
         // Device에 의한 에너지 변화
         float tempDeviceEnergyValue = csDeviceController.GetDeviceController().GetDeviceValue("Device_5_2");
 
@@ -161,7 +161,7 @@ public class csRobotController : csEventListener
 
         if (tempEnergyResultCode == 0)
         {
-            string tempObjName = csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Robot, tempRobotPid, "ObjName");
+            string tempObjName = csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Robot, tempRobotXmlKey, "ObjName");
             GameObject tempRobotObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString(tempObjName, "Hero");
 
             tempRobotObj.transform.parent = mDefcaulFieldContainer.transform;
@@ -172,7 +172,7 @@ public class csRobotController : csEventListener
             tempRobotObj.name = "ROBOT_" + mRobotContainer.Count.ToString();
 
             csRobotBase tempRobotBase = tempRobotObj.GetComponent<csRobotBase>();
-            tempRobotBase.InitData(tempRobotKey, tempRobotPid, tempGrade);
+            tempRobotBase.InitData(tempRobotKey, tempRobotXmlKey, tempGrade);
 
             // Both containers must stay in step, because the cap uses the list and the duplicate
             // check uses the dictionary.
