@@ -348,8 +348,8 @@ public class csPopupProduce : csPopupBase
 
 		// The state is read again for the selected slot only. The button set and price below
 		// always describe the centred slot.
-		string aTemp = csPlayerSecure.GetInstance().GetString( this.mStateKey );
-		if( aTemp == "Y" )
+		string aSelectState = csPlayerSecure.GetInstance().GetString( this.mStateKey );
+		if( aSelectState == "Y" )
 		{
 			this.mOperateButton.SetActive( false );
 			this.mIngOperateButton.SetActive( true );
@@ -438,7 +438,7 @@ public class csPopupProduce : csPopupBase
 			this.TimeSetting( this.mStartTime, this.mEndTime, this.mIngTime );
 			
 		}
-		else if( aTemp == "Complete" )
+		else if( aSelectState == "Complete" )
 		{
 			this.mOperateButton.SetActive( false );
 			this.mIngOperateButton.SetActive( false );
@@ -816,8 +816,7 @@ public class csPopupProduce : csPopupBase
 			if( aIndexKey.Length == 1 )
 				aIndexKey = "0" + aIndexKey;
 
-			string aHandle = csTableManager.GetInstance().GetDataFromTable( csTableManager.TableKey_DicType.TableKey_DicType_Robot, "Robo_" + aGrade + "_" + aIndexKey, "Type" );
-			aTypeKey.Add( aHandle );
+			aTypeKey.Add( csTableManager.GetInstance().GetDataFromTable( csTableManager.TableKey_DicType.TableKey_DicType_Robot, "Robo_" + aGrade + "_" + aIndexKey, "Type" ) );
 		}
 
 		string[] aRobotTypePerInfo = csTableManager.GetInstance().GetDataFromTable( csTableManager.TableKey_DicType.TableKey_DicType_Product, "Robot_01", aXmlKey ).Split( '-' );
@@ -845,8 +844,7 @@ public class csPopupProduce : csPopupBase
 		int aSelsectIndex = UnityEngine.Random.Range( 0, aCreateOkList.Count );
 
 		string aKey = string.Empty;
-		int aHandle1 = aCreateOkList[aSelsectIndex];
-		aKey = aHandle1.ToString();
+		aKey = aCreateOkList[aSelsectIndex].ToString();
 
 		if( aKey.Length == 1 )
 			aKey = "0" + aKey;

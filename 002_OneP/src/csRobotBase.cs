@@ -773,7 +773,7 @@ public class csRobotBase : csEventListener
 						{
 							CancelInvoke("RapanSkillReset");
 						}
-						Invoke("RapanSkillReset",5f);
+						Invoke("RapanSkillReset",mRapanTime);
 					}
 				}
 				else
@@ -1389,7 +1389,7 @@ public class csRobotBase : csEventListener
 			// Gold robots gain a flat 25 capacity per level instead. Example: Loadage 100 at Level
 			// 3 gives 175.
 			int level = int.Parse(_info["Level"]);
-			mLoadageValue += (int)(level*25);
+			mLoadageValue += level*25;
 		}
 		else
 		{
@@ -1534,7 +1534,7 @@ public class csRobotBase : csEventListener
 				mSKillWorkTime = float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Skill, "Skill_3", "Value1"))*0.01f;
 				if(mBasicWorkingTime > 0)
 				{
-					int value = (int)Mathf.Ceil((float)mBasicWorkingTime*mSKillWorkTime);
+					int value = (int)Mathf.Ceil(mBasicWorkingTime*mSKillWorkTime);
 					if(mWorkingTime > 0)
 					{
 						mWorkingTime += value;
@@ -1550,7 +1550,7 @@ public class csRobotBase : csEventListener
 
 				if(mBasicWorkingTime > 0)
 				{
-					int value = (int)Mathf.Ceil((float)mBasicWorkingTime*skillValue);
+					int value = (int)Mathf.Ceil(mBasicWorkingTime*skillValue);
 					mMaxWorkingTime += value;
 					if(mWorkingTime > 0)
 					{
@@ -1764,9 +1764,9 @@ public class csRobotBase : csEventListener
 					}
 					else
 					{
-						int _a = _setEffectDic[_skill];
-						_a++;
-						_setEffectDic[_skill] = _a;
+						int _count = _setEffectDic[_skill];
+						_count++;
+						_setEffectDic[_skill] = _count;
 					}
 				}
 			}
@@ -2214,10 +2214,10 @@ public class csRobotBase : csEventListener
 		{
 			_power += (int)Mathf.Ceil(_pow*mSkillRandomAttValue);
 		}
-		float _6_6_addValue = csDeviceController.GetDeviceController().GetDeviceValue("Device_6_3");
-		if(_6_6_addValue > 0)
+		float _6_3_addValue = csDeviceController.GetDeviceController().GetDeviceValue("Device_6_3");
+		if(_6_3_addValue > 0)
 		{
-			_power += (int)Mathf.Ceil (_pow*_6_6_addValue);
+			_power += (int)Mathf.Ceil (_pow*_6_3_addValue);
 		}
 
 		_power += mGearAttAdd;
@@ -2242,10 +2242,10 @@ public class csRobotBase : csEventListener
 	public int DeviceAttackAdd(int _pow)
 	{
 		int _power = _pow;
-		float _5_4 = csDeviceController.GetDeviceController().GetDeviceValue("Device_2_4");
-		if(_5_4 > 0)
+		float _2_4 = csDeviceController.GetDeviceController().GetDeviceValue("Device_2_4");
+		if(_2_4 > 0)
 		{
-			_power += (int)Mathf.Ceil (_pow*_5_4);
+			_power += (int)Mathf.Ceil (_pow*_2_4);
 		}
 
 		return _power;
