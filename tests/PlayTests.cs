@@ -390,10 +390,7 @@ public class PlayTests : GameTest
 
 		boss.GetComponent<csJunkBase>().HitDamage(null, 1000000);
 		Assert.Equal(8, Junk.GetJunkList().Count);
-		foreach (GameObject little in Junk.GetJunkList())
-		{
-			little.GetComponent<csJunkBase>().HitDamage(null, 1000000);
-		}
+		BreakLittles(8);
 		Assert.True(Popups.mDungeonClearObj.activeSelf);
 
 		Run("press csPopupController.ButtonActionDungeonClearOk");
