@@ -251,8 +251,9 @@ public class csOperateMaterialPopup : MonoBehaviour
 
       mPlay = true;
 
-      mSelectCover.SetActive(csGameInfoController.GetGameInfoController().GetCoreMaterialTypeCount() == 0);
-      mScrollView.Setup(csGameInfoController.GetGameInfoController().GetCoreMaterialTypeCount());
+      int _count = csGameInfoController.GetGameInfoController().GetCoreMaterialTypeCount();
+      mSelectCover.SetActive(_count == 0);
+      mScrollView.Setup(_count);
       mScrollView.InternalReload();
     }
   }
@@ -286,8 +287,9 @@ public class csOperateMaterialPopup : MonoBehaviour
 
       mPlay = true;
 
-      mSelectCover.SetActive(csGameInfoController.GetGameInfoController().GetMaterialTypeCount() == 0);
-      mScrollView.Setup(csGameInfoController.GetGameInfoController().GetMaterialTypeCount());
+      int _count = csGameInfoController.GetGameInfoController().GetMaterialTypeCount();
+      mSelectCover.SetActive(_count == 0);
+      mScrollView.Setup(_count);
       mScrollView.InternalReload();
     }
   }
