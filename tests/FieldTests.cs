@@ -418,6 +418,23 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
+	public void JunkTappedWhileTheRobotAttacksWaitsForTheSwing()
+	{
+		OpenField();
+		FieldJunk(2);
+		csRobotBase robot = Deploy();
+		Begin(robot);
+		WaitForAttack(robot);
+		GameObject target = robot.mJunkTarget;
+		GameObject other = Junk.GetJunkList().First(j => j != target);
+
+		DragRobot(robot, other.transform.position);
+
+		Assert.Same(target, robot.mJunkTarget);
+		Assert.Same(other, robot.mNextJunkTarget);
+	}
+
+	[Fact]
 	public void ScavengerSentOntoJunkGoesBackToCollecting()
 	{
 		Own("Robo_22", "A");
@@ -693,6 +710,23 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
+	public void Skill4GivesEveryRobotATenthMoreWorkingTimeOnce()
+	{
+		Own("Robo_02", "C", "Skill_4");
+		OpenField();
+		csRobotBase worker = Deploy();
+
+		csRobotBase owner = Deploy("Robo_02");
+		worker.WorkingTimeAllRefresh();
+		owner.WorkingTimeAllRefresh();
+
+		// 10 % of its 180.
+		Assert.Equal(198f, worker.mMaxWorkingTime);
+		Assert.Equal(198f, worker.mWorkingTime);
+		Assert.Equal(owner.mMaxWorkingTime, owner.mWorkingTime);
+	}
+
+	[Fact]
 	public void ReloadedRobotCountsItsGearSetOnce()
 	{
 		Own("Robo_02", "C", "None", "1");
@@ -937,6 +971,33 @@ public class FieldTests : GameTest
 		Assert.Equal("N", Save.GetString("Machine_2_State"));
 		Assert.True(Play.mPopupController.mEnergyObj.activeSelf);
 		Assert.Equal("10", Play.mPopupController.mEnergyText.text);
+	}
+
+	[Fact]
+	public void JunkThatLeftAStoppedMachineGetsNothingAfterARestart()
+	{
+		MachineOn(1);
+		csRailMachineItme machine = Play.mRailMachineController.mItemList[0];
+		machine.transform.position = new Vector3(15f, -0.65f, 0f);
+		machine.GetComponent<BoxCollider>();
+		// A junk on the rail inside the machine's trigger.
+		csJunkBase junk = null;
+		for (int i = 0; i < 40 && junk == null; i++)
+		{
+			Run("wait 0.5");
+			junk = Junk.mJunkContainer.Select(j => j.GetComponent<csJunkBase>()).FirstOrDefault(j => j.mMatCountAddValue > 0f && j.transform.position.x > 14f);
+		}
+
+		// Switched off while the junk is inside; the rail takes it out and the tongs lift it onto the field.
+		Save.SetString("Machine_1_State", "N");
+		Play.mRailMachineController.MachineStart();
+		Run("wait 6");
+		float bonus = junk.mMatCountAddValue;
+		Save.SetString("Machine_1_State", "Y");
+		Play.mRailMachineController.MachineStart();
+		Run("wait 2");
+
+		Assert.Equal(bonus, junk.mMatCountAddValue);
 	}
 
 	// ------------------------------------------------------------------ turret

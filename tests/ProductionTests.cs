@@ -478,6 +478,22 @@ public class ProductionTests : GameTest
 	}
 
 	[Fact]
+	public void MaterialBatchIsBoundByTheGoldOwned()
+	{
+		Play();
+		SetGold(250);
+		OpenCraft(3);
+		// 40 Iron C would make 4; 250 gold pays for 2.
+		Assert.Equal("2", Craft().mMaterialController.mCountMaxText.text);
+		Run("press csOperateMatPopup.ButtonActionCountUp", "press csOperateMatPopup.ButtonActionCountUp", "press csOperateMatPopup.ButtonActionCountUp");
+
+		Run("press csPopupMakeItem.ButtonActionOperate");
+
+		Assert.Equal("Count_2", PlayerPrefs.GetString("ProductMaterialCount"));
+		Assert.Equal(50, Gold);
+	}
+
+	[Fact]
 	public void MaterialBatchOfTwoMaterialsIsBoundAndPaidByEach()
 	{
 		Dictionary<string, string> row = ProductRow("Mat_B_01");

@@ -216,6 +216,7 @@ public class csOperateMatPopup : MonoBehaviour
         if (_haveGold >= _needGoldCount)
         {
           mBaseController.mBaseMatSetState = true;
+          mMaxProduceCount = Mathf.Min(mMaxProduceCount, _haveGold / _needGoldCount);
         }
         else
         {

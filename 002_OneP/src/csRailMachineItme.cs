@@ -204,7 +204,7 @@ public class csRailMachineItme : MonoBehaviour
         {
             GameObject obj = other.gameObject;
 
-            if (mColliderObj.Contains(obj) && mIsPlay)
+            if (mColliderObj.Contains(obj))
             {
                 mColliderObj.Remove(obj);
             }

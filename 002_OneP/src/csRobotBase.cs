@@ -579,7 +579,8 @@ public class csRobotBase : csEventListener
 			yield return null;
 		}
 
-		mCurrentRobotStatus = RobotStatus.RobotStatus_Idle;
+		if(mCurrentRobotStatus == RobotStatus.RobotStatus_Moving)
+			mCurrentRobotStatus = RobotStatus.RobotStatus_Idle;
 	}
 
 	public virtual void MoveToRandom()
@@ -1545,8 +1546,9 @@ public class csRobotBase : csEventListener
 			}
 			else if(_info["AddSkillKey"].Equals("Skill_4"))
 			{
-				csRobotSkillController.GetSkillController().SetSkillValue(csRobotSkillController.SkillValueType.MovingTime, Mathf.Ceil(float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Skill, "Skill_4","Value1"))*0.01f), this.gameObject, 3);
+				csRobotSkillController.GetSkillController().SetSkillValue(csRobotSkillController.SkillValueType.MovingTime, float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Skill, "Skill_4","Value1"))*0.01f, this.gameObject, 3);
 				float skillValue = csRobotSkillController.GetSkillController().GetSkillValue(csRobotSkillController.SkillValueType.MovingTime);
+				mSkillAllWorkTime = skillValue;
 
 				if(mBasicWorkingTime > 0)
 				{
@@ -2658,6 +2660,7 @@ public class csRobotBase : csEventListener
 			// The shared MovingTime skill is added last, to both the maximum and the current
 			// charge.
 			float _movingWork = csRobotSkillController.GetSkillController().GetSkillValue (csRobotSkillController.SkillValueType.MovingTime);
+			mSkillAllWorkTime = _movingWork;
 			if(_movingWork > 0)
 			{
 				int value = (int)Mathf.Ceil(mBasicWorkingTime*_movingWork);
@@ -2771,7 +2774,7 @@ public class csRobotBase : csEventListener
 			}
 			else if(_info["AddSkillKey"].Equals("Skill_4"))
 			{
-				csRobotSkillController.GetSkillController().SubSkillValue(csRobotSkillController.SkillValueType.MovingTime, Mathf.Ceil(float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Skill, "Skill_4","Value1"))*0.01f));
+				csRobotSkillController.GetSkillController().SubSkillValue(csRobotSkillController.SkillValueType.MovingTime, float.Parse(csTableManager.GetInstance().GetDataFromTable(csTableManager.TableKey_DicType.TableKey_DicType_Skill, "Skill_4","Value1"))*0.01f);
 			}
 			else if(_info["AddSkillKey"].Equals("Skill_6"))
 			{
